@@ -1,0 +1,42 @@
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Graphics;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Cirrious.MvvmCross.Droid.Views;
+using Fentavio.WelviTo.Norvevex.Follower.Droid.Utils;
+
+namespace Fentavio.WelviTo.Norvevex.Follower.Droid
+{
+    /// <summary>
+    /// Almanac screen whose content comes from its MvvmCross view model; this class only handles
+    /// leaving.
+    /// </summary>
+    [Activity (Label = "AlmanacOverviewView",
+		Theme = "@style/Theme.Vierdaagse",
+		ScreenOrientation = ScreenOrientation.Portrait,
+		Icon="@drawable/ic_launcher"
+	)]			
+	public class AlmanacOverviewView : MvxActionBarActivity
+	{
+		public AlmanacOverviewView()
+		{
+		}
+		
+		public override bool OnNavigateUp()
+		{
+			Finish();
+			return base.OnNavigateUp();
+		}
+		/// <summary>
+		/// Every menu item, not just Home, finishes the activity.
+		/// </summary>
+		public override bool OnOptionsItemSelected(IMenuItem item)
+		{
+			Finish();
+			return base.OnOptionsItemSelected(item);
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Graphics;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Cirrious.MvvmCross.Droid.Views;
+using Fentavio.WelviTo.Norvevex.Follower.Droid.Utils;
+
+namespace Fentavio.WelviTo.Norvevex.Follower.Droid
+{
+    /// <summary>
+    /// Information screen whose content comes from its MvvmCross view model; this class only closes
+    /// it.
+    /// </summary>
+    [Activity (Label = "InformationView",
+		Theme = "@style/Theme.Vierdaagse",
+		ScreenOrientation = ScreenOrientation.Portrait,
+		Icon="@drawable/ic_launcher"
+	)]			
+	public class InformationView : MvxActionBarActivity
+    {
+		public InformationView()
+		{
+		}
+
+		public override bool OnNavigateUp()
+		{
+			Finish();
+			return base.OnNavigateUp();
+		}
+		/// <summary>
+		/// Any menu item finishes the activity, since Home is the only action expected here.
+		/// </summary>
+		public override bool OnOptionsItemSelected(IMenuItem item)
+		{
+			Finish();
+			return base.OnOptionsItemSelected(item);
+		}
+	}
+}

@@ -1,0 +1,28 @@
+namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
+{
+	/// <summary>
+	///     This enum contains all statuses a participant of the NORVEVEX event can have.
+	/// </summary>
+    public enum EParticipantStatus
+    {
+        /// <summary>
+        /// The gaps between values leave room for new states while keeping the existing numbers.
+        /// </summary>
+        NotStarted = 0,
+
+        AppStarted = 1,
+
+        Started = 2,
+
+		NearFinish = 9,
+
+		AppFinished = 10,
+
+		Finished = 11,
+
+        /// <summary>
+        /// Resigned has the highest value but is not a finishing state.
+        /// </summary>
+        Resigned = 20
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
+using Fentavio.WelviTo.Fma.Mvx.Services.Interfaces;
+
+namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces
+{
+	/// <summary>
+	///     Interface for getting the day StartBlock
+	/// </summary>
+	public interface IStartBlockService : IBaseService<StartBlock>
+	{
+		/// <summary>
+		///     Gets the StartBlock for the next days asynchronous.
+		/// </summary>
+		/// <returns>Returns a task</returns>
+		Task<IList<StartBlock>> GetStartBlocksAsync();
+	}
+}
