@@ -114,7 +114,8 @@ namespace Fentavio.WelviTo.Fma.Mvx.Business
         /// <param name="domainEntity">identifier.</param>
         public static void Remove(TDomain domainEntity)
         {
-            Storage.RemoveObject(domainEntity.Id);
+            // Entries are stored under generated keys, so the key is found by the entity's Id.
+            Storage.RemoveObject(Storage.Storage.FirstOrDefault(x => x.Value.DomainEntity.Id == domainEntity.Id).Key);
         }
 
         /// <summary>

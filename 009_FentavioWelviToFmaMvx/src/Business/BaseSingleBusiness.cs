@@ -25,7 +25,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Business
 		public static void Initialize()
 		{
 			_storage = new TBusiness();
-			Service = Mvx.Resolve<TService>();
+			Service = Cirrious.CrossCore.Mvx.Resolve<TService>();
 		}
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Business
 		/// <returns>The async.</returns>
         public static async Task PersistLocalAsync()
         {
-            var localStorageService = Mvx.Resolve<ILocalObjectStorageService<TDomain>>();
+            var localStorageService = Cirrious.CrossCore.Mvx.Resolve<ILocalObjectStorageService<TDomain>>();
             // Stores whatever is in memory, including a null DomainEntity after Remove.
             await localStorageService.StoreObjectAsync(Storage.DomainEntity).ConfigureAwait(false);
         }
@@ -114,7 +114,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Business
         /// <returns>The locations from storage.</returns>
         protected static async Task<TBusiness> RefreshFromStorageAsync()
         {
-            var localStorageService = Mvx.Resolve<ILocalObjectStorageService<TDomain>>();
+            var localStorageService = Cirrious.CrossCore.Mvx.Resolve<ILocalObjectStorageService<TDomain>>();
             var localObject = await localStorageService.GetObjectAsync().ConfigureAwait(false);
 
             RefreshStorage(localObject);

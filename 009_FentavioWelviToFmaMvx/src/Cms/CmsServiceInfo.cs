@@ -32,7 +32,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
             // Replaces any previous default, so IsInitialized reads false again until version info
             // is retrieved for the new instance.
             Default = new CmsServiceInfo(version,platform,cmsIdentifier);
-            Default.VersionInfoService = Mvx.Resolve<IVersionInfoService>();
+            Default.VersionInfoService = Cirrious.CrossCore.Mvx.Resolve<IVersionInfoService>();
             // The version service endpoint must be set before RetrieveVersionInfo is called, or
             // there is nowhere to fetch from.
             Default.VersionInfoService.InitializeServiceEndpoint(versionServiceUri, versionSecurityContext);

@@ -242,7 +242,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
                                 Authorized = true
                             }).ConfigureAwait(false);
 
-                        var localLocator = await Mvx.Resolve<ILocalStorageService>().StoreFileAsync(FilesFolder, cmsFile.LocalFileName, fileResponse.Result).ConfigureAwait(false);
+                        var localLocator = await Cirrious.CrossCore.Mvx.Resolve<ILocalStorageService>().StoreFileAsync(FilesFolder, cmsFile.LocalFileName, fileResponse.Result).ConfigureAwait(false);
                         cmsFile.FilesSynced = true;
                         cmsFile.LocalLocator = localLocator;
                     }
@@ -272,7 +272,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
                                 Authorized = true
                             }).ConfigureAwait(false);
 
-                        var localLocator = await Mvx.Resolve<ILocalStorageService>().StoreFileAsync(FilesFolder, cmsFile.LocalThumbnailFileName, thumbnailResponse.Result).ConfigureAwait(false);
+                        var localLocator = await Cirrious.CrossCore.Mvx.Resolve<ILocalStorageService>().StoreFileAsync(FilesFolder, cmsFile.LocalThumbnailFileName, thumbnailResponse.Result).ConfigureAwait(false);
                         // FilesSynced is set by either download, so a file whose thumbnail
                         // succeeds is marked synced even if the main file failed just before.
                         cmsFile.FilesSynced = true;
@@ -357,8 +357,8 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
                 Business.CmsFile.Remove(currentCmsFile);
 
                 //Delete the Files associated with the entry.
-                await Mvx.Resolve<ILocalStorageService>().DeleteFileAsync(FilesFolder, currentCmsFile.LocalFileName).ConfigureAwait(false);
-                await Mvx.Resolve<ILocalStorageService>().DeleteFileAsync(FilesFolder, currentCmsFile.LocalThumbnailFileName).ConfigureAwait(false);
+                await Cirrious.CrossCore.Mvx.Resolve<ILocalStorageService>().DeleteFileAsync(FilesFolder, currentCmsFile.LocalFileName).ConfigureAwait(false);
+                await Cirrious.CrossCore.Mvx.Resolve<ILocalStorageService>().DeleteFileAsync(FilesFolder, currentCmsFile.LocalThumbnailFileName).ConfigureAwait(false);
             }
         }
 

@@ -34,7 +34,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
 
         public void Initialize()
         {
-            var messenger = Mvx.Resolve<IMvxMessenger>();
+            var messenger = Cirrious.CrossCore.Mvx.Resolve<IMvxMessenger>();
             // The token is kept so the subscription stays alive; messages carrying any business
             // list type of this shape reach the handler.
             Token = messenger.Subscribe<MessageBase<IList<TBusiness>>>(message =>
@@ -70,7 +70,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
                 if (!businesses.Select(x => x.DomainEntity.Id).Contains(observable.Id))
                 {
                     var tmpObservable = observable;
-                    Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                    Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                     {
                         Observables.Remove(tmpObservable);
                     });
@@ -83,18 +83,18 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
                 // was before this message.
                 if (ObservablesContainsId(business.DomainEntity.Id))
                 {
-                    var objectMapper = Mvx.Resolve<IObjectMapper<TDomain, TObservable>>();
+                    var objectMapper = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>();
                     objectMapper.UpdateDestination(business.DomainEntity,
                         Observables.First(x => x.Id == business.DomainEntity.Id));
                     SignalCde();
                 }
                 else
                 {
-                    var observable = Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
+                    var observable = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
                     observable.Business = business;
                     // Inserts run on the main thread because the collection is bound to the UI;
                     // the sorted collection places the item by the comparer.
-                    Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                    Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                     {
                         SignalCde();
                         Observables.InsertItem(observable);

@@ -56,6 +56,11 @@ namespace Fentavio.WelviTo.Fma.Mvx.Services
             }
         }
 
+        public async Task DeleteFolderAsync(string folder)
+        {
+            await Cirrious.CrossCore.Mvx.Resolve<IMvxFileStore>().DeleteFolderAsync(folder, true).ConfigureAwait(false);
+        }
+
         public async Task<string> TryReadTextFileAsync(string folder, string fileFullName)
         {
             var filestore = Cirrious.CrossCore.Mvx.Resolve<IMvxFileStore>();

@@ -68,7 +68,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Services
             }
             catch (UncommonRequestException exception)
             {
-                var trace = Mvx.Resolve<IMvxTrace>();
+                var trace = Cirrious.CrossCore.Mvx.Resolve<IMvxTrace>();
                 // The trace tag names a different method; search it by that string in logs.
                 trace.Trace(MvxTraceLevel.Error, "LocalStorageService.DeleteFile", exception.Message + " - " + exception.StackTrace);
                 return new List<Status>();

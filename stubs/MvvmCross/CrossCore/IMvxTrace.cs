@@ -1,4 +1,5 @@
-// Stand-in for MvvmCross 3's trace contract (Cirrious.CrossCore.Platform).
+// Stand-in for MvvmCross 3's trace (Cirrious.CrossCore.Platform): the contract, and a trace that
+// writes to standard error.
 namespace Cirrious.CrossCore.Platform
 {
     using System;
@@ -17,5 +18,29 @@ namespace Cirrious.CrossCore.Platform
         void Trace(MvxTraceLevel level, string tag, string message);
 
         void Trace(MvxTraceLevel level, string tag, string message, params object[] args);
+    }
+
+    public class MvxConsoleTrace : IMvxTrace
+    {
+        public void Trace(MvxTraceLevel level, string tag, Func<string> message)
+        {
+            Trace(level, tag, message());
+        }
+
+        public void Trace(MvxTraceLevel level, string tag, string message)
+        {
+            Console.Error.WriteLine("{0} {1}: {2}", level, tag, message);
+        }
+
+        public void Trace(MvxTraceLevel level, string tag, string message, params object[] args)
+        {
+            Trace(level, tag, string.Format(message, args));
+        }
+    }
+
+    /// <summary>Reads the text of a resource that ships with the app, or null where there is none.</summary>
+    public interface IMvxResourceLoader
+    {
+        string GetTextResource(string resourcePath);
     }
 }

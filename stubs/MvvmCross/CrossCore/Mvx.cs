@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 3's IoC container (Cirrious.CrossCore.Mvx): singletons, given or built
-// lazily on the first Resolve; a later registration replaces an earlier one; resolving a type that
-// nobody registered throws MvxException.
+// lazily on the first Resolve, or types built anew at each Resolve; a later registration replaces an
+// earlier one; resolving a type that nobody registered throws MvxException.
 namespace Cirrious.CrossCore
 {
     using System;
@@ -36,7 +36,12 @@ namespace Cirrious.CrossCore
             Register(typeof(T), () => lazy.Value);
         }
 
-        private static void Register(Type type, Func<object> factory)
+        public static void RegisterType<T>(Func<T> constructor) where T : class
+        {
+            Register(typeof(T), () => constructor());
+        }
+
+        internal static void Register(Type type, Func<object> factory)
         {
             lock (Factories)
             {
