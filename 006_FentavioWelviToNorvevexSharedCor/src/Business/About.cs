@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces;
 using Fentavio.WelviTo.Fma.Mvx.Business;
-using Fentavio.WelviTo.Fma.Mvx.Logger;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
 {

@@ -9,6 +9,14 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
     public class Language
     {
         #region Static methods
+        /// <summary>
+        /// The number of the session's language.
+        /// </summary>
+        public static int Id
+        {
+            get { return (int)SessionState.LocalizedLanguageCode; }
+        }
+
         public static void SetLocalLanguage(string languageCode, ELocalizedLanguageCode defaultLanguage = ELocalizedLanguageCode.nlNL)
         {
             var localizedLanguageCode = CheckLanguageSupported(languageCode, defaultLanguage);

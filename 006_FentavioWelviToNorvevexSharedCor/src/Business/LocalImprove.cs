@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Interfaces;
-using Fentavio.WelviTo.Norvevex.Shared.Core.IntegrationServices;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
 {

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces;
 using Fentavio.WelviTo.Fma.Mvx.Business;
-using Fentavio.WelviTo.Fma.Mvx.Logger;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
 {

@@ -17,7 +17,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
 
         public static Weather GetTodaysWeather()
         {
-            var currentDay = Domain.Enums.ENorvevexDay.Day0;
+            var currentDay = Presentation.NorvevexDay.Instance.CurrentNorvevexDayType;
             if (currentDay == Domain.Enums.ENorvevexDay.Day0) {
                 currentDay = Domain.Enums.ENorvevexDay.Day1;
             }

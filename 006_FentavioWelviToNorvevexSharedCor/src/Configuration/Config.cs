@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
-using Fentavio.WelviTo.Fma.Mvx.Config;
+using Fentavio.WelviTo.Fma.Mvx.Configuration;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Configuration
 {

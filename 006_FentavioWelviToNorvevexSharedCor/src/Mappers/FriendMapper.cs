@@ -29,11 +29,11 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Mappers
             {
                 // Metres become kilometres rounded to one decimal. For example, 12345 becomes
                 // 12.3. All five distances follow the same rule.
-                destination.DistanceToFinished = Math.Round(source.DistanceToFinished / 1000, 1);
-                destination.DistanceToNextMedical = Math.Round(source.DistanceToNextMedical / 1000, 1);
-                destination.DistanceToNextToilet = Math.Round(source.DistanceToNextToilet / 1000, 1);
-                destination.DistanceToNextWaterPoint = Math.Round(source.DistanceToNextWaterPoint / 1000, 1);
-                destination.DistanceWalked = Math.Round(source.DistanceWalked / 1000, 1);
+                destination.DistanceToFinished = Math.Round(source.DistanceToFinished / 1000d, 1);
+                destination.DistanceToNextMedical = Math.Round(source.DistanceToNextMedical / 1000d, 1);
+                destination.DistanceToNextToilet = Math.Round(source.DistanceToNextToilet / 1000d, 1);
+                destination.DistanceToNextWaterPoint = Math.Round(source.DistanceToNextWaterPoint / 1000d, 1);
+                destination.DistanceWalked = Math.Round(source.DistanceWalked / 1000d, 1);
                 // AverageSpeed is not scaled. Only the type changes.
                 destination.AverageSpeed = Convert.ToDouble(source.AverageSpeed);
 

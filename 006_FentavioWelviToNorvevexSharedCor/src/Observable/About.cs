@@ -1,6 +1,5 @@
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Fma.Mvx.Cms;
-using Fentavio.WelviTo.Fma.Mvx.Logging;
 using Fentavio.WelviTo.Fma.Mvx.Observable;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable

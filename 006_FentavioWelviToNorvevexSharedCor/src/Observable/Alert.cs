@@ -1,7 +1,6 @@
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels;
 using Fentavio.WelviTo.Fma.Mvx.Cms;
-using Fentavio.WelviTo.Fma.Mvx.Logging;
 using Fentavio.WelviTo.Fma.Mvx.Observable;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;

@@ -54,7 +54,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
 	    public Friend()
 		{
             // subscribe to update on segment change
-            _token = Mvx.Resolve<IMvxMessenger>().Subscribe<MessageBase<IList<RouteInformation>>>(OnRouteInformationUpdated);
+            _token = Mvx.Resolve<IMvxMessenger>().Subscribe<MessageBase<IList<Business.RouteInformation>>>(OnRouteInformationUpdated);
             _startBlockToken = Mvx.Resolve<IMvxMessenger>().Subscribe<MessageBase<IList<StartBlock>>>(OnStartBlocksUpdated);
 		}
 
@@ -103,10 +103,10 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
         {
             get
             {
-                var walkStartBlock = Business.StartBlock.GetStartBlockForWalkNumber(this.WalkNumber);
+                var walkStartBlock = Core.Business.StartBlock.GetStartBlockForWalkNumber(this.WalkNumber);
                 // The start block text shows only while the walker has not started and the event
                 // is running, so it is empty on NoNorvevex and Day5 and once HasStarted is true.
-                if (walkStartBlock != null && !this.HasStarted && SingletonBase<NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.NoNorvevex && SingletonBase<NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5)
+                if (walkStartBlock != null && !this.HasStarted && SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.NoNorvevex && SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5)
                 {
                     // Numbers starting with "40" get the alternative localized start block text;
                     // both texts take the block's Start and Stop as arguments 0 and 1.
@@ -130,11 +130,11 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
         {
             get
             {
-                if (SingletonBase<NorvevexDay>.Instance.CurrentNorvevexDayType == ENorvevexDay.NoNorvevex)
+                if (SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType == ENorvevexDay.NoNorvevex)
                 {
                     return SharedTextSource.GetText("NorvevexNotStartedString");
                 }
-                else if (SingletonBase<NorvevexDay>.Instance.CurrentNorvevexDayType == ENorvevexDay.Day5)
+                else if (SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType == ENorvevexDay.Day5)
                 {
                     return SharedTextSource.GetText("NorvevexEndedString");                    
                 }
@@ -466,7 +466,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
                 if (this.LastParticipantLocation!=null)
                 {
                     
-                    var route = Route.GetByRouteType(this.RouteType);
+                    var route = Core.Business.Route.GetByRouteType(this.RouteType);
                     if (route != null)
                     {
 						// SegmentNumber is cast to decimal so the division is not integer
@@ -484,7 +484,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
             }
         }
 
-		private void OnRouteInformationUpdated(MessageBase<IList<RouteInformation>> message)
+		private void OnRouteInformationUpdated(MessageBase<IList<Business.RouteInformation>> message)
 		{
             RaisePropertyChanged(() => CalculatedProgress);
 		}

@@ -137,9 +137,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
         {
             get
             {
-                Business.StartBlock sb = Business.StartBlock.GetStartBlockForWalkNumber(WalkNumber);
+                Business.StartBlock sb = Core.Business.StartBlock.GetStartBlockForWalkNumber(WalkNumber);
 
-                if (sb != null && !HasStarted && (SingletonBase<NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Pretraining && SingletonBase<NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5))
+                if (sb != null && !HasStarted && (SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Pretraining && SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5))
                 {
                     // Walk numbers beginning with "40" use the "StartBlockOrString" text instead
                     // of the normal start block text. Both get the block's Start and Stop as
@@ -549,7 +549,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
                 // location with a null Segment throws here.
                 if (LastParticipantLocation != null)
                 {
-                    var route = Business.Route.GetByRouteType(RouteType);
+                    var route = Core.Business.Route.GetByRouteType(RouteType);
                     if (route != null)
                     {
                         var result = Convert.ToInt32(LastParticipantLocation.Segment.SegmentNumber / (decimal) route.DomainEntity.NumberOfSegments * 100);

@@ -6,7 +6,6 @@ using Cirrious.CrossCore;
 using Cirrious.CrossCore.Core;
 using System;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Exceptions;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
 {

@@ -5,8 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cirrious.MvvmCross.Plugins.Messenger;
-using Fentavio.WelviTo.Fma.Mvx.Messages;
-using Fentavio.WelviTo.Fma.Mvx.Messengers;
+using Fentavio.WelviTo.Fma.Mvx.Message;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
 {

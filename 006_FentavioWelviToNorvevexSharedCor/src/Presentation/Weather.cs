@@ -7,8 +7,7 @@ using Fentavio.WelviTo.Fma.Mvx.ObjectMapper;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Observable;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Cirrious.MvvmCross.Plugins.Messenger;
-using Fentavio.WelviTo.Fma.Mvx.Messages;
-using Fentavio.WelviTo.Fma.Mvx.Messengers;
+using Fentavio.WelviTo.Fma.Mvx.Message;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
 {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Threading.Tasks;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces;
@@ -5,7 +6,6 @@ using Fentavio.WelviTo.Fma.Mvx.Services.Interfaces;
 using Cirrious.CrossCore;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Fma.Mvx.Cms;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Services.RestClients;
 using System.Net.Http.Headers;
 using System.Globalization;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
@@ -60,5 +60,15 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 			return null;
 		}
 		#endregion
+
+		public Task<IList<Domain.About>> GetEntitiesAsync()
+		{
+			throw new System.NotImplementedException();
+		}
+
+		public Task<Domain.About> GetEntityAsync()
+		{
+			throw new System.NotImplementedException();
+		}
 	}
 }

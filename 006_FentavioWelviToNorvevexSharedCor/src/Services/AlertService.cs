@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Threading.Tasks;
 using System.Globalization;
@@ -35,7 +36,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 		/// Fetches the current alert; returns null both when no endpoint is reachable and when the
 		/// response carries no result.
 		/// </summary>
-		public async Task<Alert> GetAlertAsync ()
+		public async Task<Domain.Alert> GetAlertAsync ()
 		{
 			if (await CmsServiceInfo.Default.HasEndpointsAvailable ()) {
 				
@@ -62,5 +63,15 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 			return null;
 		}
 		#endregion
+
+		public Task<IList<Domain.Alert>> GetEntitiesAsync()
+		{
+			throw new System.NotImplementedException();
+		}
+
+		public Task<Domain.Alert> GetEntityAsync()
+		{
+			throw new System.NotImplementedException();
+		}
 	}
 }

@@ -6,7 +6,6 @@ using Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces;
 using Cirrious.CrossCore;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Fma.Mvx.Cms;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Services.RestClients;
 using System.Net.Http.Headers;
 using System.Globalization;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
@@ -35,7 +34,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 		/// Fetches the almanac entries; when no endpoint is reachable it returns an empty list
 		/// rather than null.
 		/// </summary>
-		public async Task<System.Collections.Generic.IList<Almanac>> GetAlmanacsAsync ()
+		public async Task<System.Collections.Generic.IList<Domain.Almanac>> GetAlmanacsAsync ()
 		{
 			if (await CmsServiceInfo.Default.HasEndpointsAvailable ()) {
 				
@@ -61,8 +60,18 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 
 			}
 			// A fresh empty list lets callers enumerate without a null check in the offline case.
-			return new List<Almanac>();
+			return new List<Domain.Almanac>();
 		}
 		#endregion
+
+		public Task<IList<Domain.Almanac>> GetEntitiesAsync()
+		{
+			throw new System.NotImplementedException();
+		}
+
+		public Task<Domain.Almanac> GetEntityAsync()
+		{
+			throw new System.NotImplementedException();
+		}
 	}
 }

@@ -15,9 +15,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
     /// </summary>
     public class NewsService : INewsService
     {
-        public async Task<IList<News>> GetNewsAsync()
+        public async Task<IList<Domain.News>> GetNewsAsync()
         {
-            IList<News> news;
+            IList<Domain.News> news;
             // Without available endpoints an empty list is returned and no request is sent.
             if(await CmsServiceInfo.Default.HasEndpointsAvailable())
             {
@@ -29,23 +29,23 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
                 string uriString = CmsServiceInfo.Default.GetApiEndpoint("News");
                 // Authorized request with a 12000 ms timeout; response.Result is returned
                 // unchanged.
-                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<News>>(uriString, new UncommonRequestOptions { Authorized = true, Headers = headers, Timeout = 12000 });
+                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<Domain.News>>(uriString, new UncommonRequestOptions { Authorized = true, Headers = headers, Timeout = 12000 });
                 news = response.Result;
             }
             else
             {
-                news = new List<News>();
+                news = new List<Domain.News>();
             }
 
             return news;
         }
 
-        public Task<IList<News>> GetEntitiesAsync()
+        public Task<IList<Domain.News>> GetEntitiesAsync()
         {
             throw new System.NotImplementedException();
         }
 
-        public Task<News> GetEntityAsync()
+        public Task<Domain.News> GetEntityAsync()
         {
             throw new System.NotImplementedException();
         }

@@ -1,9 +1,10 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces;
 
 using Cirrious.CrossCore;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Fma.Mvx.Cms;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Services.RestClients;
 using System.Net.Http.Headers;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Fma.Mvx.Services;
@@ -23,6 +24,16 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 		/// </summary>
 		public NorvevexDayService ()
 		{
+		}
+
+		public Task<IList<Domain.NorvevexDay>> GetEntitiesAsync()
+		{
+			throw new System.NotImplementedException();
+		}
+
+		public Task<Domain.NorvevexDay> GetEntityAsync()
+		{
+			throw new System.NotImplementedException();
 		}
 	}
 }

@@ -267,18 +267,19 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
             try
             {
                 InvokeStartedSyncingNextItemAsyncCallback();
-                var org = await Mvx.Resolve<IRouteInformationService>().GetRouteInformationAsync().ConfigureAwait(false);
+                var org = await Mvx.Resolve<IRouteInformationService>().GetRouteInformationsAsync().ConfigureAwait(false);
                 // The language id is read once before the loop, so every image request in this run
                 // uses the same language even if it changes meanwhile.
                 var langId = Language.Id;
 
                 foreach (var routeInformation in org)
                 {
-                    // Image requests run one after another, each awaited before the next; a
-                    // request that throws UncommonRequestException ends the loop and skips
-                    // persisting and publishing for the whole batch.
+                    // Image requests run one after another, each awaited before the next, and each
+                    // item is saved after its image; a request that throws UncommonRequestException
+                    // ends the loop and skips persisting and publishing for the whole batch.
                     var request = CmsRequestFactory.RouteInformationImageRequest(routeInformation, "Content", langId.ToString());
                     var theImg = await request.ProcessFileRequest().ConfigureAwait(false);
+                    Business.RouteInformation.Save(routeInformation);
                 }
 
                 if (org.Any())

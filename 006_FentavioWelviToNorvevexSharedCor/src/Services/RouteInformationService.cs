@@ -18,9 +18,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
     /// </summary>
     public class RouteInformationService : IRouteInformationService
     {
-        public async Task<IList<RouteInformation>> GetRouteInformationsAsync()
+        public async Task<IList<Domain.RouteInformation>> GetRouteInformationsAsync()
         {
-            IList<RouteInformation> routeInfo;
+            IList<Domain.RouteInformation> routeInfo;
             // Returns an empty list without a request when no endpoints are available, the same
             // rule as the start block and news services.
             if(await CmsServiceInfo.Default.HasEndpointsAvailable())
@@ -33,23 +33,23 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
                 string uriString = CmsServiceInfo.Default.GetApiEndpoint("Route");
                 // Authorized request with a 12000 ms timeout; the deserialized list is returned as
                 // given.
-                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<RouteInformation>>(uriString, new UncommonRequestOptions { Authorized = true, Headers = headers, Timeout = 12000 });
+                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<Domain.RouteInformation>>(uriString, new UncommonRequestOptions { Authorized = true, Headers = headers, Timeout = 12000 });
                 routeInfo = response.Result;
             }
             else
             {
-                routeInfo = new List<RouteInformation>();
+                routeInfo = new List<Domain.RouteInformation>();
             }
 
             return routeInfo;
         }
 
-        public Task<IList<RouteInformation>> GetEntitiesAsync()
+        public Task<IList<Domain.RouteInformation>> GetEntitiesAsync()
         {
             throw new System.NotImplementedException();
         }
 
-        public Task<RouteInformation> GetEntityAsync()
+        public Task<Domain.RouteInformation> GetEntityAsync()
         {
             throw new System.NotImplementedException();
         }

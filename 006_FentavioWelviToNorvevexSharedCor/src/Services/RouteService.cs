@@ -25,16 +25,16 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
             headers.TryAddWithoutValidation("LastSyncDate", SessionState.LastSyncDate.ToString(CultureInfo.InvariantCulture));
             // ConfigureAwait(false) lets the continuation run off the calling context, so code
             // after the await must not touch UI state.
-            var response = await UncommonRequestHelper.ProcessGetRequestAsync<RouteReponse>(String.Format("{0}/{1}", "https://api.walkevent.example/api", "norvevex/CurrentNorvevexDay"), new UncommonRequestOptions { Headers = headers }).ConfigureAwait(false);
+            var response = await UncommonRequestHelper.ProcessGetRequestAsync<RouteReponse>(String.Format("{0}/{1}", Utils.NorvevexConstants.ApiUrl, "norvevex/CurrentNorvevexDay"), new UncommonRequestOptions { Headers = headers }).ConfigureAwait(false);
             return response.Result;
         }
 
-        public Task<IList<Route>> GetEntitiesAsync()
+        public Task<IList<Domain.Route>> GetEntitiesAsync()
         {
             throw new System.NotImplementedException();
         }
 
-        public Task<Route> GetEntityAsync()
+        public Task<Domain.Route> GetEntityAsync()
         {
             throw new System.NotImplementedException();
         }

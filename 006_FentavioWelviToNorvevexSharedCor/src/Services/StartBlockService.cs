@@ -17,9 +17,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
     /// </summary>
     public class StartBlockService : IStartBlockService
     {
-        public async Task<IList<StartBlock>> GetStartBlocksAsync()
+        public async Task<IList<Domain.StartBlock>> GetStartBlocksAsync()
         {
-            IList<StartBlock> startBlocks;
+            IList<Domain.StartBlock> startBlocks;
             // When the content service has no endpoints, an empty list is returned without any
             // request, so callers can tell "no service" from "no data" only by the empty result.
             if(await CmsServiceInfo.Default.HasEndpointsAvailable())
@@ -32,23 +32,23 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
                 string uriString = CmsServiceInfo.Default.GetApiEndpoint("StartBlock");
                 // An authorized request with a 12000 ms timeout; the result is passed through as
                 // returned and is not checked for null here.
-                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<StartBlock>>(uriString, new UncommonRequestOptions { Authorized = true, Headers = headers, Timeout = 12000 });
+                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<Domain.StartBlock>>(uriString, new UncommonRequestOptions { Authorized = true, Headers = headers, Timeout = 12000 });
                 startBlocks = response.Result;
             }
             else
             {
-                startBlocks = new List<StartBlock>();
+                startBlocks = new List<Domain.StartBlock>();
             }
             
             return startBlocks;
         }
 
-        public Task<IList<StartBlock>> GetEntitiesAsync()
+        public Task<IList<Domain.StartBlock>> GetEntitiesAsync()
         {
             throw new NotImplementedException();
         }
 
-        public Task<StartBlock> GetEntityAsync()
+        public Task<Domain.StartBlock> GetEntityAsync()
         {
             throw new NotImplementedException();
         }

@@ -4,16 +4,14 @@ using System.Threading.Tasks;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces;
-using Fentavio.WelviTo.Fma.Core.Extensions;
 using Fentavio.WelviTo.Fma.Mvx.Cms;
 using Melrivan.Uncommon.Net;
-using Fentavio.WelviTo.Fma.Mvx.Extensions;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 {
     public class WeatherService : IWeatherService
     {
-        public async Task<IList<Weather>> GetWeatherAsync()
+        public async Task<IList<Domain.Weather>> GetWeatherAsync()
         {
             //get the api endpoint to determine if it's available
             if (await CmsServiceInfo.Default.HasEndpointsAvailable())
@@ -38,22 +36,22 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
                     Timeout = (int) TimeSpan.FromSeconds(12).TotalMilliseconds
                 };
 
-                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<Weather>>(url, options);
+                var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<Domain.Weather>>(url, options);
 
                 return response.Result;
             }
             else
             {
-                return new List<Weather>();
+                return new List<Domain.Weather>();
             }
         }
 
-        public Task<IList<Weather>> GetEntitiesAsync()
+        public Task<IList<Domain.Weather>> GetEntitiesAsync()
         {
             throw new NotImplementedException();
         }
 
-        public Task<Weather> GetEntityAsync()
+        public Task<Domain.Weather> GetEntityAsync()
         {
             throw new NotImplementedException();
         }

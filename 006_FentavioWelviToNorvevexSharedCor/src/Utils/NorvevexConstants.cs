@@ -8,17 +8,17 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Utils
 		/// <summary>
 		///     Contains the remote URL for the norvevex backend
 		/// </summary>
-		public const string ApiUrl = "https://api.walkevent.example/api";
+		public static readonly string ApiUrl = Setting("NORVEVEX_API_URL", "https://api.walkevent.example/api");
 
 		/// <summary>
 		///     Contains the remote URL for the notification hub
 		/// </summary>
-		public const string HubUrl = "https://api.walkevent.example/";
+		public static readonly string HubUrl = Setting("NORVEVEX_HUB_URL", "https://api.walkevent.example/");
 
 		/// <summary>
 		///     Contains the remote URL for the remote CMS Service
 		/// </summary>
-		public const string VersionServiceUrl = "https://cms.walkevent.example/api/v1.0/version";
+		public static readonly string VersionServiceUrl = Setting("NORVEVEX_VERSION_URL", "https://cms.walkevent.example/api/v1.0/version");
 
 		/// <summary>
 		///     Contains the connection string for the Live Follower Notification Hub
@@ -54,6 +54,14 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Utils
 		/// path.
 		/// </summary>
 		public const string WalkerNotificationHubPath = "4walker";
+
+		/// <summary>
+		///     The environment variable of that name where it is set, else the default.
+		/// </summary>
+		private static string Setting(string name, string defaultValue)
+		{
+			return System.Environment.GetEnvironmentVariable(name) ?? defaultValue;
+		}
 
 	}
 }

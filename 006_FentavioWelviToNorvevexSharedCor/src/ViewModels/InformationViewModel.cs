@@ -1,5 +1,4 @@
 using Fentavio.WelviTo.Fma.Mvx.Message;
-using Fentavio.WelviTo.Fma.Mvx.Resources.Interfaces;
 using Fentavio.WelviTo.Fma.Mvx.ViewModels;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.Messenger;

@@ -9,7 +9,6 @@ using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.ViewModels;
 using System.Collections.Generic;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Helpers;
 using Fentavio.WelviTo.Fma.Mvx.Business;
 
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels

@@ -9,6 +9,7 @@ namespace Fentavio.WelviTo.FfeDomain.Domain.Enums
 		Deleted = 01,
 
 		NotPublished = 10,
-		Published = 11
+		Published = 11,
+		PendingsDeleted = Published
 	}
 }

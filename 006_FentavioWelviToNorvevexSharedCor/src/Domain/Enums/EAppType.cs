@@ -6,6 +6,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
 	public enum EAppType
 	{
 		Follower,
-		Participant
+		Participant,
+		Norvevex = Follower
 	}
 }

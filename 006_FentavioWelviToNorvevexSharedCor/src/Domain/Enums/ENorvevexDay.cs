@@ -14,7 +14,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         Day2,
         Day3,
         Day4,
-        Day5
+        Day5,
+        NoNorvevex = Day0,
+        Pretraining = Day0
     }
     
 }

@@ -1,0 +1,9 @@
+namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain
+{
+    /// <summary>
+    /// Request with no fields; sending it is the whole signal.
+    /// </summary>
+    public class AddFriendViewCloseRequest
+    {
+    }
+}
