@@ -5,7 +5,6 @@ using Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels;
 using Fentavio.WelviTo.Norvevex.Shared.Core;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Helpers;
 using Fentavio.WelviTo.Fma.Mvx.Cms;
 using Fentavio.WelviTo.Fma.Mvx.Language;
 using Fentavio.WelviTo.Fma.Mvx.Services;
@@ -15,10 +14,11 @@ using Cirrious.MvvmCross.ViewModels;
 using System.Collections.Generic;
 using System.Reflection;
 using Melrivan.Uncommon.Security;
-using Shared = Fentavio.WelviTo.Norvevex.Shared.Core;
 
 namespace Fentavio.WelviTo.Norvevex.Participant.Core
 {
+    using Shared = Fentavio.WelviTo.Norvevex.Shared.Core;
+
     public class App : MvxApplication
     {
         #region Constructor

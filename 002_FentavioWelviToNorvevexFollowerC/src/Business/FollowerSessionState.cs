@@ -6,7 +6,6 @@ using Fentavio.WelviTo.Norvevex.Follower.Core.Domain;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Configuration;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Extensions;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Presentation;
 using Fentavio.WelviTo.Fma.Mvx.Configuration;
 using Fentavio.WelviTo.Fma.Mvx.Presentation;

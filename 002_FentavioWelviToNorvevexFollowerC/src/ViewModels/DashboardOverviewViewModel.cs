@@ -326,7 +326,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                 {
                     if (FriendObservable != null)
                     {
-                        ShowViewModel<SendLbmViewModel>(new { id = FriendObservable.Id });
+                        ShowViewModel<SendLbmViewModel>(new { friendId = FriendObservable.Id });
                     }
                 });
             }
@@ -340,7 +340,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                 {
                     if (FriendObservable != null)
                     {
-                        ShowViewModel<FriendDetailViewModel>(new { id = FriendObservable.Id });
+                        ShowViewModel<FriendDetailViewModel>(new { friendId = FriendObservable.Id });
                     }
                 });
             }

@@ -28,6 +28,7 @@ using WeatherBusiness = Fentavio.WelviTo.Norvevex.Shared.Core.Business.Weather;
 using RouteInformationBusiness = Fentavio.WelviTo.Norvevex.Shared.Core.Business.RouteInformation;
 using AlertBusiness = Fentavio.WelviTo.Norvevex.Shared.Core.Business.Alert;
 using NorvevexDay = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.NorvevexDay;
+using CmsFile = Fentavio.WelviTo.Fma.Mvx.Business.CmsFile;
 
 namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
 {
@@ -248,7 +249,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                 // initialized, so they are normally added only once.
                 if (!CmsServiceInfo.IsInitialized)
                 {
-                    CmsServiceInfo.InitializeDefault(@"https://cms.example/api/v1.0/version",
+                    CmsServiceInfo.InitializeDefault(NorvevexConstants.VersionServiceUrl,
                         Version, Platform, CmsInstance, Mvx.Resolve<ISecurityContext>());
 
                     await CmsServiceInfo.Default.RetrieveVersionInfo();
@@ -348,7 +349,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                 return;
             }
 
-            CmsServiceInfo.InitializeDefault(@"https://cms.example/api/v1.0/version",
+            CmsServiceInfo.InitializeDefault(NorvevexConstants.VersionServiceUrl,
                 Version, Platform, CmsInstance, Mvx.Resolve<ISecurityContext>());
 
             try

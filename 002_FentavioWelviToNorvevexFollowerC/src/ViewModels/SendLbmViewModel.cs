@@ -17,6 +17,7 @@ using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.ViewModels;
 using FriendPresentation = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.Friend;
+using NorvevexDay = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.NorvevexDay;
 
 namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
 {
@@ -213,6 +214,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                     {
                         Mvx.Resolve<MvvmCross.Plugins.AlertDialog.IAlertDialog>()
                             .ShowAlert(TextSource.GetText(exception.LocalizedErrorString), () => { }, string.Empty);
+                        IsBusy = false;
                     }
                 });
             }

@@ -1,4 +1,4 @@
-using Fentavio.WelviTo.Norvevex.Participant.Core.Net;
+using Fentavio.WelviTo.Norvevex.Shared.Core.Net;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
@@ -114,7 +114,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
             // The new hub is assigned before its Init completes, so IsInitialized can report false
             // while a connection is being set up.
             _initializing = true;
-            _socketHub = new SocketHub();
+            _socketHub = new SocketHub(ParticipantSessionState.Instance.RegisteredParticipantId);
             // The callback is attached before the connection starts, so updates pushed during Init
             // are not lost.
             _socketHub.ParticipantUpdateReceivedAsyncCallback = ParticipantUpdateReceivedAsyncCallback;
@@ -217,9 +217,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
         /// </summary>
         public static async void LocationRequest(LocationRequest locationRequest)
         {
-            // When the hub is not initialized, the request is dropped without being sent or
-            // stored.
-            if (_socketHub.IsInitialized())
+            // When the hub is missing or not initialized, the request is dropped without being
+            // sent or stored.
+            if (IsInitialized())
             {
                 if (!await _socketHub.SendLocation(locationRequest).ConfigureAwait(false))
                 {
@@ -322,7 +322,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
         /// Returns the Friend object that belongs to the given walk number of a Friend
         /// </summary>
         /// <param name="friendWalkNumber">The WalkNumber of the Friend</param>
-        /// <returns>The Friend of null if no Friend was found matching the given WalNumber</returns>
+        /// <returns>The Friend; an unknown WalkNumber throws NorvevexException("FriendNotFound")</returns>
         public static async Task<Shared.Core.Domain.Friend> GetFriendByWalkNumber(string friendWalkNumber)
         {
             SetInitTask();
@@ -334,7 +334,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
         /// Returns the Friend object that belongs to the matching mobile number given
         /// </summary>
         /// <param name="friendMobileNumber">The mobile number of the friend to search for</param>
-        /// <returns>The Friend of the mobile number or null if a Friend for the given mobile number does not exist</returns>
+        /// <returns>The Friend of the mobile number; an unknown number throws NorvevexException("FriendNotFound")</returns>
         public static async Task<Shared.Core.Domain.Friend> GetFriendByMobileNumber(string friendMobileNumber)
         {
             SetInitTask();

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Fentavio.WelviTo.Norvevex.Participant.Core.Properties;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Services.Interfaces;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Business;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
@@ -10,8 +9,6 @@ using Fentavio.WelviTo.Fma.Mvx.Services.Interfaces;
 using Cirrious.CrossCore;
 using MvvmCross.Plugins.AlertDialog.Abstractions;
 using Newtonsoft.Json;
-using UPlatform.Uncommon.Core.Validator;
-using UPlatform.Uncommon.Core.ValueObject;
 using Xamarin;
 using System.Linq;
 

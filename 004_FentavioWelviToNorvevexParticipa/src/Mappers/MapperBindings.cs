@@ -26,8 +26,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Mappers
             ObjectMapperRegistrar.RegisterBinding<IObjectMapper<Shared.Core.Domain.History, Observable.History>>(
                 () => new BaseObjectMapper<Shared.Core.Domain.History, Observable.History>());
 
-            ObjectMapperRegistrar.RegisterBinding<IObjectMapper<Lbm, Observable.Lbm>>(
-                () => new BaseObjectMapper<Lbm, Observable.Lbm>());
+            ObjectMapperRegistrar.RegisterBinding<IObjectMapper<Domain.Lbm, Observable.Lbm>>(
+                () => new BaseObjectMapper<Domain.Lbm, Observable.Lbm>());
 
             // ParticipantMapper converts distances and adds session data, so it must be bound here
             // instead of the plain BaseObjectMapper used for History and Lbm.

@@ -4,7 +4,6 @@ using System.Linq;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Comparers;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Observable;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
-using Fentavio.WelviTo.Fma.Mvx.Mappers;
 using Fentavio.WelviTo.Fma.Mvx.ObjectMapper;
 using Fentavio.WelviTo.Fma.Mvx.Presentation;
 using Cirrious.CrossCore;

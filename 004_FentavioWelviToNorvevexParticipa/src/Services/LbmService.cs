@@ -16,7 +16,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Services
             const string route = "norvevex/lbms/{0}";
             var urlModifier = Business.ParticipantSessionState.Instance.RegisteredParticipantId;
 
-            var requestUri = string.Format("{0}/{1}", "https://api.walkingevent.example/api", string.Format(route, urlModifier));
+            var requestUri = string.Format("{0}/{1}", Shared.Core.Utils.NorvevexConstants.ApiUrl, string.Format(route, urlModifier));
             var response = await UncommonRequestHelper.ProcessGetRequestAsync<IList<Lbm>>(requestUri, new UncommonRequestOptions
             {
                 Authorized = true,

@@ -31,7 +31,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Services
         {
             // Validate and Register share the same base address and differ only in the path
             // segment.
-            string url = string.Format("{0}/{1}", "https://api.walkevent.example/api", "norvevex/Validate");
+            string url = string.Format("{0}/{1}", Shared.Core.Utils.NorvevexConstants.ApiUrl, "norvevex/Validate");
 
             // Unlike registration, validation sets a timeout of 12000 in the request options.
             var uncommonResponse = await UncommonRequestHelper.ProcessPostRequestAsync<ValidateRequest, Shared.Core.Domain.Participant>(url, validateRequest,
@@ -46,7 +46,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Services
 
         public async Task<Shared.Core.Domain.Participant> Login(RegisterRequest registerRequest)
         {
-            string url = string.Format("{0}/{1}", "https://api.walkevent.example/api", "norvevex/Register");
+            string url = string.Format("{0}/{1}", Shared.Core.Utils.NorvevexConstants.ApiUrl, "norvevex/Register");
 
             var uncommonResponse = await UncommonRequestHelper.ProcessPostRequestAsync<RegisterRequest, Shared.Core.Domain.Participant>(url, registerRequest,
                 new UncommonRequestOptions() { Authorized = true, SecurityContext = new ApiSecurityContext() });

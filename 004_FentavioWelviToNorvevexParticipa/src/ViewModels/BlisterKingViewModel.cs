@@ -1,7 +1,6 @@
 using Cirrious.MvvmCross.ViewModels;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
 using Fentavio.WelviTo.Fma.Mvx.ViewModels;
-using Fentavio.WelviTo.Norvevex.Participant.Core.Business.Message;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.CrossCore;
 

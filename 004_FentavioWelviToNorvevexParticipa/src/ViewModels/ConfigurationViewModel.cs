@@ -136,12 +136,12 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                         Mvx.Resolve<MvvmCross.Plugins.AlertDialog.IAlertDialog>().ShowAlert(TextSource.GetText("LanguageChange"), () => {}, "Note");
 
                         SessionState.LastSyncDate = DateTime.MinValue;
-                        await About.ResetAfterLanguageChange();
+                        await Shared.Core.Business.About.ResetAfterLanguageChange();
                         await Shared.Core.Business.Alert.ResetAfterLanguageChange();
-                        await Almanac.ResetAfterLanguageChange();
-                        await News.ResetAfterLanguageChange();
-                        await RouteInformation.ResetAfterLanguageChange();
-                        await Weather.ResetAfterLanguageChange();
+                        await Shared.Core.Business.Almanac.ResetAfterLanguageChange();
+                        await Shared.Core.Business.News.ResetAfterLanguageChange();
+                        await Shared.Core.Business.RouteInformation.ResetAfterLanguageChange();
+                        await Shared.Core.Business.Weather.ResetAfterLanguageChange();
                     }
 
                     // Applied after the resets and before persisting, so the saved session state

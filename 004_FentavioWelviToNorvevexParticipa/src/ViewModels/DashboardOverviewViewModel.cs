@@ -23,6 +23,7 @@ using NorvevexDay = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.NorvevexD
 using News = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.News;
 using Weather = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.Weather;
 using Route = Fentavio.WelviTo.Norvevex.Shared.Core.Business.Route;
+using Lbm = Fentavio.WelviTo.Norvevex.Participant.Core.Business.Lbm;
 using ParticipantObservable = Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Participant;
 using NewsObservable = Fentavio.WelviTo.Norvevex.Shared.Core.Observable.News;
 using WeatherObservable = Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Weather;

@@ -14,6 +14,7 @@ using Cirrious.MvvmCross.ViewModels;
 using MvvmCross.Plugins.AlertDialog;
 using Friend = Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Friend;
 using FriendPresentation = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.Friend;
+using NorvevexDay = Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.NorvevexDay;
 
 namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 {

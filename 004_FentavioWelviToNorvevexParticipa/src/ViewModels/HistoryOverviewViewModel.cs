@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using System.Linq;
@@ -117,7 +118,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             RaisePropertyChanged(() => FastestTimeWalked);
             RaisePropertyChanged(() => HighestAverageSpeed);
             RaisePropertyChanged(() => HistoryCountAsString);
-
+            RaisePropertyChanged(() => SelectedObservable);
+            RaisePropertyChanged(() => DayString);
         }
 
         /// <summary>
@@ -130,9 +132,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             {
                 if (HistoryObservables.Any())
                 {
-                    // Min runs over the whole collection, not the selected day, so this is the
-                    // earliest start across all walked days. Only the time of day is shown.
-                    return HistoryObservables.Min(x => x.StarTime).ToString("HH:mm");
+                    // Runs over the whole collection, not the selected day, so this is the
+                    // earliest start across all walked days, compared by the time of day.
+                    return HistoryObservables.OrderBy(x => x.StarTime.TimeOfDay).First().StarTime.ToString("HH:mm");
                 }
                 // An empty collection shows a placeholder instead of throwing, because Min on an
                 // empty sequence throws.
@@ -150,7 +152,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             {
                 if (this.HistoryObservables.Any())
                 {
-                    return HistoryObservables.Min(x => x.FinishTime).ToString("HH:mm");
+                    return HistoryObservables.OrderBy(x => x.FinishTime.TimeOfDay).First().FinishTime.ToString("HH:mm");
                 }
 
                 return "--:--";
@@ -167,10 +169,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             {
                 if (this.HistoryObservables.Any())
                 {
-                    // TimeWalked is a string, so Min compares text ordinally. "1:20" comes before
-                    // "0:59:00" only where the characters say so, which matches real durations
-                    // only when the strings have the same width.
-                    return HistoryObservables.Min(x => x.TimeWalked);
+                    // TimeWalked is a duration written as text, such as "7:20", so it is compared
+                    // as a duration.
+                    return HistoryObservables.OrderBy(x => TimeSpan.Parse(x.TimeWalked, CultureInfo.InvariantCulture)).First().TimeWalked;
                 }
                 return "--:--";
             }
@@ -186,9 +187,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             {
                 if (this.HistoryObservables.Any())
                 {
-                    // AverageSpeed is compared as text too. "9.5" ranks above "10.2" because '9'
-                    // sorts after '1'.
-                    return HistoryObservables.Max(x => x.AverageSpeed);
+                    // AverageSpeed is a number written as text, such as "5.2", so it is compared as
+                    // a number.
+                    return HistoryObservables.OrderByDescending(x => double.Parse(x.AverageSpeed, CultureInfo.InvariantCulture)).First().AverageSpeed;
                 }
                 return "--:--";
             }

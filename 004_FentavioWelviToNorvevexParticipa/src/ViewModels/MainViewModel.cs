@@ -23,6 +23,11 @@ using Acr.MvvmCross.Plugins.DeviceInfo;
 using Xamarin;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Business;
 using Fentavio.WelviTo.Fma.Mvx.ViewModels;
+using CmsFile = Fentavio.WelviTo.Fma.Mvx.Business.CmsFile;
+using News = Fentavio.WelviTo.Norvevex.Shared.Core.Business.News;
+using Weather = Fentavio.WelviTo.Norvevex.Shared.Core.Business.Weather;
+using RouteInformation = Fentavio.WelviTo.Norvevex.Shared.Core.Business.RouteInformation;
+using Friend = Fentavio.WelviTo.Norvevex.Shared.Core.Business.Friend;
 
 namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 {
@@ -291,7 +296,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                 if (!CmsServiceInfo.IsInitialized)
                 {
                     CmsServiceInfo.InitializeDefault(
-                        "https://cms.example/api/v1.0/version",
+                        NorvevexConstants.VersionServiceUrl,
                         Version,
                         Platform,
                         CmsInstance,
@@ -390,7 +395,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             if (!CmsServiceInfo.IsInitialized)
             {
                 CmsServiceInfo.InitializeDefault(
-                    "https://cms.example/api/v1.0/version",
+                    NorvevexConstants.VersionServiceUrl,
                     Version,
                     Platform,
                     CmsInstance,

@@ -1,18 +1,18 @@
 namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
 {
-    /// <summary>
-    /// The app's socket client, set by the app that connects to the hub.
-    /// </summary>
     public static class DataProvider
     {
-        public static ISocketClient SocketClient { get; set; }
+        public static SocketClient SocketClient { get; } = new SocketClient();
     }
 
-    public interface ISocketClient
+    /// <summary>
+    /// The app's side of the socket: friend updates are handled as the hub's pushed ones are.
+    /// </summary>
+    public class SocketClient
     {
-        /// <summary>
-        /// Hands the friend on as an update, as the hub does when it pushes one.
-        /// </summary>
-        void PublishFriendUpdateRequest(Domain.Friend friend);
+        public void PublishFriendUpdateRequest(Domain.Friend friend)
+        {
+            Friend.FriendUpdated(friend).ConfigureAwait(false);
+        }
     }
 }

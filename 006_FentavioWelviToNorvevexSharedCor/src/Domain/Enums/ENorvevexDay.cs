@@ -16,7 +16,15 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         Day4,
         Day5,
         NoNorvevex = Day0,
-        Pretraining = Day0
+        Pretraining = Day0,
+        BeforeNORVEVEX = Day0,
+        DayOfArrival = Day1,
+        EveningAfterArrival = Day4,
+        AfterNORVEVEX = Day5,
+        BeforeRace = Day0,
+        Monday = Day1,
+        Friday = Day4,
+        AfterRace = Day5
     }
     
 }

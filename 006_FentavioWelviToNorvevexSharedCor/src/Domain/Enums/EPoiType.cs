@@ -20,6 +20,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         /// <summary>
         /// Friends
         /// </summary>
-	    Friends
+	    Friends,
+        Ambulance = Medical,
+        Danger, Police, Red, Resting, Viewpoint, Shop, Overnight
     }
 }

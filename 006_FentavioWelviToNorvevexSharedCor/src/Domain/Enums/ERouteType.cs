@@ -13,6 +13,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         T55 = 6,
         T60 = 7,
         T100 = 8,
-		T1337 = 9
+		T1337 = 9,
+        Red = T30, Yellow = T40, Green = T50, Blue = M40,
+        NormalOut = T30, NormalIn = T40, FastOut = T50, FastIn = M40,
+        UK = T30, EU = T40, Africa = T50, US = M40
     }
 }

@@ -6,19 +6,27 @@ using Acr.MvvmCross.Plugins.DeviceInfo;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Platform;
 using Microsoft.AspNet.SignalR.Client;
-using Fentavio.WelviTo.Norvevex.Participant.Core.Business;
 using Fentavio.WelviTo.Norvevex.Shared.Core;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
 using Newtonsoft.Json;
 using System.Text;
 
-namespace Fentavio.WelviTo.Norvevex.Participant.Core.Net
+namespace Fentavio.WelviTo.Norvevex.Shared.Core.Net
 {
     public class SocketHub
     {
         private HubConnection _connection;
         private IHubProxy _proxy;
+        private readonly int _participantId;
+
+        /// <summary>
+        /// The participant id goes into the authorization header, with the device id.
+        /// </summary>
+        public SocketHub(int participantId)
+        {
+            _participantId = participantId;
+        }
 
         public Action<Shared.Core.Domain.Participant> ParticipantUpdateReceivedAsyncCallback { get; set; }
         private void InvokeParticipantUpdateReceivedAsyncCallback(Shared.Core.Domain.Participant participant)
@@ -56,7 +64,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Net
             {
                 try
                 {
-                    _connection = new HubConnection("https://api.walkevent.example/");
+                    _connection = new HubConnection(Shared.Core.Utils.NorvevexConstants.HubUrl);
                     _connection.TransportConnectTimeout = new TimeSpan(0,0,0,15);
 					_connection.JsonSerializer = new JsonSerializer()
 					{
@@ -99,7 +107,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Net
         private void SetRequestAuthorized()
         {
             var deviceId = Mvx.Resolve<IDeviceInfoService>().DeviceId;
-            var auth = String.Format("{0}:{1}", ParticipantSessionState.Instance.RegisteredParticipantId, deviceId);
+            var auth = String.Format("{0}:{1}", _participantId, deviceId);
             var authBytes = System.Text.Encoding.UTF8.GetBytes(auth);
             var authEncoded = Convert.ToBase64String(authBytes);
             _connection.Headers.Add("Authorization", string.Format("bearer {0}", authEncoded));
@@ -255,7 +263,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Net
 			{
 				var friend = await _proxy.Invoke<Friend>("GetFriendByWalkNumber", new object[] {friendWalkNumber}).ConfigureAwait(false);
 
-				return friend;
+				return friend ?? throw new NorvevexException("FriendNotFound");
 			}
 			catch (HubException ex)
 			{
@@ -274,7 +282,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Net
 			{
 				var friend = await _proxy.Invoke<Friend>("GetFriendByMobileNumber", new object[] {friendMobileNumber}).ConfigureAwait(false);
 
-				return friend;
+				return friend ?? throw new NorvevexException("FriendNotFound");
 			}
 			catch (HubException ex)
 			{
