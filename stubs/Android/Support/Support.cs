@@ -1,0 +1,100 @@
+// Stand-in for Android.Support V4 and V7 (the support libraries for Mono.Android): the support
+// fragment, whose Activity the host sets when it places the fragment and whose public lifecycle
+// methods it calls; FragmentActivity; ActionBarActivity with its support action bar (set from a
+// Toolbar; keeps its title); Toolbar.
+namespace Android.Support.V4.App
+{
+    using Android.Content;
+    using Android.Content.Res;
+    using Android.OS;
+    using Android.Views;
+
+    public class Fragment : Java.Lang.Object
+    {
+        public FragmentActivity Activity { get; set; }
+
+        public Resources Resources
+        {
+            get { return Activity == null ? null : Activity.Resources; }
+        }
+
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            return null;
+        }
+
+        public virtual void OnResume()
+        {
+        }
+
+        public virtual void OnPause()
+        {
+        }
+
+        public virtual void OnDestroy()
+        {
+        }
+
+        public void StartActivity(Intent intent)
+        {
+            Activity.StartActivity(intent);
+        }
+    }
+
+    public class FragmentActivity : Android.App.Activity
+    {
+    }
+}
+
+namespace Android.Support.V4.View
+{
+    // Only imported by the apps; a type must exist for the namespace to.
+    internal static class Placeholder
+    {
+    }
+}
+
+namespace Android.Support.V7.App
+{
+    using Android.Support.V4.App;
+    using Android.Support.V7.Widget;
+
+    public class ActionBarActivity : FragmentActivity
+    {
+        public ActionBar SupportActionBar { get; private set; }
+
+        public void SetSupportActionBar(Toolbar toolbar)
+        {
+            SupportActionBar = new ActionBar();
+        }
+    }
+
+    public class ActionBar : Java.Lang.Object
+    {
+        internal ActionBar()
+        {
+        }
+
+        public string Title { get; set; }
+
+        public bool DisplayHomeAsUpEnabled { get; private set; }
+
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
+        {
+            DisplayHomeAsUpEnabled = showHomeAsUp;
+        }
+    }
+}
+
+namespace Android.Support.V7.Widget
+{
+    using Android.Content;
+    using Android.Views;
+
+    public class Toolbar : ViewGroup
+    {
+        public Toolbar(Context context) : base(context)
+        {
+        }
+    }
+}
