@@ -30,7 +30,7 @@ namespace Android.Content.Res
             return Name(null, resid) ?? throw new ArgumentException("No resource with id " + resid);
         }
 
-        internal static string Name(string kind, int id)
+        public static string Name(string kind, int id)
         {
             var field = AppResources().GetNestedTypes()
                 .Where(type => kind == null || type.Name == kind)
@@ -39,7 +39,7 @@ namespace Android.Content.Res
             return field == null ? null : field.Name;
         }
 
-        internal static int Id(string kind, string name)
+        public static int Id(string kind, string name)
         {
             var type = AppResources().GetNestedTypes().FirstOrDefault(t => t.Name == kind);
             var field = type == null ? null : type.GetField(name, BindingFlags.Public | BindingFlags.Static);

@@ -98,3 +98,17 @@ namespace Android.Support.V7.Widget
         }
     }
 }
+
+namespace Android.Support.V4.Widget
+{
+    using Android.Content;
+    using Android.Views;
+
+    /// <summary>The drawer layout: its children are the content and the drawer.</summary>
+    public class DrawerLayout : ViewGroup
+    {
+        public DrawerLayout(Context context) : base(context)
+        {
+        }
+    }
+}

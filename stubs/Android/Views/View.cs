@@ -126,6 +126,11 @@ namespace Android.Views
             return children[index];
         }
 
+        public void RemoveAllViews()
+        {
+            children.Clear();
+        }
+
         public void AddView(View child)
         {
             children.Add(child);

@@ -46,6 +46,27 @@ namespace Android.Widget
         }
     }
 
+    public class EditText : TextView
+    {
+        public EditText(Context context) : base(context)
+        {
+        }
+    }
+
+    public class CheckBox : CompoundButton
+    {
+        public CheckBox(Context context) : base(context)
+        {
+        }
+    }
+
+    public class FrameLayout : ViewGroup
+    {
+        public FrameLayout(Context context) : base(context)
+        {
+        }
+    }
+
     public class CompoundButton : Button
     {
         private bool isChecked;
@@ -53,6 +74,8 @@ namespace Android.Widget
         public CompoundButton(Context context) : base(context)
         {
         }
+
+        public event EventHandler CheckedChange;
 
         public bool Checked
         {
@@ -70,6 +93,7 @@ namespace Android.Widget
 
                 isChecked = value;
                 (Parent as RadioGroup)?.OnChildChecked(this);
+                CheckedChange?.Invoke(this, EventArgs.Empty);
             }
         }
 

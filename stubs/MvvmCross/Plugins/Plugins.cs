@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross 3's plugin contracts and plugin manager (Cirrious.CrossCore.Plugins).
 // A plugin's platform half is the class "<loader's namespace>.Droid.Plugin", taken from the
-// assembly of that name or else from the loader's own assembly, and loaded once per loader.
+// assembly of that name or else from the loader's own assembly, and loaded once per loader; a
+// plugin is loaded through its loader's static Instance; a bootstrap action loads one plugin.
 namespace Cirrious.CrossCore.Plugins
 {
     using System;
@@ -21,6 +22,21 @@ namespace Cirrious.CrossCore.Plugins
     public interface IMvxPluginManager
     {
         void EnsurePlatformAdaptionLoaded<T>() where T : IMvxPluginLoader;
+
+        void EnsurePluginLoaded<T>() where T : IMvxPluginLoader;
+    }
+
+    public interface IMvxBootstrapAction
+    {
+        void Run();
+    }
+
+    public class MvxPluginBootstrapAction<TPluginLoader> : IMvxBootstrapAction where TPluginLoader : IMvxPluginLoader
+    {
+        public virtual void Run()
+        {
+            Mvx.Resolve<IMvxPluginManager>().EnsurePluginLoaded<TPluginLoader>();
+        }
     }
 
     public class MvxPluginManager : IMvxPluginManager
@@ -43,6 +59,11 @@ namespace Cirrious.CrossCore.Plugins
             var assembly = TryLoadAssembly(name) ?? typeof(T).Assembly;
             var plugin = (IMvxPlugin)Activator.CreateInstance(assembly.GetType(name + ".Plugin", true));
             plugin.Load();
+        }
+
+        public void EnsurePluginLoaded<T>() where T : IMvxPluginLoader
+        {
+            ((IMvxPluginLoader)typeof(T).GetField("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null)).EnsureLoaded();
         }
 
         private static Assembly TryLoadAssembly(string name)
