@@ -12,7 +12,7 @@ using Android.Content;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels;
-using Fentavio.WelviTo.Zenvivia.Mvx.ViewModels;
+using Fentavio.WelviTo.Fma.Mvx.ViewModels;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 
 

@@ -18,6 +18,7 @@ using Android.Gms.Maps.Model;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Observable;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
+using Friend = Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Friend;
 
 
 

@@ -10,7 +10,7 @@ using Cirrious.MvvmCross.Binding.Droid;
 using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
-using Fentavio.WelviTo.Zenvivia.Mvx.ViewModels;
+using Fentavio.WelviTo.Fma.Mvx.ViewModels;
 
 
 

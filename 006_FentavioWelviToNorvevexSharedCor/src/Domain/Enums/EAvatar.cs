@@ -37,6 +37,13 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
 		/// <summary>
 		/// Group comes after all the personal avatars.
 		/// </summary>
-		Group
+		Group,
+        Army, Astronaut, Boy, FighterJetPilot, Fireman, Girl, Lady, Lifeguard, Mailman, ManInRedTShirt, ManInSuit, MiningHelmet, Nurse,
+        Pirate, Policeman, RetroIce, Robot, Sailor, SheriffWithHat, ShoppingLady, Spaceman, Steampunk, Summertime, SurferWithHat, Worker, Zebra,
+        Walk_Green_Normal_R, Walk_Green_Normal_R_Bl, Walk_Green_Normal_R_Or, Walk_Green_Normal_R_Pi, Walk_Green_Normal_R_Pu, Walk_Green_Normal_R_Re,
+        Walk_Green_Normal_R_Tu, Walk_Green_Normal_R_Wh, Walk_Green_Normal_R_Yw,
+        Walk_Orange_Normal_R, Walk_Orange_Normal_R_Bl, Walk_Orange_Normal_R_Gn, Walk_Orange_Normal_R_Pi, Walk_Orange_Normal_R_Pu, Walk_Orange_Normal_R_Re,
+        Walk_Orange_Normal_R_Tu, Walk_Orange_Normal_R_Wh, Walk_Orange_Normal_R_Yw,
+        Aniwalk_Normal
     }
 }

@@ -8,6 +8,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         Nothing = 0,
         Low = 1,
         Medium = 2,
-        High = 3
+        High = 3,
+        Collected, Missing, NotCollected, Unknown,
+        INITIAL, PARTIAL, ARRIVED, REFUSED
     }
 }

@@ -12,7 +12,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
 		/// <summary>
 		/// English
 		/// </summary>
-		enUS
+		enUS,
+		en = enUS, nl = nlNL, NL = nlNL,
+		FR = 2
 	}
 
 }

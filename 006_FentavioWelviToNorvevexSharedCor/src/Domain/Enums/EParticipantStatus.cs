@@ -23,6 +23,12 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         /// <summary>
         /// Resigned has the highest value but is not a finishing state.
         /// </summary>
-        Resigned = 20
+        Resigned = 20,
+
+        StopEvent = Resigned,
+
+        SeriouslyInjured = 21,
+
+        Disqualified = 22
     }
 }

@@ -22,6 +22,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         /// </summary>
 	    Friends,
         Ambulance = Medical,
+        Medic = Medical,
         Danger, Police, Red, Resting, Viewpoint, Shop, Overnight
     }
 }
