@@ -1,0 +1,302 @@
+// Resource.designer.cs: the app's resource ids, in the form Xamarin.Android's build writes this
+// file (aapt values 0x7fTTnnnn: TT the type, nnnn the entry in name order). It covers each
+// Resource.* name the code uses and each layout, id, drawable, string and style of Resources/
+// and Properties/AndroidManifest.xml; keep it in step with them. Drawables are ids only.
+namespace Fentavio.WelviTo.Norvevex.Follower.Droid
+{
+    public partial class Resource
+    {
+        public partial class Drawable
+        {
+            public const int Army = 0x7f020000;
+            public const int ArmyT = 0x7f020001;
+            public const int Army_tiny = 0x7f020002;
+            public const int Astronaut = 0x7f020003;
+            public const int AstronautT = 0x7f020004;
+            public const int Astronaut_tiny = 0x7f020005;
+            public const int Boy = 0x7f020006;
+            public const int BoyT = 0x7f020007;
+            public const int Boy_tiny = 0x7f020008;
+            public const int FighterJetPilot = 0x7f020009;
+            public const int FighterJetPilotT = 0x7f02000a;
+            public const int Fighter_Jet_Pilot_tiny = 0x7f02000b;
+            public const int Fireman = 0x7f02000c;
+            public const int FiremanT = 0x7f02000d;
+            public const int Fireman_tiny = 0x7f02000e;
+            public const int Girl = 0x7f02000f;
+            public const int GirlT = 0x7f020010;
+            public const int Girl_tiny = 0x7f020011;
+            public const int Lady = 0x7f020012;
+            public const int LadyT = 0x7f020013;
+            public const int Lady_tiny = 0x7f020014;
+            public const int Lifeguard = 0x7f020015;
+            public const int LifeguardT = 0x7f020016;
+            public const int Lifeguard_tiny = 0x7f020017;
+            public const int Mailman = 0x7f020018;
+            public const int MailmanT = 0x7f020019;
+            public const int Mailman_tiny = 0x7f02001a;
+            public const int ManInRedTShirt = 0x7f02001b;
+            public const int ManInRedTShirtT = 0x7f02001c;
+            public const int ManInSuit = 0x7f02001d;
+            public const int ManInSuitT = 0x7f02001e;
+            public const int Man_in_Red_Tshirt_tiny = 0x7f02001f;
+            public const int Man_in_Suit_tiny = 0x7f020020;
+            public const int MapIconFriend30km = 0x7f020021;
+            public const int MapIconFriend40km = 0x7f020022;
+            public const int MapIconFriend50km = 0x7f020023;
+            public const int MapIconFriendMilitair = 0x7f020024;
+            public const int MapIconMedical = 0x7f020025;
+            public const int MapIconToilet = 0x7f020026;
+            public const int MapIconWater = 0x7f020027;
+            public const int MiningHelmet = 0x7f020028;
+            public const int MiningHelmetT = 0x7f020029;
+            public const int Mining_Helmet_tiny = 0x7f02002a;
+            public const int Nurse = 0x7f02002b;
+            public const int NurseT = 0x7f02002c;
+            public const int Nurse_tiny = 0x7f02002d;
+            public const int Pirate = 0x7f02002e;
+            public const int PirateT = 0x7f02002f;
+            public const int Pirate_tiny = 0x7f020030;
+            public const int Policeman = 0x7f020031;
+            public const int PolicemanT = 0x7f020032;
+            public const int Policeman_tiny = 0x7f020033;
+            public const int RetroIce = 0x7f020034;
+            public const int RetroIceT = 0x7f020035;
+            public const int Retro_Ice_tiny = 0x7f020036;
+            public const int Robot = 0x7f020037;
+            public const int RobotT = 0x7f020038;
+            public const int Robot_tiny = 0x7f020039;
+            public const int Sailor = 0x7f02003a;
+            public const int SailorT = 0x7f02003b;
+            public const int Sailor_tiny = 0x7f02003c;
+            public const int SheriffWithHat = 0x7f02003d;
+            public const int SheriffWithHatT = 0x7f02003e;
+            public const int Sheriff_With_Hat_tiny = 0x7f02003f;
+            public const int ShoppingLady = 0x7f020040;
+            public const int ShoppingLadyT = 0x7f020041;
+            public const int Shopping_Lady_tiny = 0x7f020042;
+            public const int Spaceman = 0x7f020043;
+            public const int SpacemanT = 0x7f020044;
+            public const int Spaceman_tiny = 0x7f020045;
+            public const int Steampunk = 0x7f020046;
+            public const int SteampunkT = 0x7f020047;
+            public const int Steampunk_tiny = 0x7f020048;
+            public const int Summertime = 0x7f020049;
+            public const int SummertimeT = 0x7f02004a;
+            public const int Summertime_tiny = 0x7f02004b;
+            public const int SurferWithHat = 0x7f02004c;
+            public const int SurferWithHatT = 0x7f02004d;
+            public const int Surfer_With_Hat_tiny = 0x7f02004e;
+            public const int Worker = 0x7f02004f;
+            public const int WorkerT = 0x7f020050;
+            public const int Worker_tiny = 0x7f020051;
+            public const int Zebra = 0x7f020052;
+            public const int ZebraT = 0x7f020053;
+            public const int Zebra_tiny = 0x7f020054;
+            public const int delivery_arrived = 0x7f020055;
+            public const int delivery_new = 0x7f020056;
+            public const int delivery_partial = 0x7f020057;
+            public const int delivery_refused_notdelivered = 0x7f020058;
+            public const int delivery_route_friday = 0x7f020059;
+            public const int delivery_route_monday = 0x7f02005a;
+            public const int delivery_route_thursday = 0x7f02005b;
+            public const int delivery_route_wendnesday = 0x7f02005c;
+            public const int delivery_unknown_add_blister_default = 0x7f02005d;
+            public const int ic_action_save = 0x7f02005e;
+            public const int ic_launcher = 0x7f02005f;
+        }
+
+        public partial class Layout
+        {
+            public const int AboutView = 0x7f030000;
+            public const int AddFriendView = 0x7f030001;
+            public const int AlertOverviewView = 0x7f030002;
+            public const int AlmanacDetailView = 0x7f030003;
+            public const int AlmanacOverviewView = 0x7f030004;
+            public const int ConfigurationView = 0x7f030005;
+            public const int DashboardOverviewView = 0x7f030006;
+            public const int FriendDetailView = 0x7f030007;
+            public const int FriendOverviewView = 0x7f030008;
+            public const int InformationView = 0x7f030009;
+            public const int MainView = 0x7f03000a;
+            public const int NewsOverviewView = 0x7f03000b;
+            public const int RouteInformationView = 0x7f03000c;
+            public const int SendLbmView = 0x7f03000d;
+            public const int SplashScreen = 0x7f03000e;
+            public const int WeatherOverviewView = 0x7f03000f;
+            public const int item_almanac = 0x7f030010;
+            public const int item_friend = 0x7f030011;
+            public const int item_weather = 0x7f030012;
+            public const int routeOverview = 0x7f030013;
+            public const int route_drawer_layout = 0x7f030014;
+        }
+
+        public partial class String
+        {
+            public const int about = 0x7f040000;
+            public const int add_friend = 0x7f040001;
+            public const int add_to_dashboard = 0x7f040002;
+            public const int almanac = 0x7f040003;
+            public const int app_name = 0x7f040004;
+            public const int average_speed = 0x7f040005;
+            public const int distance_walked = 0x7f040006;
+            public const int finish_eta = 0x7f040007;
+            public const int from = 0x7f040008;
+            public const int help = 0x7f040009;
+            public const int km_from_start = 0x7f04000a;
+            public const int language = 0x7f04000b;
+            public const int language_en = 0x7f04000c;
+            public const int language_nl = 0x7f04000d;
+            public const int loading = 0x7f04000e;
+            public const int message = 0x7f04000f;
+            public const int mobile_phone_number = 0x7f040010;
+            public const int news = 0x7f040011;
+            public const int next = 0x7f040012;
+            public const int no_connection = 0x7f040013;
+            public const int previous = 0x7f040014;
+            public const int remove_friend = 0x7f040015;
+            public const int route_information = 0x7f040016;
+            public const int save = 0x7f040017;
+            public const int send_lbm = 0x7f040018;
+            public const int splash_text = 0x7f040019;
+            public const int start_time = 0x7f04001a;
+            public const int tab_alert = 0x7f04001b;
+            public const int tab_dashboard = 0x7f04001c;
+            public const int tab_friends = 0x7f04001d;
+            public const int tab_route = 0x7f04001e;
+            public const int time_walked = 0x7f04001f;
+            public const int walk_number = 0x7f040020;
+        }
+
+        public partial class Id
+        {
+            public const int HtmlText = 0x7f050000;
+            public const int ProgressBar = 0x7f050001;
+            public const int ProgressImage = 0x7f050002;
+            public const int ProgressPin = 0x7f050003;
+            public const int SendLocation = 0x7f050004;
+            public const int about_button = 0x7f050005;
+            public const int about_loading = 0x7f050006;
+            public const int about_title = 0x7f050007;
+            public const int add_friend_button = 0x7f050008;
+            public const int add_to_dashboard = 0x7f050009;
+            public const int add_to_dashboard_button = 0x7f05000a;
+            public const int alert_loading = 0x7f05000b;
+            public const int alert_title = 0x7f05000c;
+            public const int almanac_button = 0x7f05000d;
+            public const int almanac_letter = 0x7f05000e;
+            public const int almanac_list = 0x7f05000f;
+            public const int almanac_loading = 0x7f050010;
+            public const int almanac_overview_webview = 0x7f050011;
+            public const int almanac_title = 0x7f050012;
+            public const int average_speed_label = 0x7f050013;
+            public const int busy_text = 0x7f050014;
+            public const int content_frame = 0x7f050015;
+            public const int day_1_button = 0x7f050016;
+            public const int day_2_button = 0x7f050017;
+            public const int day_3_button = 0x7f050018;
+            public const int day_4_button = 0x7f050019;
+            public const int day_string = 0x7f05001a;
+            public const int distance_walked = 0x7f05001b;
+            public const int distance_walked_label = 0x7f05001c;
+            public const int drawer_layout = 0x7f05001d;
+            public const int error_message = 0x7f05001e;
+            public const int finish_eta_label = 0x7f05001f;
+            public const int friend_avatar = 0x7f050020;
+            public const int friend_average_speed = 0x7f050021;
+            public const int friend_blister_image = 0x7f050022;
+            public const int friend_distance = 0x7f050023;
+            public const int friend_elapsed_time = 0x7f050024;
+            public const int friend_finish_eta = 0x7f050025;
+            public const int friend_last_updated = 0x7f050026;
+            public const int friend_layout = 0x7f050027;
+            public const int friend_list = 0x7f050028;
+            public const int friend_nickname = 0x7f050029;
+            public const int friend_not_active = 0x7f05002a;
+            public const int friend_resigned = 0x7f05002b;
+            public const int friend_start_block = 0x7f05002c;
+            public const int friend_start_time = 0x7f05002d;
+            public const int friend_status = 0x7f05002e;
+            public const int friend_walk_number = 0x7f05002f;
+            public const int friends_loading = 0x7f050030;
+            public const int from = 0x7f050031;
+            public const int from_label = 0x7f050032;
+            public const int help_button = 0x7f050033;
+            public const int help_overlay = 0x7f050034;
+            public const int image = 0x7f050035;
+            public const int languageEn = 0x7f050036;
+            public const int languageGroup = 0x7f050037;
+            public const int languageNl = 0x7f050038;
+            public const int language_label = 0x7f050039;
+            public const int last_update = 0x7f05003a;
+            public const int left_drawer = 0x7f05003b;
+            public const int loading_text = 0x7f05003c;
+            public const int map_container = 0x7f05003d;
+            public const int message = 0x7f05003e;
+            public const int message_label = 0x7f05003f;
+            public const int mobile_number = 0x7f050040;
+            public const int mobile_number_label = 0x7f050041;
+            public const int news_count = 0x7f050042;
+            public const int news_date = 0x7f050043;
+            public const int news_label = 0x7f050044;
+            public const int news_layout = 0x7f050045;
+            public const int news_loading = 0x7f050046;
+            public const int news_text = 0x7f050047;
+            public const int news_title = 0x7f050048;
+            public const int next_button = 0x7f050049;
+            public const int no_connection = 0x7f05004a;
+            public const int participant_status = 0x7f05004b;
+            public const int previous_button = 0x7f05004c;
+            public const int remove_friend_button = 0x7f05004d;
+            public const int route_drawer_image = 0x7f05004e;
+            public const int route_drawer_text = 0x7f05004f;
+            public const int route_information_button = 0x7f050050;
+            public const int route_information_count = 0x7f050051;
+            public const int route_information_title = 0x7f050052;
+            public const int saveButton = 0x7f050053;
+            public const int send_lbm_button = 0x7f050054;
+            public const int send_location_label = 0x7f050055;
+            public const int splash_text = 0x7f050056;
+            public const int start_time_label = 0x7f050057;
+            public const int sync_amount = 0x7f050058;
+            public const int sync_retrieved = 0x7f050059;
+            public const int sync_text = 0x7f05005a;
+            public const int tab_alert = 0x7f05005b;
+            public const int tab_dashboard = 0x7f05005c;
+            public const int tab_friends = 0x7f05005d;
+            public const int tab_route = 0x7f05005e;
+            public const int time_walked_label = 0x7f05005f;
+            public const int toggle30KmRouteButton = 0x7f050060;
+            public const int toggle40KmRouteButton = 0x7f050061;
+            public const int toggle50KmRouteButton = 0x7f050062;
+            public const int toggleFriendsButton = 0x7f050063;
+            public const int toggleMedicInfoButton = 0x7f050064;
+            public const int toggleMilitary40KmRouteButton = 0x7f050065;
+            public const int toggleToiletButton = 0x7f050066;
+            public const int toggleWaterButton = 0x7f050067;
+            public const int toolbar = 0x7f050068;
+            public const int until_start_days = 0x7f050069;
+            public const int until_start_layout = 0x7f05006a;
+            public const int until_start_time = 0x7f05006b;
+            public const int walk_number = 0x7f05006c;
+            public const int walk_number_label = 0x7f05006d;
+            public const int weather_date = 0x7f05006e;
+            public const int weather_degrees = 0x7f05006f;
+            public const int weather_layout = 0x7f050070;
+            public const int weather_list = 0x7f050071;
+            public const int weather_loading = 0x7f050072;
+            public const int weather_rain_chance = 0x7f050073;
+            public const int weather_text = 0x7f050074;
+            public const int weather_today_day = 0x7f050075;
+            public const int weather_today_degrees = 0x7f050076;
+            public const int weather_today_rain_chance = 0x7f050077;
+            public const int weather_today_text = 0x7f050078;
+            public const int webView1 = 0x7f050079;
+        }
+
+        public partial class Style
+        {
+            public const int Theme_Vierdaagse = 0x7f060000;
+        }
+    }
+}
