@@ -298,15 +298,15 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
                 return;
             }
 
-            var value = Value();
-            if (_converter != null)
-            {
-                value = _converter.Convert(value, typeof(object), _parameter, CultureInfo.CurrentUICulture);
-            }
-
             _updating = true;
             try
             {
+                var value = Value();
+                if (_converter != null)
+                {
+                    value = _converter.Convert(value, typeof(object), _parameter, CultureInfo.CurrentUICulture);
+                }
+
                 switch (_target)
                 {
                     case "Visible":
@@ -326,6 +326,11 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
                             : Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
                         break;
                 }
+            }
+            catch (Exception ex)
+            {
+                // As MvvmCross does, a source that fails to give its value leaves the view as it is.
+                Mvx.Resolve<Cirrious.CrossCore.Platform.IMvxTrace>().Trace(Cirrious.CrossCore.Platform.MvxTraceLevel.Warning, "Binding", _target + " " + string.Join(".", _path) + ": " + (ex.InnerException ?? ex).Message);
             }
             finally
             {

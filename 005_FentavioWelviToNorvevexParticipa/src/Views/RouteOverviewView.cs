@@ -19,6 +19,7 @@ using Fentavio.WelviTo.Norvevex.Shared.Core.Observable;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Domain;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using Friend = Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Friend;
+using Route = Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Route;
 
 
 
