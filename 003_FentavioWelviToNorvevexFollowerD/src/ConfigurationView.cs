@@ -47,11 +47,11 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                 // Any language code other than en or nl leaves both buttons unchecked.
                 switch (_model.LocalizedLanguageCode)
                 {
-                    case ELocalizedLanguageCode.en:
+                    case ELocalizedLanguageCode.enUS:
                         _en.Checked = true;
                         _nl.Checked = false;
                         break;
-                    case ELocalizedLanguageCode.nl:
+                    case ELocalizedLanguageCode.nlNL:
                         _en.Checked = false;
                         _nl.Checked = true;
                         break;
@@ -72,9 +72,9 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             {
                 if (e.CheckedId == Resource.Id.languageNl)
                 {
-					_model.LocalizedLanguageCode = ELocalizedLanguageCode.nl;
+					_model.LocalizedLanguageCode = ELocalizedLanguageCode.nlNL;
 				} else if (e.CheckedId == Resource.Id.languageEn) {
-					_model.LocalizedLanguageCode = ELocalizedLanguageCode.en;
+					_model.LocalizedLanguageCode = ELocalizedLanguageCode.enUS;
 				}
             }
         }

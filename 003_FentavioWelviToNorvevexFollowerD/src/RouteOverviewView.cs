@@ -224,16 +224,16 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             switch (v.Id)
             {
                 case Resource.Id.toggle30KmRouteButton:
-                    ToggleRoute(v, ERouteType.Route30Km);
+                    ToggleRoute(v, ERouteType.T30);
                     break;
                 case Resource.Id.toggle40KmRouteButton:
-                    ToggleRoute(v, ERouteType.Route40Km);
+                    ToggleRoute(v, ERouteType.T40);
                     break;
                 case Resource.Id.toggle50KmRouteButton:
-                    ToggleRoute(v, ERouteType.Route50Km);
+                    ToggleRoute(v, ERouteType.T50);
                     break;
                 case Resource.Id.toggleMilitary40KmRouteButton:
-                    ToggleRoute(v, ERouteType.RouteMilitair40Km);
+                    ToggleRoute(v, ERouteType.M40);
                     break;
 
                 case Resource.Id.toggleWaterButton:
@@ -359,16 +359,16 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                     // Route types not listed keep the default marker icon.
                     switch (friend.RouteType)
                     {
-                        case ERouteType.RouteMilitair40Km:
+                        case ERouteType.M40:
                             marker.SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.MapIconFriendMilitair));
                             break;
-                        case ERouteType.Route30Km:
+                        case ERouteType.T30:
                             marker.SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.MapIconFriend30km));
                             break;
-                        case ERouteType.Route40Km:
+                        case ERouteType.T40:
                             marker.SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.MapIconFriend40km));
                             break;
-                        case ERouteType.Route50Km:
+                        case ERouteType.T50:
                             marker.SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.MapIconFriend50km));
                             break;
                     }
@@ -447,21 +447,21 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 
                     switch (route.RouteType)
                     {
-                        case ERouteType.Route30Km:
+                        case ERouteType.T30:
                             polyLineOptions.InvokeColor(_color30kmRoute);
                             // Button alpha is set only when the route is present in
                             // RouteObservables.
                             this.T30Button.Alpha = 1;
                             break;
-                        case ERouteType.Route40Km:
+                        case ERouteType.T40:
                             polyLineOptions.InvokeColor(_color40kmRoute);
                             this.T40Button.Alpha = 1;
                             break;
-                        case ERouteType.Route50Km:
+                        case ERouteType.T50:
                             polyLineOptions.InvokeColor(_color50kmRoute);
                             this.T50Button.Alpha = 1;
                             break;
-                        case ERouteType.RouteMilitair40Km:
+                        case ERouteType.M40:
                             polyLineOptions.InvokeColor(_colorMilitary40kmRoute);
                             this.M40Button.Alpha = 1;
                             break;

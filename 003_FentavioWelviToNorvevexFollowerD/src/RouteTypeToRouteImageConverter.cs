@@ -17,22 +17,22 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             int validRidImg = Resource.Drawable.delivery_route_monday;
             switch (value)
             {
-                case ENorvevexDay.Monday:
+                case ENorvevexDay.Day0:
                     validRidImg = Resource.Drawable.delivery_route_monday;
                     break;
-                case ENorvevexDay.Tuesday:
+                case ENorvevexDay.Day1:
                     validRidImg = Resource.Drawable.delivery_route_monday;
                     break;
-                case ENorvevexDay.Wednesday:
+                case ENorvevexDay.Day2:
                     validRidImg = Resource.Drawable.delivery_route_wendnesday;
                     break;
-                case ENorvevexDay.Thursday:
+                case ENorvevexDay.Day3:
                     validRidImg = Resource.Drawable.delivery_route_thursday;
                     break;
-                case ENorvevexDay.Friday:
+                case ENorvevexDay.Day4:
                     validRidImg = Resource.Drawable.delivery_route_friday;
                     break;
-                case ENorvevexDay.Saturday:
+                case ENorvevexDay.Day5:
                     validRidImg = Resource.Drawable.delivery_route_friday;
                     break;
                 // Covers every weekday not listed above and any value outside the enum's named

@@ -63,7 +63,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                 _day1Button.Text = (ViewModel as SendLbmViewModel).TextSource.GetText("Day1");
                 // Only the button for the day already held by the view model starts selected; the
                 // others keep the default unselected state.
-                if (_model.SelectedNorvevexDay == ENorvevexDay.DayOne)
+                if (_model.SelectedNorvevexDay == ENorvevexDay.Day1)
                 {
                     _day1Button.Selected = true;
                 }
@@ -71,7 +71,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 
                 _day2Button = FindViewById<Button>(Resource.Id.day_2_button);
                 _day2Button.Text = (ViewModel as SendLbmViewModel).TextSource.GetText("Day2");
-                if (_model.SelectedNorvevexDay == ENorvevexDay.DayTwo)
+                if (_model.SelectedNorvevexDay == ENorvevexDay.Day2)
                 {
                     _day2Button.Selected = true;
                 }
@@ -80,7 +80,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 
                 _day3Button = FindViewById<Button>(Resource.Id.day_3_button);
                 _day3Button.Text = (ViewModel as SendLbmViewModel).TextSource.GetText("Day3");
-                if (_model.SelectedNorvevexDay == ENorvevexDay.DayThree)
+                if (_model.SelectedNorvevexDay == ENorvevexDay.Day3)
                 {
                     _day3Button.Selected = true;
                 }
@@ -88,7 +88,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 
                 _day4Button = FindViewById<Button>(Resource.Id.day_4_button);
                 _day4Button.Text = (ViewModel as SendLbmViewModel).TextSource.GetText("Day4");
-                if (_model.SelectedNorvevexDay == ENorvevexDay.DayFour)
+                if (_model.SelectedNorvevexDay == ENorvevexDay.Day4)
                 {
                     _day4Button.Selected = true;
                 }
@@ -118,19 +118,19 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             switch(v.Id)
             {
                 case Resource.Id.day_1_button:
-                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.DayOne;
+                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.Day1;
                     _day1Button.Selected = true;
                     break;
                 case Resource.Id.day_2_button:
-                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.DayTwo;
+                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.Day2;
                     _day2Button.Selected = true;
                     break;
                 case Resource.Id.day_3_button:
-                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.DayThree;
+                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.Day3;
                     _day3Button.Selected = true;
                     break;
                 case Resource.Id.day_4_button:
-                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.DayFour;
+                    (ViewModel as SendLbmViewModel).SelectedNorvevexDay = ENorvevexDay.Day4;
                     _day4Button.Selected = true;
                     break;
 

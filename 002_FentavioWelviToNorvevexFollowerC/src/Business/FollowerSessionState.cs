@@ -29,7 +29,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.Business
             // Session settings are read from and written to config.json through this manager.
             ConfigurationManager = new ConfigurationManager(StoreFileName);
 
-            SelectedRouteTypes = SelectedRouteTypes ?? new List<ERouteType>(){ ERouteType.UK, ERouteType.EU, ERouteType.Africa, ERouteType.US};
+            SelectedRouteTypes = SelectedRouteTypes ?? new List<ERouteType>(){ ERouteType.T30, ERouteType.T40, ERouteType.T50, ERouteType.M40};
             SelectedPoiTypes = SelectedPoiTypes ?? new List<EPoiType>() { EPoiType.Water, EPoiType.Medical, EPoiType.Toilet, EPoiType.Overnight};
 
 
@@ -52,7 +52,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.Business
 
             // Loading Config can leave the filter lists null again, so the defaults are reapplied
             // after the load.
-            SelectedRouteTypes = SelectedRouteTypes ?? new List<ERouteType>() { ERouteType.UK, ERouteType.EU, ERouteType.Africa, ERouteType.US };
+            SelectedRouteTypes = SelectedRouteTypes ?? new List<ERouteType>() { ERouteType.T30, ERouteType.T40, ERouteType.T50, ERouteType.M40 };
             SelectedPoiTypes = SelectedPoiTypes ?? new List<EPoiType>() { EPoiType.Water, EPoiType.Medical, EPoiType.Toilet, EPoiType.Overnight };
 
             

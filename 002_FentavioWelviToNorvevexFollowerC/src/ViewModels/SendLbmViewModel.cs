@@ -54,14 +54,14 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
             RouteDistance = Convert.ToInt32(route.DomainEntity.RouteLength) / 1000;
 
             // Outside the race days the picker falls back to the first or last race day, since
-            // BeforeRace and AfterRace are not offered in NorvevexDays.
-            if (CurrentNorvevexDay == ENorvevexDay.BeforeRace)
+            // the days before and after the race (Day0 and Day5) are not offered in NorvevexDays.
+            if (CurrentNorvevexDay == ENorvevexDay.Day0)
             {
-                SelectedNorvevexDay = ENorvevexDay.Monday;
+                SelectedNorvevexDay = ENorvevexDay.Day1;
             }
-            else if (CurrentNorvevexDay == ENorvevexDay.AfterRace)
+            else if (CurrentNorvevexDay == ENorvevexDay.Day5)
             {
-                SelectedNorvevexDay = ENorvevexDay.Friday;
+                SelectedNorvevexDay = ENorvevexDay.Day4;
             }
             else
             {
@@ -154,8 +154,8 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
             {
                 var days = Enum.GetValues(typeof(ENorvevexDay)).Cast<ENorvevexDay>().ToList();
 
-                days.Remove(ENorvevexDay.BeforeRace);
-                days.Remove(ENorvevexDay.AfterRace);
+                days.Remove(ENorvevexDay.Day0);
+                days.Remove(ENorvevexDay.Day5);
 
                 // Each day name is used as a text key, so every race day needs a localized entry.
                 return days.Select(norvevexDay => TextSource.GetText(norvevexDay.ToString("G"))).ToList();

@@ -61,10 +61,10 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
             // point-of-interest types. Earlier selections are not kept.
             NorvevexSharedBusiness.SessionState.SelectedRouteTypes = new List<NorvevexSharedEnum.ERouteType>
                 {
-                    NorvevexSharedEnum.ERouteType.NormalOut,
-                    NorvevexSharedEnum.ERouteType.NormalIn,
-                    NorvevexSharedEnum.ERouteType.FastOut,
-                    NorvevexSharedEnum.ERouteType.FastIn
+                    NorvevexSharedEnum.ERouteType.T30,
+                    NorvevexSharedEnum.ERouteType.T40,
+                    NorvevexSharedEnum.ERouteType.T50,
+                    NorvevexSharedEnum.ERouteType.M40
                 };
             NorvevexSharedBusiness.SessionState.SelectedPoiTypes = new List<NorvevexSharedEnum.EPoiType>
                 {

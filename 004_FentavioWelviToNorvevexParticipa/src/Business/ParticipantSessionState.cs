@@ -35,10 +35,10 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
             {
                 SelectedRouteTypes = new List<ERouteType>
                 {
-                    ERouteType.Red,
-                    ERouteType.Yellow,
-                    ERouteType.Green,
-                    ERouteType.Blue,
+                    ERouteType.T30,
+                    ERouteType.T40,
+                    ERouteType.T50,
+                    ERouteType.M40,
                 };
             }
 
@@ -104,10 +104,10 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
             {
                 SelectedRouteTypes = new List<ERouteType>
                 {
-                    ERouteType.Red,
-                    ERouteType.Yellow,
-                    ERouteType.Green,
-                    ERouteType.Blue,
+                    ERouteType.T30,
+                    ERouteType.T40,
+                    ERouteType.T50,
+                    ERouteType.M40,
                 };
             }
 

@@ -56,19 +56,19 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Presentation
 
         public ENorvevexDay SelectLbmsForToday()
         {
-            if (_selectedNorvevexDay == ENorvevexDay.AfterNORVEVEX)
+            if (_selectedNorvevexDay == ENorvevexDay.Day5)
             {
-                _selectedNorvevexDay = ENorvevexDay.EveningAfterArrival;
+                _selectedNorvevexDay = ENorvevexDay.Day4;
                 SetLbmForNorvevexDay();
             }
-            else if (_selectedNorvevexDay == ENorvevexDay.BeforeNORVEVEX)
+            else if (_selectedNorvevexDay == ENorvevexDay.Day0)
             {
-                _selectedNorvevexDay = ENorvevexDay.DayOfArrival;
+                _selectedNorvevexDay = ENorvevexDay.Day1;
                 SetLbmForNorvevexDay();
             }
             else if (_selectedNorvevexDay != NorvevexDay.Instance.CurrentNorvevexDayType && 
-                NorvevexDay.Instance.CurrentNorvevexDayType != ENorvevexDay.AfterNORVEVEX &&
-                NorvevexDay.Instance.CurrentNorvevexDayType != ENorvevexDay.BeforeNORVEVEX)
+                NorvevexDay.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5 &&
+                NorvevexDay.Instance.CurrentNorvevexDayType != ENorvevexDay.Day0)
             {
                 _selectedNorvevexDay = NorvevexDay.Instance.CurrentNorvevexDayType;
                 SetLbmForNorvevexDay();
@@ -108,7 +108,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Presentation
         public bool HasLbmVeryClose()
         {
             var lbmObservable = GetNearestLbmForToday();
-            if (lbmObservable?.NorvevexDay != ENorvevexDay.AfterNORVEVEX && lbmObservable?.HasNotificationScheduled == false)
+            if (lbmObservable?.NorvevexDay != ENorvevexDay.Day5 && lbmObservable?.HasNotificationScheduled == false)
             {
                 var distance = lbmObservable.KmFromStart - Participant.Instance.ParticipantObservable.DistanceWalked;
                 if (distance > 0 && distance < 2) return true;

@@ -30,7 +30,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Converters
             // Every status other than StopEvent gives an empty string.
             string resulttext = string.Empty;
 
-            if (value == EParticipantStatus.StopEvent)
+            if (value == EParticipantStatus.Resigned)
             {
                 // The text is looked up under the "NORVEVEX" namespace and the FriendOverviewViewModel
                 // type key.

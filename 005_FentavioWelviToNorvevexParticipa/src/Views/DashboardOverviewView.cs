@@ -102,7 +102,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 
 				// The service hook is set up only on a running event day, not when the day is
 				// Undefined or Finish.
-				if ((ViewModel as DashboardOverviewViewModel).CurrentNorvevexDay != ENorvevexDay.Undefined && (ViewModel as DashboardOverviewViewModel).CurrentNorvevexDay != ENorvevexDay.Finish)
+				if ((ViewModel as DashboardOverviewViewModel).CurrentNorvevexDay != ENorvevexDay.Day0 && (ViewModel as DashboardOverviewViewModel).CurrentNorvevexDay != ENorvevexDay.Day5)
 				{
 					StartBackgroundService();
 				}
@@ -111,7 +111,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 			// Languages other than NL and FR keep the overlay image set in the layout.
 			switch (SessionState.LocalizedLanguageCode)
 			{
-				case ELocalizedLanguageCode.NL:
+				case ELocalizedLanguageCode.nlNL:
 					_overlay.SetImageResource(Resource.Drawable.help_overlay_nl);
 					break;
 				case ELocalizedLanguageCode.FR:

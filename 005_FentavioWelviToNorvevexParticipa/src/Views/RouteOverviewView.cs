@@ -154,16 +154,16 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
             switch (v.Id) {
 
                 case Resource.Id.imagebuttonT30:
-                    ToggleRoute (v, ERouteType.T30Km);
+                    ToggleRoute (v, ERouteType.T30);
                     break;
                 case Resource.Id.imagebuttonT40:
-                    ToggleRoute (v, ERouteType.T40Km);
+                    ToggleRoute (v, ERouteType.T40);
                     break;
                 case Resource.Id.imagebuttonT50:
-                    ToggleRoute (v, ERouteType.T50Km);
+                    ToggleRoute (v, ERouteType.T50);
                     break;
                 case Resource.Id.imagebuttonM40:
-                    ToggleRoute (v, ERouteType.M40Km);
+                    ToggleRoute (v, ERouteType.M40);
                     break;
 
                 //----------------------//
@@ -204,16 +204,16 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
             DisableAll ();
             
             switch (type) {
-                case ERouteType.T30Km:
+                case ERouteType.T30:
                     ToggleRoute (T30Button, type); 
                     break;
-                case ERouteType.T40Km:
+                case ERouteType.T40:
                     ToggleRoute (T40Button, type); 
                     break;
-                case ERouteType.T50Km:
+                case ERouteType.T50:
                     ToggleRoute (T50Button, type); 
                     break;
-                case ERouteType.M40Km:
+                case ERouteType.M40:
                     ToggleRoute (M40Button, type); 
                     break;
             }
@@ -221,10 +221,10 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
         
         private void DisableAll ()
         {
-            DisableRoute (T30Button, ERouteType.T30Km);
-            DisableRoute (T40Button, ERouteType.T40Km);
-            DisableRoute (T50Button, ERouteType.T50Km);
-            DisableRoute (M40Button, ERouteType.M40Km);
+            DisableRoute (T30Button, ERouteType.T30);
+            DisableRoute (T40Button, ERouteType.T40);
+            DisableRoute (T50Button, ERouteType.T50);
+            DisableRoute (M40Button, ERouteType.M40);
             
             // Redraws once after all four removals rather than once per route.
             DrawRoutes ();
@@ -339,19 +339,19 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
                     // A RouteType outside these four cases leaves the marker with the default
                     // icon.
                     switch (f.RouteType) {
-                        case ERouteType.T30Km:
+                        case ERouteType.T30:
                             placedMarker.SetIcon (BitmapDescriptorFactory.FromResource (Resource.Drawable.markermy_route_30a));
                             break;
 
-                        case ERouteType.T40Km:
+                        case ERouteType.T40:
                             placedMarker.SetIcon (BitmapDescriptorFactory.FromResource (Resource.Drawable.markermy_route_40a));
                             break;
                             
-                        case ERouteType.T50Km:
+                        case ERouteType.T50:
                             placedMarker.SetIcon (BitmapDescriptorFactory.FromResource (Resource.Drawable.markermy_route_50a));
                             break;
                             
-                        case ERouteType.M40Km:
+                        case ERouteType.M40:
                             placedMarker.SetIcon (BitmapDescriptorFactory.FromResource (Resource.Drawable.markermy_route_40m));
                             break;
                     }
@@ -440,7 +440,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
                     options.InvokeWidth (5);
 
                     switch (r.RouteType) {
-                        case ERouteType.T30Km:
+                        case ERouteType.T30:
                             options.InvokeColor (_color30kmRoute);
                             
                             // Forces the button to full alpha to match the visible list, for
@@ -448,19 +448,19 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
                             T30Button.Alpha = 1;
                             
                             break;
-                        case ERouteType.T40Km:
+                        case ERouteType.T40:
                             options.InvokeColor (_color40kmRoute);
                             
                             T40Button.Alpha = 1;
                             
                             break;
-                        case ERouteType.T50Km:
+                        case ERouteType.T50:
                             options.InvokeColor (_color50kmRoute);
                             
                             T50Button.Alpha = 1;
                             
                             break;
-                        case ERouteType.M40Km:
+                        case ERouteType.M40:
                             options.InvokeColor (_colorMilitary40kmRoute);
                             
                             M40Button.Alpha = 1;

@@ -19,7 +19,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
 
         public static void Save(Domain.News domainEntity)
         {
-            if ((((domainEntity.ShowFor.Split(';').Contains(SessionState.App.ToString("G")))) && (SessionState.App == Domain.Enums.EAppType.Norvevex)) ||
+            if ((((domainEntity.ShowFor.Split(';').Contains(SessionState.App.ToString("G")))) && (SessionState.App == Domain.Enums.EAppType.Follower)) ||
                 ((domainEntity.ShowFor.Split(';').Contains(SessionState.App.ToString("G")))) && ((domainEntity.ShowForRoute.Split(';').Contains(SessionState.RouteType.ToString("G")))))
             {
                 Storage[domainEntity.Id.ToString()] = new News

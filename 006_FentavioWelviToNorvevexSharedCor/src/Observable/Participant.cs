@@ -139,7 +139,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
             {
                 Business.StartBlock sb = Core.Business.StartBlock.GetStartBlockForWalkNumber(WalkNumber);
 
-                if (sb != null && !HasStarted && (SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Pretraining && SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5))
+                if (sb != null && !HasStarted && (SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day0 && SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5))
                 {
                     // Walk numbers beginning with "40" use the "StartBlockOrString" text instead
                     // of the normal start block text. Both get the block's Start and Stop as

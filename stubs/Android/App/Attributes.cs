@@ -22,6 +22,10 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+    }
+
     public sealed class ServiceAttribute : Attribute
     {
     }

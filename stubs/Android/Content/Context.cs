@@ -1,5 +1,6 @@
 // Stand-in for Android.Content.Context (Mono.Android): StartActivity hands the intent to the host
-// (Application.ActivityStarting); GetSystemService gives one shared manager per service name.
+// (Application.ActivityStarting); GetSystemService gives one shared manager per service name;
+// BindService creates the service the intent names and hands its binder to the connection.
 namespace Android.Content
 {
     using System.Collections.Generic;
@@ -33,10 +34,41 @@ namespace Android.Content
             Application.OnActivityStarting(this, intent);
         }
 
+        public bool BindService(Intent service, IServiceConnection conn, Bind flags)
+        {
+            var instance = (Service)System.Activator.CreateInstance(service.ComponentType);
+            instance.OnCreate();
+            conn.OnServiceConnected(new ComponentName(service.ComponentType.FullName), instance.OnBind(service));
+            return true;
+        }
+
         public Java.Lang.Object GetSystemService(string name)
         {
             Java.Lang.Object service;
             return Services.TryGetValue(name, out service) ? service : null;
         }
+    }
+
+    [System.Flags]
+    public enum Bind
+    {
+        AutoCreate = 1
+    }
+
+    public class ComponentName : Java.Lang.Object
+    {
+        public ComponentName(string className)
+        {
+            ClassName = className;
+        }
+
+        public string ClassName { get; private set; }
+    }
+
+    public interface IServiceConnection
+    {
+        void OnServiceConnected(ComponentName name, Android.OS.IBinder service);
+
+        void OnServiceDisconnected(ComponentName name);
     }
 }

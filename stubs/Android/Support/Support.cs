@@ -1,7 +1,7 @@
 // Stand-in for Android.Support V4 and V7 (the support libraries for Mono.Android): the support
-// fragment, whose Activity the host sets when it places the fragment and whose public lifecycle
-// methods it calls; FragmentActivity; ActionBarActivity with its support action bar (set from a
-// Toolbar; keeps its title); Toolbar.
+// fragment, placed by a FragmentActivity's SupportFragmentManager, whose transaction runs the
+// lifecycle (the fragment's view replaces the container's children); FragmentActivity;
+// ActionBarActivity with its support action bar (set from a Toolbar; keeps its title); Toolbar.
 namespace Android.Support.V4.App
 {
     using Android.Content;
@@ -43,6 +43,63 @@ namespace Android.Support.V4.App
 
     public class FragmentActivity : Android.App.Activity
     {
+        private FragmentManager supportFragmentManager;
+
+        public FragmentManager SupportFragmentManager
+        {
+            get { return supportFragmentManager ?? (supportFragmentManager = new FragmentManager(this)); }
+        }
+    }
+
+    public class FragmentManager : Java.Lang.Object
+    {
+        private readonly FragmentActivity activity;
+        private Fragment shown;
+
+        internal FragmentManager(FragmentActivity activity)
+        {
+            this.activity = activity;
+        }
+
+        public FragmentTransaction BeginTransaction()
+        {
+            return new FragmentTransaction(this);
+        }
+
+        internal void Replace(int containerViewId, Fragment fragment)
+        {
+            var container = activity.FindViewById<ViewGroup>(containerViewId);
+            shown?.OnPause();
+            fragment.Activity = activity;
+            var view = fragment.OnCreateView(activity.LayoutInflater, container, null);
+            container.RemoveAllViews();
+            container.AddView(view);
+            shown = fragment;
+            fragment.OnResume();
+        }
+    }
+
+    public class FragmentTransaction : Java.Lang.Object
+    {
+        private readonly FragmentManager manager;
+        private System.Action work;
+
+        internal FragmentTransaction(FragmentManager manager)
+        {
+            this.manager = manager;
+        }
+
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment)
+        {
+            work = () => manager.Replace(containerViewId, fragment);
+            return this;
+        }
+
+        public int Commit()
+        {
+            work?.Invoke();
+            return 0;
+        }
     }
 }
 

@@ -222,7 +222,26 @@ namespace Android.Widget
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
-        public BaseAdapter Adapter { get; set; }
+        private BaseAdapter adapter;
+
+        /// <summary>Setting an adapter shows one child view per item.</summary>
+        public BaseAdapter Adapter
+        {
+            get
+            {
+                return adapter;
+            }
+
+            set
+            {
+                adapter = value;
+                RemoveAllViews();
+                for (var i = 0; adapter != null && i < adapter.Count; i++)
+                {
+                    AddView(adapter.GetView(i, null, this));
+                }
+            }
+        }
 
         public bool PerformItemClick(View view, int position, long id)
         {

@@ -6,7 +6,6 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
 	public enum EAppType
 	{
 		Follower,
-		Participant,
-		Norvevex = Follower
+		Participant
 	}
 }

@@ -13,8 +13,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
 		/// English
 		/// </summary>
 		enUS,
-		en = enUS, nl = nlNL, NL = nlNL,
-		FR = 2
+		FR
 	}
 
 }

@@ -15,21 +15,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         Day3,
         Day4,
         Day5,
-        NoNorvevex = Day0,
-        Pretraining = Day0,
-        BeforeNORVEVEX = Day0,
-        DayOfArrival = Day1,
-        EveningAfterArrival = Day4,
-        AfterNORVEVEX = Day5,
-        BeforeRace = Day0,
-        Monday = Day1,
-        Friday = Day4,
-        AfterRace = Day5,
-        Undefined = Day0,
-        Finish = Day5,
-        Day6 = 6,
-        DayOne = Day1, DayTwo = Day2, DayThree = Day3, DayFour = Day4,
-        Tuesday = Day2, Wednesday = Day3, Thursday = 7, Saturday = Day5
+        Day6
     }
     
 }

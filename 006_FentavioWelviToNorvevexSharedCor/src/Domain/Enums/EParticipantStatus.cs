@@ -25,8 +25,6 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         /// </summary>
         Resigned = 20,
 
-        StopEvent = Resigned,
-
         SeriouslyInjured = 21,
 
         Disqualified = 22

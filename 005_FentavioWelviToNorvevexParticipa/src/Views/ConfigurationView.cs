@@ -9,6 +9,7 @@ using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using Cirrious.MvvmCross.Droid.Views;
 
 using Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels;
+using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
 using Android.Support.V4.App;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using Cirrious.MvvmCross.Binding.BindingContext;
@@ -21,16 +22,23 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
     /// Activity that provides the settings overview
     /// Shown in the middle of the screen when the hamburger is selected and the settings is pressed
     /// </summary>
-    [Activity(Label = "SettingsOverviewView")]
-    public class SettingsOverviewView : MvxActivity
+    [Activity(Label = "ConfigurationView")]
+    public class ConfigurationView : MvxActivity
     {
-        public SettingsOverviewView()
+        public ConfigurationView()
         {
         }
 
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+            SetContentView(Resource.Layout.ConfigurationView);
+
+            // The language buttons show the chosen language and set it when tapped.
+            var model = (ConfigurationViewModel)ViewModel;
+            FindViewById<RadioButton>(model.LocalizedLanguageCode == ELocalizedLanguageCode.enUS ? Resource.Id.languageEn : Resource.Id.languageNl).Checked = true;
+            FindViewById<RadioGroup>(Resource.Id.languageGroup).CheckedChange += (sender, e) =>
+                model.LocalizedLanguageCode = e.CheckedId == Resource.Id.languageEn ? ELocalizedLanguageCode.enUS : ELocalizedLanguageCode.nlNL;
         }
     }
 }
