@@ -17,8 +17,10 @@ namespace Fentavio.WelviTo.Fma.Mvx.Services
     /// </summary>
     public class TwitterService : ITwitterService
     {
-        private const string LoginUrl = "https://api.twitter.com/oauth2/token";
-        private const string SearchUrl = "https://api.twitter.com/1.1/search/tweets.json?q=";
+        // The base URL is the setting NORVEVEX_TWITTER_URL where set, else Twitter's own host.
+        private static readonly string BaseUrl = System.Environment.GetEnvironmentVariable("NORVEVEX_TWITTER_URL") ?? "https://api.twitter.com";
+        private static readonly string LoginUrl = BaseUrl + "/oauth2/token";
+        private static readonly string SearchUrl = BaseUrl + "/1.1/search/tweets.json?q=";
 
         private TwitterSecurityContext _twitterSecurityContext;
 
