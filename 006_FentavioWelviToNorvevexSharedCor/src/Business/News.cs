@@ -17,10 +17,14 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
         {
         }
 
+        /// <summary>
+        /// The route names are compared by value: ERouteType has aliases (T40 = Yellow = EU...), so
+        /// ToString of the session's route type may give another name of the same route.
+        /// </summary>
         public static void Save(Domain.News domainEntity)
         {
             if ((((domainEntity.ShowFor.Split(';').Contains(SessionState.App.ToString("G")))) && (SessionState.App == Domain.Enums.EAppType.Norvevex)) ||
-                ((domainEntity.ShowFor.Split(';').Contains(SessionState.App.ToString("G")))) && ((domainEntity.ShowForRoute.Split(';').Contains(SessionState.RouteType.ToString("G")))))
+                ((domainEntity.ShowFor.Split(';').Contains(SessionState.App.ToString("G")))) && ((domainEntity.ShowForRoute.Split(';').Any(route => Enum.TryParse(route, out Domain.Enums.ERouteType type) && type == SessionState.RouteType))))
             {
                 Storage[domainEntity.Id.ToString()] = new News
                 {
