@@ -53,6 +53,7 @@ namespace Norvevex.Tests
             Environment.SetEnvironmentVariable("NORVEVEX_HUB_URL", Url + "/");
             Environment.SetEnvironmentVariable("NORVEVEX_VERSION_URL", Url + "/cms/version");
             Environment.SetEnvironmentVariable("NORVEVEX_TWITTER_URL", Url + "/twitter");
+            Environment.SetEnvironmentVariable("NORVEVEX_CONNECTIVITY_HOST", "127.0.0.1");
         }
 
         /// <summary>A JSON file of the server's data folder (its files start with a comment).</summary>

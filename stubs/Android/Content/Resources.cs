@@ -1,7 +1,7 @@
 // Stand-in for Android.Content.Res.Resources (Mono.Android): the display metrics of a 1080 px wide
 // screen at density 3, and the app's resources, found by reflection over the app's Resource class
 // (Application.ResourceType, as Xamarin writes it: nested Layout, Id, Drawable... of int consts)
-// and in the Resources folder beside that class's assembly.
+// and in the folder "<assembly name>.Resources" beside that class's assembly (the app's Resources).
 namespace Android.Content.Res
 {
     using System;
@@ -22,7 +22,7 @@ namespace Android.Content.Res
 
         internal static string Folder
         {
-            get { return Path.Combine(Path.GetDirectoryName(AppResources().Assembly.Location), "Resources"); }
+            get { return Path.Combine(Path.GetDirectoryName(AppResources().Assembly.Location), AppResources().Assembly.GetName().Name + ".Resources"); }
         }
 
         public string GetResourceEntryName(int resid)
