@@ -25,6 +25,14 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 		{
 		}
 		
+		protected override void OnCreate(Bundle bundle)
+		{
+			base.OnCreate(bundle);
+			SetContentView(Resource.Layout.AlmanacOverviewView);
+			SetSupportActionBar(FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar));
+			SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+		}
+
 		public override bool OnNavigateUp()
 		{
 			Finish();

@@ -19,4 +19,32 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
         // sender id for registration to succeed.
         public static string[] SENDER_IDS = new string[] { "YOUR_GCM_SENDER_ID" };
     }
+
+    /// <summary>
+    /// The follower registers for pushes but shows none.
+    /// </summary>
+    [Service]
+    public class PushHandlerService : PushHandlerServiceBase
+    {
+        public PushHandlerService()
+            : base(MyBroadcastReceiver.SENDER_IDS)
+        {
+        }
+
+        protected override void OnRegistered(Context context, string registrationId)
+        {
+        }
+
+        protected override void OnUnRegistered(Context context, string registrationId)
+        {
+        }
+
+        protected override void OnMessage(Context context, Intent intent)
+        {
+        }
+
+        protected override void OnError(Context context, string errorId)
+        {
+        }
+    }
 }

@@ -14,6 +14,8 @@ using Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums;
 using Fentavio.WelviTo.Norvevex.Shared.Core.Observable;
 using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using Java.Lang;
+using Cirrious.MvvmCross.Binding.Droid.BindingContext;
+using Friend = Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Friend;
 
 namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 {

@@ -58,13 +58,21 @@ namespace AndroidHost
         {
             _app = app;
             Application.ResourceType = app.GetTypes().Single(t => t.Name == "Resource" && !t.IsNested);
+            var launcher = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Ui.Send(s =>
             {
                 var applicationType = app.GetTypes().FirstOrDefault(t => typeof(Application).IsAssignableFrom(t)) ?? typeof(Application);
                 ((Application)Activator.CreateInstance(applicationType)).OnCreate();
-                var launcher = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
                 Start(new Intent(Application.Context, launcher));
             }, null);
+
+            // A splash screen sets the app up off the UI thread, then opens the app's first screen.
+            var end = DateTime.UtcNow.AddSeconds(60);
+            while (DateTime.UtcNow < end && typeof(Cirrious.MvvmCross.Droid.Views.MvxSplashScreenActivity).IsAssignableFrom(launcher) && (Top == null || Top.GetType() == launcher))
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+
             Settle();
         }
 

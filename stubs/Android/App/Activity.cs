@@ -51,6 +51,11 @@ namespace Android.App
             return ContentView.FindViewById<T>(id);
         }
 
+        public void RunOnUiThread(Action action)
+        {
+            Application.SynchronizationContext.Post(state => action(), null);
+        }
+
         public void Finish()
         {
             IsFinishing = true;
