@@ -19,7 +19,10 @@ namespace Cirrious.CrossCore.Droid.Views
         event EventHandler DestroyCalled;
     }
 
-    public class MvxEventSourceActivity : Android.App.Activity, IMvxEventSourceActivity
+    /// <summary>
+    /// An action-bar activity as well, so that MvxActionBarEventSourceActivity needs nothing more.
+    /// </summary>
+    public class MvxEventSourceActivity : ActionBarActivity, IMvxEventSourceActivity
     {
         public event EventHandler CreateWillBeCalled;
 
@@ -46,31 +49,8 @@ namespace Cirrious.CrossCore.Droid.Views
         }
     }
 
-    public class MvxActionBarEventSourceActivity : ActionBarActivity, IMvxEventSourceActivity
+    public class MvxActionBarEventSourceActivity : MvxEventSourceActivity
     {
-        public event EventHandler CreateWillBeCalled;
-
-        public event EventHandler ResumeCalled;
-
-        public event EventHandler DestroyCalled;
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            CreateWillBeCalled?.Invoke(this, EventArgs.Empty);
-            base.OnCreate(savedInstanceState);
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            ResumeCalled?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected override void OnDestroy()
-        {
-            DestroyCalled?.Invoke(this, EventArgs.Empty);
-            base.OnDestroy();
-        }
     }
 }
 
