@@ -178,7 +178,7 @@ namespace Norvevex.Tests
             presentation.Initialize();
             NorvevexDay.Initialize();
             var updated = new TaskCompletionSource<bool>();
-            presentation.PropertyChanged += (s, e) => { if (e.PropertyName == "NorvevexStarted") updated.TrySetResult(true); };
+            presentation.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentNorvevexDayType") updated.TrySetResult(true); };
 
             await NorvevexDay.Store(new[]
             {

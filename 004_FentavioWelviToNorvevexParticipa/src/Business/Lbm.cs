@@ -56,12 +56,15 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
                 DomainEntity = domainEntity
             }).ToList();
 
+            // Messages the backend no longer lists are dropped.
+            var oldLbms = new Dictionary<string, Lbm>(Storage.Storage);
+            Storage.Storage.Clear();
             foreach (var item in items)
             {
                 // The backend copy does not carry the local notification flag, so it is taken over
                 // from the entry already stored under the same Id.
-                var oldLbm = Storage[item.DomainEntity.Id.ToString()];
-                if (oldLbm != null)
+                Lbm oldLbm;
+                if (oldLbms.TryGetValue(item.DomainEntity.Id.ToString(), out oldLbm))
                 {
                     item.DomainEntity.HasNotificationScheduled = oldLbm.DomainEntity.HasNotificationScheduled;
                 }

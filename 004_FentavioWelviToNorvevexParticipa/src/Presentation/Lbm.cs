@@ -34,8 +34,6 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Presentation
 
             Cde.Wait();
 
-		    if (IsInitialized) return;
-
 		    IsInitialized = true;
             SetLbmForNorvevexDay();
 		}

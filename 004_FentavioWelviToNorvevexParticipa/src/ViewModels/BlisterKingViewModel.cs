@@ -24,9 +24,10 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             set
             {
                 // The observable is set before the update call, so the UI shows the new value even
-                // if that call fails.
+                // if sending it fails.
                 Norvevex.Participant.Core.Presentation.Participant.Instance.ParticipantObservable.BlisterStatus = value;
                 Business.Participant.UpdateBlisterStatus(value);
+                Business.Participant.SaveBlisterStatus().ConfigureAwait(false);
                 RaisePropertyChanged(() => BlisterStatus);
             }
         }

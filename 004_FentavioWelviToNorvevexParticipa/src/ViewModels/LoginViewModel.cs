@@ -112,6 +112,11 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 					IsBusy = false;
 				}
 			}
+			catch (Shared.Core.NorvevexException)
+			{
+				Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
+				IsBusy = false;
+			}
 		}
 
 	    public string LoginRegistrationNumber 
@@ -264,6 +269,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 	                    {
 	                        Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
 	                        Insights.Track("LoginCommand - No Connection");
+	                        IsBusy = false;
 	                    }
 	                    else if (rex.StatusCode == HttpStatusCode.NotFound ||
 	                             rex.StatusCode == HttpStatusCode.BadRequest)
@@ -276,17 +282,19 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 	                        // A 401 on sign-in lets the user choose to take over the registration;
 	                        // OK retries the same details with overrideRegistration set, and
 	                        // Cancel only clears the busy state.
-	                        Mvx.Resolve<IAlertDialog>().ShowConfirm(TextSource.GetText("NoLongerValidOverride"), result =>
+	                        Mvx.Resolve<IAlertDialog>().ShowConfirm(TextSource.GetText("NoLongerValidOverride"), async result =>
 	                        {
 	                            if (result)
 	                            {
 	                                try
 	                                {
 	                                    Insights.Track("LoginCommand - NoLongerValidOverride");
-	                                    LoginUserAsync(true);
+	                                    await LoginUserAsync(true);
 	                                }
 	                                catch (UncommonRequestException)
 	                                {
+	                                    Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
+	                                    IsBusy = false;
 	                                }
 	                            }
 	                            else
@@ -304,6 +312,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                     catch (WebException)
 	                {
 	                    Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
+	                    IsBusy = false;
 	                }
 	            });
 	        }

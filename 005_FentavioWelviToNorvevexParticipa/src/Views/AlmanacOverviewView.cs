@@ -9,7 +9,7 @@ using Fentavio.WelviTo.Norvevex.Participant.Droid.Utils;
 namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 {
 	/// <summary>
-	/// Portrait only. There is no OnCreate override in this class.
+	/// Portrait only.
 	/// </summary>
 	[Activity(Label = "AlmanacOverviewView", Theme = "@style/Theme.Vierdaagse", ScreenOrientation = ScreenOrientation.Portrait, Icon = "@drawable/ic_launcher")]
     public class AlmanacOverviewView : MvxActionBarActivity
@@ -17,6 +17,12 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
         public AlmanacOverviewView()
         {
 
+        }
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(Resource.Layout.AlmanacOverviewView);
         }
 
         /// <summary>

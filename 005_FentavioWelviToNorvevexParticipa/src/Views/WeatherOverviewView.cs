@@ -19,6 +19,12 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
         public WeatherOverviewView()
         {
         }
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(Resource.Layout.WeatherOverviewView);
+        }
         
         
         /// <summary>
