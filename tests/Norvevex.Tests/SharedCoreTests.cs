@@ -177,15 +177,16 @@ namespace Norvevex.Tests
             var presentation = SingletonBase<Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.NorvevexDay>.Instance;
             presentation.Initialize();
             NorvevexDay.Initialize();
-            var updated = new TaskCompletionSource<bool>();
-            presentation.PropertyChanged += (s, e) => { if (e.PropertyName == "NorvevexStarted") updated.TrySetResult(true); };
 
             await NorvevexDay.Store(new[]
             {
                 new Domain.NorvevexDay { Id = 1, NorvevexDayType = ENorvevexDay.Day1, StartTime = now.AddDays(-1), EndTime = now.AddHours(-1) },
                 new Domain.NorvevexDay { Id = 2, NorvevexDayType = ENorvevexDay.Day2, StartTime = now.AddHours(-1), EndTime = now.AddHours(1) }
             });
-            await updated.Task.WaitAsync(TimeSpan.FromSeconds(5));
+            for (var waited = 0; waited < 100 && !(presentation.CurrentNorvevexDayType == ENorvevexDay.Day2 && presentation.NorvevexStarted); waited++)
+            {
+                await Task.Delay(50);
+            }
 
             Assert.Equal(ENorvevexDay.Day2, presentation.CurrentNorvevexDayType);
             Assert.True(presentation.NorvevexStarted);
