@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using Cirrious.CrossCore.Converters;
 using Cirrious.MvvmCross.Binding.Droid.Target;
+using Cirrious.MvvmCross.Localization;
+using Fentavio.WelviTo.Fma.Mvx.Language;
 using Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels;
 
 namespace Fentavio.WelviTo.Norvevex.Participant.Droid
@@ -28,22 +30,23 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
 		{
 		    string result;
 
-			// A new view model is built on each conversion only to reach its TextSource.
-			var model = new LbmOverviewViewModel();
+			// The texts of the message screen, looked up as its view model's TextSource does; building
+			// that view model here would reload the messages and refill the list being bound.
+			var textSource = new MvxLanguageBinder(FmaTextProvider.GeneralNamespace, typeof(LbmOverviewViewModel).Name);
 
 		    // A null parameter throws here. Keys are case-sensitive, and any other key gives an
 		    // empty string. The bound value is never used.
 		    if (parameter.ToString() == "from")
 		    {
-		        result = model.TextSource.GetText("From");
+		        result = textSource.GetText("From");
 		    }
 		    else if (parameter.ToString() == "fromstart")
 		    {
-		        result = model.TextSource.GetText("FromStart");
+		        result = textSource.GetText("FromStart");
 		    }
 		    else if (parameter.ToString() == "received")
 		    {
-		        result = model.TextSource.GetText("Received");
+		        result = textSource.GetText("Received");
 		    }
 		    else
 		    {

@@ -178,7 +178,8 @@ namespace Norvevex.Tests
             presentation.Initialize();
             NorvevexDay.Initialize();
             var updated = new TaskCompletionSource<bool>();
-            presentation.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentNorvevexDayType") updated.TrySetResult(true); };
+            presentation.NorvevexStarted = false; // an app test may have left the event started
+            presentation.PropertyChanged += (s, e) => { if (e.PropertyName == "NorvevexStarted") updated.TrySetResult(true); };
 
             await NorvevexDay.Store(new[]
             {
