@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Support.V7.Widget;
+using Android.Views;
 using Android.Widget;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Droid.Fragging.Fragments;
@@ -16,7 +17,8 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 {
     /// <summary>
     /// The main screen: the tabs show the main view model's fragments in the content frame, the
-    /// drawer opens the information and the settings; a close request brings the dashboard back.
+    /// drawer opens the information and the settings, the menu refreshes; a close request brings
+    /// the dashboard back.
     /// </summary>
     [Activity(Label = "MainView", Theme = "@style/Theme.Vierdaagse", ScreenOrientation = ScreenOrientation.Portrait, Icon = "@drawable/ic_launcher")]
     public class MainView : MvxActionBarActivity
@@ -50,6 +52,18 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 
             _closeToken = Mvx.Resolve<IMvxMessenger>().Subscribe<MessageBase<CloseViewModelRequest>>(message => RunOnUiThread(() => Show(_dashboard)));
             Show(_dashboard);
+        }
+
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            menu.Add("Refresh").SetShowAsAction(ShowAsAction.Always);
+            return true;
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            ((MainViewModel)ViewModel).ManualRefreshCommand.Execute(null);
+            return true;
         }
 
         public void Show(MvxFragment fragment)

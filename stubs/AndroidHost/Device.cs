@@ -1,8 +1,9 @@
 // The stand-in device (stubs/AndroidHost): plays Android for one app. It creates the app's
 // Application, starts its launcher activity, runs activities' lifecycles as the app starts and
 // finishes them, keeps the alert on screen, and acts as the user through text commands: tap,
-// type, item, drawer, menu, ok, cancel, back, location, push, show. Screen() prints the top
-// activity's views that have an id, the alert and the notifications.
+// type, item, drawer, menu, ok, cancel, back, location, push, infowindow, show. Screen() prints the
+// top activity's views that have an id, its newest map (lines and markers), the alert and the
+// notifications.
 namespace AndroidHost
 {
     using System;
@@ -105,6 +106,12 @@ namespace AndroidHost
                     Print(Top.ContentView, screen, "  ");
                 }
 
+                var map = Map();
+                if (map != null)
+                {
+                    screen.AppendLine("  [map] lines: " + string.Join(", ", map.Polylines.Select(l => l.Points + " points")) + "; markers: " + string.Join(", ", map.Markers.Select(m => m.Title)));
+                }
+
                 if (Dialog != null)
                 {
                     screen.AppendLine("  [alert] " + Dialog.Title + ": " + Dialog.Message + " (" + string.Join(" / ", new[] { Dialog.PositiveButton, Dialog.NegativeButton }.Where(b => b != null).Select(b => b.Text)) + ")");
@@ -198,11 +205,20 @@ namespace AndroidHost
                     var receiver = (BroadcastReceiver)Activator.CreateInstance(_app.GetTypes().Single(t => typeof(BroadcastReceiver).IsAssignableFrom(t)));
                     receiver.OnReceive(Application.Context, new Intent(GcmConstants.INTENT_FROM_GCM_MESSAGE).PutExtra("message", string.Join(" ", words.Skip(1))));
                     break;
+                case "infowindow":
+                    Map().ClickInfoWindow(string.Join(" ", words.Skip(1)));
+                    break;
                 case "show":
                     break;
                 default:
                     throw new ArgumentException("Unknown command " + words[0]);
             }
+        }
+
+        /// <summary>The map of the newest map fragment of the top activity, if any.</summary>
+        private Android.Gms.Maps.GoogleMap Map()
+        {
+            return Top?.FragmentManager.Fragments.OfType<Android.Gms.Maps.MapFragment>().LastOrDefault()?.Map;
         }
 
         private static void PickItem(ListView list, int position)

@@ -346,6 +346,10 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
             UncommonRequestHelper.SecurityContext = Mvx.Resolve<ISecurityContext>();
             if (CmsServiceInfo.IsInitialized)
             {
+                // Set up by an earlier main screen of this process: a partial sync loads this one
+                // and clears the flags set in the constructor.
+                IsSyncing = false;
+                await PartialSync().ConfigureAwait(false);
                 return;
             }
 

@@ -143,18 +143,25 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
             InvokeSyncStartedAsyncCallback(syncProgress);
 
 
-            foreach (var action in actions)
+            var failed = false;
+            try
             {
-                await action().ConfigureAwait(false);
-                // Local records are written after every step, so the work of earlier steps is
-                // stored even if a later step throws.
-                await Business.CmsFile.PersistLocal().ConfigureAwait(false);
+                foreach (var action in actions)
+                {
+                    await action().ConfigureAwait(false);
+                    // Local records are written after every step, so the work of earlier steps is
+                    // stored even if a later step throws.
+                    await Business.CmsFile.PersistLocal().ConfigureAwait(false);
+                }
+            }
+            catch (Exception)
+            {
+                failed = true;
             }
 
-            // A failure during the sync steps stops the run before any file downloads start.
-            // Action errors are only seen here when they set RequestExceptionStatus. An exception
-            // thrown by an action leaves the loop with IsSyncing still true.
-            if (RequestExceptionStatus != default(EUncommonRequestExceptionStatus))
+            // A failure during the sync steps stops the run before any file downloads start:
+            // an error an action records in RequestExceptionStatus, or one it throws.
+            if (failed || RequestExceptionStatus != default(EUncommonRequestExceptionStatus))
             {
                 InvokeSyncErrorAsyncCallback();
                 IsSyncing = false;

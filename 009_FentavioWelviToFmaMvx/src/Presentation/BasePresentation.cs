@@ -91,9 +91,10 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
                     observable.Business = business;
                     Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                     {
-                        //Signal that a new observable has been received.
-                        this.SignalCde();
+                        // Added before the signal, so a list message waiting on the countdown
+                        // finds it and updates it rather than adding it again.
                         Observables.Add(observable);
+                        this.SignalCde();
                     });
                 }
             }

@@ -1,6 +1,7 @@
 // Stand-in for Android.Gms.Maps and .Model (Google Play services maps for Mono.Android): a map
-// fragment hands over, at once, a map that draws nothing; markers and lines are made and dropped,
-// the camera does not move and no info window is ever clicked.
+// fragment hands over, at once, its map, which draws nothing but keeps the markers and lines put on
+// it until they are removed; the camera does not move; the host clicks an info window by the
+// marker's title (ClickInfoWindow).
 namespace Android.Gms.Maps
 {
     using System;
@@ -18,9 +19,11 @@ namespace Android.Gms.Maps
             return new MapFragment();
         }
 
+        public GoogleMap Map { get; } = new GoogleMap();
+
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
-            callback.OnMapReady(new GoogleMap());
+            callback.OnMapReady(Map);
         }
     }
 
@@ -30,11 +33,11 @@ namespace Android.Gms.Maps
         {
         }
 
-        public event EventHandler<InfoWindowClickEventArgs> InfoWindowClick
-        {
-            add { }
-            remove { }
-        }
+        public event EventHandler<InfoWindowClickEventArgs> InfoWindowClick;
+
+        public System.Collections.Generic.List<Marker> Markers { get; } = new System.Collections.Generic.List<Marker>();
+
+        public System.Collections.Generic.List<Polyline> Polylines { get; } = new System.Collections.Generic.List<Polyline>();
 
         public bool MyLocationEnabled { get; set; }
 
@@ -44,12 +47,22 @@ namespace Android.Gms.Maps
 
         public Marker AddMarker(MarkerOptions options)
         {
-            return new Marker(options.Title);
+            var marker = new Marker(options.Title, this);
+            Markers.Add(marker);
+            return marker;
         }
 
         public Polyline AddPolyline(PolylineOptions options)
         {
-            return new Polyline();
+            var line = new Polyline(options.Points, this);
+            Polylines.Add(line);
+            return line;
+        }
+
+        /// <summary>The user taps the info window of the marker with this title.</summary>
+        public void ClickInfoWindow(string title)
+        {
+            InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(Markers.Find(m => m.Title == title)));
         }
 
         public class InfoWindowClickEventArgs : EventArgs
@@ -96,9 +109,12 @@ namespace Android.Gms.Maps.Model
 
     public sealed class Marker : Java.Lang.Object
     {
-        internal Marker(string title)
+        private readonly Android.Gms.Maps.GoogleMap map;
+
+        internal Marker(string title, Android.Gms.Maps.GoogleMap map)
         {
             Title = title;
+            this.map = map;
         }
 
         public string Title { get; private set; }
@@ -109,6 +125,7 @@ namespace Android.Gms.Maps.Model
 
         public void Remove()
         {
+            map.Markers.Remove(this);
         }
     }
 
@@ -130,12 +147,19 @@ namespace Android.Gms.Maps.Model
 
     public sealed class Polyline : Java.Lang.Object
     {
-        internal Polyline()
+        private readonly Android.Gms.Maps.GoogleMap map;
+
+        internal Polyline(int points, Android.Gms.Maps.GoogleMap map)
         {
+            Points = points;
+            this.map = map;
         }
+
+        public int Points { get; private set; }
 
         public void Remove()
         {
+            map.Polylines.Remove(this);
         }
     }
 
@@ -151,8 +175,11 @@ namespace Android.Gms.Maps.Model
             return this;
         }
 
+        public int Points { get; private set; }
+
         public PolylineOptions Add(params LatLng[] points)
         {
+            Points += points.Length;
             return this;
         }
     }
