@@ -1,7 +1,8 @@
 // The stand-in device (stubs/AndroidHost): plays Android for one app. It creates the app's
 // Application, starts its launcher activity, runs activities' lifecycles as the app starts and
 // finishes them, keeps the alert on screen, and acts as the user through text commands: tap,
-// type, item, drawer, menu, ok, cancel, back, location, push, infowindow, show. Screen() prints the
+// type, item, drawer, menu, ok, cancel, back, location, push, infowindow, show; text <id> gives
+// the text of a view, also of a hidden one. Screen() prints the
 // top activity's views that have an id, its newest map (lines and markers), the alert and the
 // notifications.
 namespace AndroidHost
@@ -81,6 +82,13 @@ namespace AndroidHost
         public string Run(string command)
         {
             var words = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 2 && words[0] == "text")
+            {
+                string text = null;
+                Ui.Send(s => text = ((TextView)Find(words[1])).Text, null);
+                return text + Environment.NewLine;
+            }
+
             if (words.Length > 0)
             {
                 Ui.Send(s => Act(words), null);

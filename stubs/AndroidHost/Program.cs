@@ -1,6 +1,6 @@
 // The stand-in device's command line (stubs/AndroidHost): `dotnet run --project stubs/AndroidHost
 // -- participant` (or `follower`) starts that app, prints its screen, and reads one command a line
-// from standard input until `quit`.
+// from standard input until `quit`; after each screen it prints the line "--".
 namespace AndroidHost
 {
     using System;
@@ -14,6 +14,8 @@ namespace AndroidHost
             new[] { "follower", "Fentavio.WelviTo.Norvevex.Follower.Droid" }
         };
 
+        public const string EndOfScreen = "--";
+
         public static int Main(string[] args)
         {
             var app = Array.Find(Apps, a => args.Length > 0 && a[0] == args[0]);
@@ -26,6 +28,7 @@ namespace AndroidHost
             var device = new Device();
             device.Launch(Assembly.Load(app[1]));
             Console.Write(device.Screen());
+            Console.WriteLine(EndOfScreen);
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
@@ -37,6 +40,8 @@ namespace AndroidHost
                 {
                     Console.WriteLine("! " + ex.Message);
                 }
+
+                Console.WriteLine(EndOfScreen);
             }
 
             return 0;

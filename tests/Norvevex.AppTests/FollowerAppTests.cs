@@ -9,22 +9,15 @@ namespace Norvevex.Tests
     using System.Text.Json.Nodes;
     using System.Threading;
     using System.Threading.Tasks;
-    using AndroidHost;
     using Microsoft.AspNet.SignalR.Client;
     using Xunit;
 
     /// <summary>The Follower app's jobs, from its start as the host starts it, against the stand-in server (in Dutch).</summary>
     public class FollowerAppTests : IDisposable
     {
-        /// <summary>
-        /// These pass when run alone (dotnet test --filter Name~J2_) but not after some other app
-        /// start in this process: on a later start the friend and CMS updates do not reach the
-        /// screen (statics kept across the host's starts; cause not found yet).
-        /// </summary>
-        private const string AfterAnotherStart = "Passes alone; fails after some other app start in the same process (open)";
 
         private readonly string _files = Path.Combine(Path.GetTempPath(), "norvevex-tests", Guid.NewGuid().ToString());
-        private Device _device;
+        private HostProcess _device;
 
         public FollowerAppTests()
         {
@@ -50,13 +43,12 @@ namespace Norvevex.Tests
             }
         }
 
-        /// <summary>Starts the app (again: a new device on the same files, as when Android starts the app anew in the same process).</summary>
+        /// <summary>Starts the app (again: a new process on the same files, as Android starts an app anew).</summary>
         private string Start()
         {
             _device?.Dispose();
-            _device = new Device();
-            _device.Launch(typeof(Fentavio.WelviTo.Norvevex.Follower.Droid.SplashScreen).Assembly);
-            return _device.Screen();
+            _device = new HostProcess("follower");
+            return _device.FirstScreen;
         }
 
         private string Run(params string[] commands)
@@ -95,11 +87,28 @@ namespace Norvevex.Tests
 
         private string AddFriend(string field, string number) => Run("type " + field + " " + number, "tap add_friend_button");
 
+        /// <summary>
+        /// The device of the walker's own phone: the walker signs in on it first, taking the
+        /// registration over (another test may have bound it elsewhere), as the Participant app does.
+        /// </summary>
+        private static string OwnPhone(int id)
+        {
+            var device = "walker-" + id + "-phone";
+            using var client = new HttpClient();
+            var request = new HttpRequestMessage(HttpMethod.Post, LocalServer.Url + "/api/norvevex/Register")
+            {
+                Content = new StringContent(new JsonObject { ["RegistrationNumber"] = (string)Walker(id)["RegistrationNumber"], ["DateOfBirth"] = (string)Walker(id)["DateOfBirth"], ["AllowBeingFollowed"] = true, ["OverrideRegistration"] = true }.ToJsonString(), Encoding.UTF8, "application/json")
+            };
+            request.Headers.TryAddWithoutValidation("Authorization", "bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes(device)));
+            client.Send(request).EnsureSuccessStatusCode();
+            return device;
+        }
+
         /// <summary>The walker's own phone sends a location through the hub (as the Participant app does).</summary>
         private static async Task WalkerSendsLocation(int id, double lat, double lng)
         {
             var hub = new HubConnection(LocalServer.Url + "/");
-            hub.Headers.Add("Authorization", "bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes(id + ":" + (string)Walker(id)["DeviceId"])));
+            hub.Headers.Add("Authorization", "bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes(id + ":" + OwnPhone(id))));
             var proxy = hub.CreateHubProxy("SerenityHub");
             await hub.Start();
             await proxy.Invoke("SendLocation", new { Lat = lat, Lng = lng, ParticipantId = id, TimeStamp = DateTimeOffset.UtcNow });
@@ -129,7 +138,7 @@ namespace Norvevex.Tests
             WaitFor("sync_text", false);
         }
 
-        [Fact(Skip = AfterAnotherStart)]
+        [Fact]
         public async Task J2_TheDashboardFollowsTheWalkerAndChangesWithAPush()
         {
             Start();
@@ -147,7 +156,7 @@ namespace Norvevex.Tests
             WaitFor(distance, false);
         }
 
-        [Fact(Skip = AfterAnotherStart)]
+        [Fact]
         public void J3_J5_FriendsAreAddedShownPutOnTheDashboardAndRemoved()
         {
             Start();
@@ -191,7 +200,7 @@ namespace Norvevex.Tests
             Assert.Contains("[alert] : " + Text("AddFriendViewModel", "ToManyFriends"), AddFriend("walk_number", (string)Walker(1)["WalkNumber"]));
         }
 
-        [Fact(Skip = AfterAnotherStart)]
+        [Fact]
         public async Task J6_AMessageIsCheckedSentAndHeldForTheWalker()
         {
             Start();
@@ -209,13 +218,13 @@ namespace Norvevex.Tests
 
             using (var client = new HttpClient())
             {
-                client.DefaultRequestHeaders.Add("Authorization", "bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes("2:" + Walker(2)["DeviceId"])));
+                client.DefaultRequestHeaders.Add("Authorization", "bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes("2:" + OwnPhone(2))));
                 var held = JsonNode.Parse(await client.GetStringAsync(LocalServer.Url + "/api/norvevex/lbms/2")).AsArray();
                 Assert.Contains(held, l => (string)l["Message"] == message && (string)l["From"] == "Piet");
             }
         }
 
-        [Fact(Skip = AfterAnotherStart)]
+        [Fact]
         public void J7_TheRouteMapGetsRoutesPoisAndFriendsAndOpensAFriend()
         {
             Start();
@@ -236,13 +245,13 @@ namespace Norvevex.Tests
             Assert.Contains("friend_walk_number (TextView) \"" + Walker(1)["WalkNumber"] + "\"", detail);
         }
 
-        [Fact(Skip = AfterAnotherStart)]
+        [Fact]
         public void J8_TheLanguageIsSavedAndTextsAndContentSwitch()
         {
             Start();
             WaitFor("news_title (TextView) \"" + Content()["News"][0]["Title"] + "\"");
             Run("drawer 1", "tap languageEn", "tap saveButton", "ok");
-            Assert.Contains("day_string (TextView) \"Before the walk\"", _device.Screen());
+            Assert.Contains("day_string (TextView) \"Day 1\"", _device.Screen());
             Run("menu Refresh");
             WaitFor("news_title (TextView) \"" + Content("en-US")["News"][0]["Title"] + "\"");
             Assert.Contains("alert_title (TextView) \"" + Content("en-US")["Alert"]["Title"] + "\"", Run("tap tab_alert"));
@@ -251,7 +260,7 @@ namespace Norvevex.Tests
             Assert.Contains("languageEn (RadioButton) \"English\", checked", Run("drawer 1"));
         }
 
-        [Fact(Skip = AfterAnotherStart)]
+        [Fact]
         public void J9_InformationScreensShowTheCmsContent()
         {
             Start();

@@ -4,12 +4,9 @@ namespace Norvevex.Tests
     using System.IO;
     using System.Linq;
     using System.Net.Http;
-    using System.Reflection;
     using System.Text;
     using System.Text.Json.Nodes;
     using System.Threading;
-    using Android.Widget;
-    using AndroidHost;
     using Fentavio.WelviTo.Fma.Mvx.Business;
     using Fentavio.WelviTo.Fma.Mvx.Cms;
     using Fentavio.WelviTo.Norvevex.Participant.Core.Business;
@@ -24,7 +21,7 @@ namespace Norvevex.Tests
     public class ParticipantAppTests : IDisposable
     {
         private readonly string _deviceId = "phone-" + Guid.NewGuid().ToString("N");
-        private Device _device;
+        private HostProcess _device;
 
         public ParticipantAppTests()
         {
@@ -36,47 +33,6 @@ namespace Norvevex.Tests
         {
             _device?.Dispose();
             Environment.SetEnvironmentVariable("NORVEVEX_DEVICE_ID", null);
-            ForgetStatics();
-        }
-
-        /// <summary>
-        /// On a phone each start of the app is a new process; here the statics that an earlier start
-        /// (or test) left are dropped: the sync callbacks of its main screen, its CMS version info, its
-        /// hub connection (signed in as its walker) and the messenger that the business classes keep
-        /// from their first use.
-        /// </summary>
-        private static void ForgetStatics()
-        {
-            SyncService.ResetCallbackState();
-            NorvevexSyncService.StartedSyncingNextItemAsyncCallback = null;
-            typeof(CmsServiceInfo).GetProperty("Default").SetValue(null, null);
-            try
-            {
-                NorvevexSocket.InitTask?.Wait(TimeSpan.FromSeconds(15));
-            }
-            catch (AggregateException)
-            {
-            }
-
-            var hub = typeof(NorvevexSocket).GetField("_socketHub", BindingFlags.NonPublic | BindingFlags.Static);
-            if (hub.GetValue(null) != null)
-            {
-                NorvevexSocket.Stop();
-                hub.SetValue(null, null);
-            }
-
-            typeof(NorvevexSocket).GetField("_initializing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-
-            foreach (var type in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name.StartsWith("Fentavio")).SelectMany(a => a.GetTypes()))
-            {
-                for (var b = type.BaseType; b != null && !b.ContainsGenericParameters; b = b.BaseType)
-                {
-                    if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(BaseBusiness<>))
-                    {
-                        b.GetField("_messenger", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                    }
-                }
-            }
         }
 
         private static string FilesDir => Environment.GetEnvironmentVariable("NORVEVEX_FILES_DIR");
@@ -85,10 +41,8 @@ namespace Norvevex.Tests
         private string Start()
         {
             _device?.Dispose();
-            ForgetStatics();
-            _device = new Device();
-            _device.Launch(typeof(Fentavio.WelviTo.Norvevex.Participant.Droid.SplashScreen).Assembly);
-            return _device.Screen();
+            _device = new HostProcess("participant");
+            return _device.FirstScreen;
         }
 
         private string Run(params string[] commands)
@@ -115,11 +69,10 @@ namespace Norvevex.Tests
             return text.Split('|').Any(screen.Contains) ? screen : throw new Xunit.Sdk.XunitException("\"" + text + "\" not on the screen:\n" + screen);
         }
 
+        /// <summary>The text of the view with the id, also while it is hidden.</summary>
         private string Text(string id)
         {
-            string text = null;
-            _device.Ui.Send(s => text = ((TextView)_device.Find(id)).Text, null);
-            return text;
+            return _device.Run("text " + id).Trim();
         }
 
         /// <summary>Signs the walker in from the login form (taking the registration over if asked) and waits for the synced main screen.</summary>
@@ -223,7 +176,7 @@ namespace Norvevex.Tests
             Assert.Contains("day_string (TextView) \"Dag 1\"", screen);
             Assert.Contains("news_title (TextView) \"Startbewijzen verstuurd\"", screen);
             Assert.Contains("weather_degrees (TextView) \"24.5", screen);
-            Assert.Contains("next_lbm_distance (TextView) \"12\"", screen);
+            Until("next_lbm_distance (TextView) \"12\"");
             Assert.Contains("distance_to_finish (TextView)", Run("tap relativeLayout_extendedDashboard"));
         }
 
@@ -309,7 +262,7 @@ namespace Norvevex.Tests
             Until("[alert] : Je volgt al het maximale aantal wandelaars");
         }
 
-        [Fact(Skip = "Passes alone and beside single other tests; in the full run the hub refuses SaveParticipantInfo (NoLongerValid), so some earlier app start in this process leaves a static that sends another walker's id or connection; not yet found")]
+        [Fact]
         public void Settings_NicknameFollowingAndLanguageAreSavedSentAndSwitchTextsAndContent()
         {
             Start();
@@ -342,7 +295,7 @@ namespace Norvevex.Tests
             Assert.Contains("news_title (TextView) \"Startbewijzen verstuurd\"", Run("tap relativeLayout_btn_dashRightOben"));
         }
 
-        [Fact(Skip = "Passes alone; in the full run the fix does not reach the hub (LocationRequest sends only on an initialized hub), the same unfound static as the settings test")]
+        [Fact]
         public void Location_AFixReachesTheHubAndTheProgressComesBackOnTheDashboard()
         {
             Start();
