@@ -207,6 +207,18 @@ namespace Norvevex.Tests
         }
 
         [Fact]
+        public void RouteMap_TheTogglesHandRoutesAndPointsOfInterestToTheMap()
+        {
+            var points = LocalServer.Read("routes.json").AsArray().First(r => (int)r["RouteType"] == 1)["Coordinates"].AsArray().Count;
+            var water = string.Join(", ", LocalServer.Read("pois.json").AsArray().Where(p => (int)p["PoiType"] == 2).Select(p => "Water"));
+            Start();
+            LogIn("100112", "1980-01-01");
+            Assert.Contains("[map] lines: ; markers: \n", Run("tap tab_route"));
+            Assert.Contains("[map] lines: " + points + " points; markers: " + water + "\n", Run("tap imagebuttonT30", "tap imagebuttonWater"));
+            Assert.Contains("[map] lines: ; markers: " + water + "\n", Run("tap imagebuttonT30"));
+        }
+
+        [Fact]
         public void Messages_TheWalkersMessagesShowPerDayWithNextAndPrevious()
         {
             Post("SendLbm", "follower", new { ParticipantId = 103, Message = "Zet hem op", From = "Oma", KmFromStart = 0, NorvevexDay = 1, Date = DateTime.UtcNow });

@@ -112,6 +112,21 @@ namespace Norvevex.Tests
         }
 
         [Fact]
+        public async Task ASyncStepThatThrowsEndsInTheErrorCallbackAndLetsTheNextSyncRun()
+        {
+            SyncService.ResetCallbackState();
+            var errors = 0;
+            SyncService.SyncErrorAsyncCallback = (status, result) => errors++;
+
+            await new SyncService().ProcessSyncAsync(new Func<Task>[] { () => throw new InvalidOperationException() });
+            await new SyncService().ProcessSyncAsync(new Func<Task>[] { () => throw new InvalidOperationException() });
+
+            Assert.Equal(2, errors);
+            Assert.False(SyncService.IsSyncing);
+            SyncService.ResetCallbackState();
+        }
+
+        [Fact]
         public async Task RoutesPoisAndDaysFromTheServiceAreStoredAndARouteIsFoundByType()
         {
             Mvx.RegisterSingleton<IRouteService>(new FakeRouteService

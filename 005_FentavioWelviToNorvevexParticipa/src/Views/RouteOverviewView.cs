@@ -583,6 +583,11 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
             DrawRoutes ();
             DrawFriends ();
             DrawPois ();
+
+            // Route and friend updates arrive off the UI thread; the map redraws on it.
+            var activity = (Activity) this.Activity;
+            _model.RoutesUpdatedAsyncCallback = routes => activity.RunOnUiThread(() => { DrawRoutes(); DrawPois(); });
+            _model.FriendUpdateAsyncCallback = () => activity.RunOnUiThread(DrawFriends);
         }
 
 
