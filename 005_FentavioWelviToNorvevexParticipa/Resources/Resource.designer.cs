@@ -204,6 +204,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
         public partial class Id
         {
             public const int HtmlText = 0x7f050000;
+            public const int avatar_list = 0x7f0500c7;
             public const int LbmOverViewListView = 0x7f050001;
             public const int about_button = 0x7f050002;
             public const int about_loading = 0x7f050003;

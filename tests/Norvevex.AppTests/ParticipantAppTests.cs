@@ -275,18 +275,19 @@ namespace Norvevex.Tests
         }
 
         [Fact]
-        public void Settings_NicknameFollowingAndLanguageAreSavedSentAndSwitchTextsAndContent()
+        public void Settings_NicknameAvatarFollowingAndLanguageAreSavedSentAndSwitchTextsAndContent()
         {
             Start();
             LogIn("100107", "1980-01-01");
-            Run("drawer 1", "type nickname Zeven", "tap allow_being_followed", "tap languageEn", "tap saveButton");
+            Run("drawer 1", "type nickname Zeven", "tap allow_being_followed", "item avatar_list 3", "tap languageEn", "tap saveButton");
             Until("[alert] Note:");
             Run("ok");
             var walker = Walker("100107");
-            Assert.Equal(("Zeven", false), ((string)walker["Nickname"], (bool)walker["AllowBeingFollowed"]));
-            Assert.Contains("day_string (TextView) \"Day 1\"", Until("== MainView =="));
+            Assert.Equal(("Zeven", false, 3), ((string)walker["Nickname"], (bool)walker["AllowBeingFollowed"], (int)walker["Avatar"]));
+            Until("== MainView ==");
             Run("tap imageView_manual_refresh");
             Assert.Contains("news_title (TextView) \"Start cards sent\"", UntilSynced());
+            Until("day_string (TextView) \"Day 1\"");
             Assert.Contains("alert_title (TextView) \"Heat warning\"", Run("tap tab_alert"));
         }
 

@@ -39,6 +39,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
             FindViewById<RadioButton>(model.LocalizedLanguageCode == ELocalizedLanguageCode.enUS ? Resource.Id.languageEn : Resource.Id.languageNl).Checked = true;
             FindViewById<RadioGroup>(Resource.Id.languageGroup).CheckedChange += (sender, e) =>
                 model.LocalizedLanguageCode = e.CheckedId == Resource.Id.languageEn ? ELocalizedLanguageCode.enUS : ELocalizedLanguageCode.nlNL;
+
+            // The avatar list follows the avatars' order, so a place in it is the avatar's value.
+            FindViewById<ListView>(Resource.Id.avatar_list).ItemClick += (sender, e) => model.SelectedAvatar = (EAvatar)e.Position;
         }
     }
 }
