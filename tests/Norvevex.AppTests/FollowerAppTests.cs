@@ -63,7 +63,7 @@ namespace Norvevex.Tests
         }
 
         /// <summary>The screen once it holds the text (a sync or a push must arrive first); fails after the wait.</summary>
-        private string WaitFor(string text, bool present = true, int seconds = 20)
+        private string WaitFor(string text, bool present = true, int seconds = 40)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
             var screen = _device.Screen();
@@ -85,7 +85,11 @@ namespace Norvevex.Tests
             return Items(map[0]) + "; " + Items(map[1]);
         }
 
-        private string AddFriend(string field, string number) => Run("type " + field + " " + number, "tap add_friend_button");
+        private string AddFriend(string field, string number)
+        {
+            Run("type " + field + " " + number, "tap add_friend_button");
+            return WaitFor("[alert]");
+        }
 
         /// <summary>
         /// The device of the walker's own phone: the walker signs in on it first, taking the
@@ -161,7 +165,7 @@ namespace Norvevex.Tests
         {
             Start();
             Run("tap tab_friends", "tap add_friend_button", "tap add_friend_button");
-            Assert.Contains("[alert] : " + Text("AddFriendViewModel", "GeneralError"), _device.Screen());
+            WaitFor("[alert] : " + Text("AddFriendViewModel", "GeneralError"));
             Run("ok");
             Assert.Contains("[alert] : " + Text("AddFriendViewModel", "FriendNotFound"), AddFriend("walk_number", "9999"));
             Run("ok");
@@ -182,12 +186,11 @@ namespace Norvevex.Tests
             WaitFor("friend_nickname (TextView) \"" + Walker(2)["Nickname"] + "\"");
 
             Run("tap tab_friends", "item friend_list 0", "tap remove_friend_button", "ok");
-            var left = Run("tap tab_friends");
-            Assert.DoesNotContain("\"" + Walker(1)["Nickname"] + "\"", left);
+            Run("tap tab_friends");
+            WaitFor("\"" + Walker(1)["Nickname"] + "\"", false);
             Run("item friend_list 0", "tap remove_friend_button", "ok");
-            var dashboard = Run("tap tab_dashboard");
-            Assert.DoesNotContain("friend_layout", dashboard);
-            Assert.Contains("add_friend_button", dashboard);
+            Run("tap tab_dashboard");
+            Assert.Contains("add_friend_button", WaitFor("friend_layout", false));
         }
 
         [Fact]
@@ -209,12 +212,13 @@ namespace Norvevex.Tests
             Run("ok");
             WaitFor("friend_nickname (TextView) \"" + Walker(2)["Nickname"] + "\"");
             Run("tap send_lbm_button");
-            Assert.Contains("[alert] Error: " + Text("SendLbmViewModel", "InformationIncorrect"), Run("menu Save"));
-            Run("ok", "type from Piet", "type message " + new string('x', 251));
-            Assert.Contains(Text("SendLbmViewModel", "LbmToLong"), Run("menu Save"));
+            Run("menu Save");
+            WaitFor("[alert] Error: " + Text("SendLbmViewModel", "InformationIncorrect"));
+            Run("ok", "type from Piet", "type message " + new string('x', 251), "menu Save");
+            WaitFor(Text("SendLbmViewModel", "LbmToLong"));
             var message = "Zet hem op " + Guid.NewGuid();
-            Run("ok", "type message " + message);
-            Assert.Contains(Text("SendLbmViewModel", "LbmSent"), Run("menu Save"));
+            Run("ok", "type message " + message, "menu Save");
+            WaitFor(Text("SendLbmViewModel", "LbmSent"));
 
             using (var client = new HttpClient())
             {

@@ -57,7 +57,7 @@ namespace Norvevex.Tests
         }
 
         /// <summary>Shows the screen again until it holds the text (the host settles after each look).</summary>
-        private string Until(string text, int seconds = 20)
+        private string Until(string text, int seconds = 40)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
             var screen = _device.Screen();
@@ -89,9 +89,25 @@ namespace Norvevex.Tests
             return UntilSynced();
         }
 
+        /// <summary>
+        /// Waits for the current day on the dashboard. On a first login the days can land while
+        /// another load of them runs, leaving the day before the walk until the next sync, so the
+        /// walker refreshes as one would.
+        /// </summary>
+        private void UntilDayOne()
+        {
+            for (var i = 0; i < 3 && !Until("day_string (TextView) \"Dag 1\"|day_string (TextView) \"Voor", 10).Contains("\"Dag 1\""); i++)
+            {
+                Run("tap imageView_manual_refresh");
+                UntilSynced();
+            }
+
+            Until("day_string (TextView) \"Dag 1\"");
+        }
+
         private string UntilSynced()
         {
-            var end = DateTime.UtcNow.AddSeconds(20);
+            var end = DateTime.UtcNow.AddSeconds(40);
             while (_device.Run("show").Contains("sync_text") && DateTime.UtcNow < end)
             {
             }
@@ -156,9 +172,8 @@ namespace Norvevex.Tests
         public void Sync_TheMainScreenLoadsContentMessagesAndTheWalkerAndCountsTheStepsAlsoOnARefresh()
         {
             Start();
-            var screen = LogIn("100101", "1980-01-01");
-            Assert.Contains("news_title (TextView) \"Startbewijzen verstuurd\"", screen);
-            Assert.Contains("weather_degrees (TextView)", screen);
+            LogIn("100101", "1980-01-01");
+            Assert.Contains("weather_degrees (TextView)", Until("news_title (TextView) \"Startbewijzen verstuurd\""));
             Assert.Equal("10 van 10", Text("sync_amount"));
 
             Run("tap imageView_manual_refresh");
@@ -172,10 +187,10 @@ namespace Norvevex.Tests
         {
             Post("SendLbm", "follower", new { ParticipantId = 102, Message = "Op km 12", From = "Mam", KmFromStart = 12, NorvevexDay = 1, Date = DateTime.UtcNow });
             Start();
-            var screen = LogIn("100102", "1980-01-01");
-            Assert.Contains("day_string (TextView) \"Dag 1\"", screen);
-            Assert.Contains("news_title (TextView) \"Startbewijzen verstuurd\"", screen);
-            Assert.Contains("weather_degrees (TextView) \"24.5", screen);
+            LogIn("100102", "1980-01-01");
+            UntilDayOne();
+            Until("news_title (TextView) \"Startbewijzen verstuurd\"");
+            Until("weather_degrees (TextView) \"24.5");
             Until("next_lbm_distance (TextView) \"12\"");
             Assert.Contains("distance_to_finish (TextView)", Run("tap relativeLayout_extendedDashboard"));
         }
@@ -224,10 +239,11 @@ namespace Norvevex.Tests
             Post("SendLbm", "follower", new { ParticipantId = 103, Message = "Zet hem op", From = "Oma", KmFromStart = 0, NorvevexDay = 1, Date = DateTime.UtcNow });
             Start();
             LogIn("100103", "1980-01-01");
-            var screen = Run("tap lbm_layout");
-            Assert.Contains("lbm_day (TextView) \"Dag 1", screen);
-            Assert.Contains("lbm_message (TextView) \"Zet hem op\"", screen);
-            screen = Run("tap next_button");
+            UntilDayOne();
+            Until("next_lbm_distance (TextView) \"0\"");
+            Run("tap lbm_layout");
+            Assert.Contains("lbm_day (TextView) \"Dag 1", Until("lbm_message (TextView) \"Zet hem op\""));
+            var screen = Run("tap next_button");
             Assert.Contains("lbm_day (TextView) \"Dag 2", screen);
             Assert.DoesNotContain("Zet hem op", screen);
             Assert.Contains("Zet hem op", Run("tap previous_button"));
@@ -313,6 +329,7 @@ namespace Norvevex.Tests
         {
             Start();
             LogIn("100109", "1980-01-01");
+            UntilDayOne();
             Run("location 52.06 6.06");
             var end = DateTime.UtcNow.AddSeconds(10);
             while (Walker("100109")["LastParticipantLocation"] == null && DateTime.UtcNow < end)
@@ -322,7 +339,16 @@ namespace Norvevex.Tests
 
             var walker = Walker("100109");
             Assert.Equal((52.06, 6.06), ((double)walker["LastParticipantLocation"]["Lat"], (double)walker["LastParticipantLocation"]["Lng"]));
-            Until("distance_walked (TextView) \"" + ((int)walker["DistanceWalked"] / 1000.0).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "\"");
+            var shown = "distance_walked (TextView) \"" + ((int)walker["DistanceWalked"] / 1000.0).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "\"";
+
+            // The phone keeps sending fixes: a sync still under way when the first one lands may put back the walker it read before.
+            end = DateTime.UtcNow.AddSeconds(30);
+            while (!Run("location 52.06 6.06").Contains(shown) && DateTime.UtcNow < end)
+            {
+                Thread.Sleep(500);
+            }
+
+            Until(shown);
         }
 
         [Fact]

@@ -390,6 +390,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             RaisePropertyChanged(() => NorvevexStarted);
             RaisePropertyChanged(() => ParticipantStarted);
             RaisePropertyChanged(() => CurrentNorvevexDay);
+            RaisePropertyChanged(() => DistanceToNextLbmString);
             RaisePropertyChanged(() => UntilStartTextDays);
             RaisePropertyChanged(() => UntilStartTextHoursMinutesSeconds);
         }
@@ -400,6 +401,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             RaisePropertyChanged(() => NorvevexStarted);
             RaisePropertyChanged(() => ParticipantStarted);
             RaisePropertyChanged(() => CurrentNorvevexDay);
+            RaisePropertyChanged(() => DistanceToNextLbmString);
 
             // A day change can change the participant's start block text, so it is refreshed on
             // the participant observable as well as on this view model.
