@@ -123,10 +123,9 @@ namespace Norvevex.Tests
         public void J0_TheFirstStartFillsTheDashboardFromTheServer()
         {
             Assert.Contains("== MainView ==", Start());
-            var screen = WaitFor("news_title (TextView) \"" + Content()["News"][0]["Title"] + "\"");
-            Assert.Contains("weather_text (TextView) \"" + Content()["Weather"][0]["Text"] + "\"", screen);
-            Assert.Contains("add_friend_button (Button)", screen);
-            WaitFor("sync_text", false);
+            WaitFor("news_title (TextView) \"" + Content()["News"][0]["Title"] + "\"");
+            WaitFor("weather_text (TextView) \"" + Content()["Weather"][0]["Text"] + "\"");
+            Assert.Contains("add_friend_button (Button)", WaitFor("sync_text", false));
         }
 
         [Fact]
@@ -255,10 +254,11 @@ namespace Norvevex.Tests
             Start();
             WaitFor("news_title (TextView) \"" + Content()["News"][0]["Title"] + "\"");
             Run("drawer 1", "tap languageEn", "tap saveButton", "ok");
-            Assert.Contains("day_string (TextView) \"Day 1\"", _device.Screen());
+            WaitFor("day_string (TextView) \"Day 1\"");
             Run("menu Refresh");
             WaitFor("news_title (TextView) \"" + Content("en-US")["News"][0]["Title"] + "\"");
-            Assert.Contains("alert_title (TextView) \"" + Content("en-US")["Alert"]["Title"] + "\"", Run("tap tab_alert"));
+            Run("tap tab_alert");
+            WaitFor("alert_title (TextView) \"" + Content("en-US")["Alert"]["Title"] + "\"");
 
             Start();
             Assert.Contains("languageEn (RadioButton) \"English\", checked", Run("drawer 1"));
