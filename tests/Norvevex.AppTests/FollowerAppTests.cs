@@ -254,9 +254,9 @@ namespace Norvevex.Tests
             Start();
             WaitFor("news_title (TextView) \"" + Content()["News"][0]["Title"] + "\"");
             Run("drawer 1", "tap languageEn", "tap saveButton", "ok");
-            WaitFor("day_string (TextView) \"Day 1\"");
             Run("menu Refresh");
             WaitFor("news_title (TextView) \"" + Content("en-US")["News"][0]["Title"] + "\"");
+            WaitFor("day_string (TextView) \"Day 1\"");
             Run("tap tab_alert");
             WaitFor("alert_title (TextView) \"" + Content("en-US")["Alert"]["Title"] + "\"");
 
