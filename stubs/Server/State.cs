@@ -21,6 +21,7 @@ namespace Norvevex.Server
         public string TwitterKey { get; set; }
         public string TwitterSecret { get; set; }
         public int NearFinishMetres { get; set; }
+        public int EventDayToday { get; set; } = 1;
     }
 
     /// <summary>A walker: 006 Participant plus the device the registration is bound to.</summary>
@@ -177,6 +178,16 @@ namespace Norvevex.Server
             Routes = Read<List<Route>>("routes.json");
             Pois = Read<List<Poi>>("pois.json");
             Days = Read<JsonArray>("days.json");
+            var started = DateTime.UtcNow;
+            foreach (var day in Days.Select(d => d.AsObject()))
+            {
+                var moved = started.AddDays((int)day["NorvevexDayType"] - Settings.EventDayToday);
+                foreach (var time in new[] { "StartTime", "EndTime", "WalkingStartTime", "WalkingEndTime" }.Where(t => day[t] != null))
+                {
+                    day[time] = moved + TimeSpan.Parse((string)day[time], System.Globalization.CultureInfo.InvariantCulture);
+                }
+            }
+
             Files = Read<List<CmsFileData>>("files.json");
             Tweets = Read<List<JsonObject>>("tweets.json");
             Lbms = Read<List<Lbm>>("lbms.json");

@@ -129,6 +129,25 @@ namespace Norvevex.Tests
         }
 
         [Fact]
+        public void J0_TheDayBeforeTheWalkTheDashboardCountsDownToItsStart()
+        {
+            LocalServer.PointAppsAt(LocalServer.Serve(LocalServer.Data + "-day0", 0));
+            try
+            {
+                Start();
+                TimeSpan Left() => TimeSpan.ParseExact(WaitFor("until_start_time (TextView) \"17u").Split('\n').Single(l => l.Contains("until_start_time")).Split('"')[1], "h'u 'm'm 's's'", null);
+                var left = Left();
+                Thread.Sleep(1500);
+                Assert.InRange(Left(), TimeSpan.FromHours(17), left - TimeSpan.FromSeconds(1));
+                Assert.Contains("until_start_days (TextView) \"0 dagen\"", _device.Screen());
+            }
+            finally
+            {
+                LocalServer.PointAppsAt(LocalServer.Url);
+            }
+        }
+
+        [Fact]
         public void J1_RefreshRunsAndClearsTheSyncingFlagAlsoOnAStartAfterAnEarlierOne()
         {
             Start();

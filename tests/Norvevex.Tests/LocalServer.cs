@@ -19,42 +19,48 @@ namespace Norvevex.Tests
         [ModuleInitializer]
         internal static void Start()
         {
-            CopyData();
-            var server = Norvevex.Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", Data });
+            Url = Serve(Data, 1);
+            PointAppsAt(Url);
+        }
+
+        /// <summary>A server started on a copy of the shipped data in the folder, with today the given event day; its URL.</summary>
+        public static string Serve(string data, int eventDayToday)
+        {
+            CopyData(data, eventDayToday);
+            var server = Norvevex.Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", data });
             server.StartAsync().GetAwaiter().GetResult();
-            Url = server.Urls.Single();
-            Environment.SetEnvironmentVariable("NORVEVEX_API_URL", Url + "/api");
-            Environment.SetEnvironmentVariable("NORVEVEX_HUB_URL", Url + "/");
-            Environment.SetEnvironmentVariable("NORVEVEX_VERSION_URL", Url + "/cms/version");
-            Environment.SetEnvironmentVariable("NORVEVEX_TWITTER_URL", Url + "/twitter");
+            return server.Urls.Single();
+        }
+
+        /// <summary>Points the apps' settings at the server with the URL.</summary>
+        public static void PointAppsAt(string url)
+        {
+            Environment.SetEnvironmentVariable("NORVEVEX_API_URL", url + "/api");
+            Environment.SetEnvironmentVariable("NORVEVEX_HUB_URL", url + "/");
+            Environment.SetEnvironmentVariable("NORVEVEX_VERSION_URL", url + "/cms/version");
+            Environment.SetEnvironmentVariable("NORVEVEX_TWITTER_URL", url + "/twitter");
             Environment.SetEnvironmentVariable("NORVEVEX_CONNECTIVITY_HOST", "127.0.0.1");
         }
 
         /// <summary>
-        /// The shipped data, with the event on now (day 1 is today, the walk started six hours ago)
-        /// and sixteen more walkers for the app tests: 101..116, registration 100101.., walk number
-        /// 2001.., phone 06555001.., born 1980-01-01, on the 30 km route; 114 has walked two days.
+        /// The shipped data, with today the given event day, and sixteen more walkers for the app
+        /// tests: 101..116, registration 100101.., walk number 2001.., phone 06555001.., born 1980-01-01, on the 30 km route; 114 has walked two days.
         /// </summary>
-        private static void CopyData()
+        private static void CopyData(string data, int eventDayToday)
         {
             var shipped = Path.Combine(AppContext.BaseDirectory, "data");
             foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
             {
-                var copy = Path.Combine(Data, Path.GetRelativePath(shipped, file));
+                var copy = Path.Combine(data, Path.GetRelativePath(shipped, file));
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
 
-            var now = DateTime.UtcNow;
-            var days = new JsonArray(Enumerable.Range(0, 5).Select(d => (JsonNode)new JsonObject
-            {
-                ["Id"] = d + 1, ["NorvevexDayType"] = d,
-                ["StartTime"] = now.AddHours(24 * (d - 1) - 12), ["EndTime"] = now.AddHours(24 * (d - 1) + 12),
-                ["WalkingStartTime"] = d == 0 ? null : now.AddHours(24 * (d - 1) - 6), ["WalkingEndTime"] = d == 0 ? null : now.AddHours(24 * (d - 1) + 6),
-            }).ToArray());
-            File.WriteAllText(Path.Combine(Data, "days.json"), days.ToJsonString());
+            var settings = Read("settings.json", data);
+            settings["EventDayToday"] = eventDayToday;
+            File.WriteAllText(Path.Combine(data, "settings.json"), settings.ToJsonString());
 
-            var walkers = Read("participants.json").AsArray();
+            var walkers = Read("participants.json", data).AsArray();
             for (var i = 1; i <= 16; i++)
             {
                 var histories = new JsonArray();
@@ -75,11 +81,11 @@ namespace Norvevex.Tests
                 });
             }
 
-            File.WriteAllText(Path.Combine(Data, "participants.json"), walkers.ToJsonString());
+            File.WriteAllText(Path.Combine(data, "participants.json"), walkers.ToJsonString());
         }
 
         /// <summary>A JSON file of the server's data folder (its files start with a comment).</summary>
-        public static JsonNode Read(string name) =>
-            JsonNode.Parse(File.ReadAllText(Path.Combine(Data, name)), documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
+        public static JsonNode Read(string name, string data = null) =>
+            JsonNode.Parse(File.ReadAllText(Path.Combine(data ?? Data, name)), documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
     }
 }
