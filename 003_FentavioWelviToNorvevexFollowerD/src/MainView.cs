@@ -18,7 +18,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
     /// <summary>
     /// The main screen: the tabs show the main view model's fragments in the content frame, the
     /// drawer opens the information and the settings, the menu refreshes; a close request brings
-    /// the dashboard back.
+    /// the dashboard back and sets the drawer's headings again (the language may have changed).
     /// </summary>
     [Activity(Label = "MainView", Theme = "@style/Theme.Vierdaagse", ScreenOrientation = ScreenOrientation.Portrait, Icon = "@drawable/ic_launcher")]
     public class MainView : MvxActionBarActivity
@@ -43,14 +43,14 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             Tab(Resource.Id.tab_alert, new AlertOverviewView { ViewModel = model.AlertOverview });
 
             var drawer = FindViewById<ListView>(Resource.Id.left_drawer);
-            drawer.Adapter = new NorvevexDrawerAdapter(this, new List<MenuItem>
-            {
-                new MenuItem { Heading = model.TextSource.GetText("Information") },
-                new MenuItem { Heading = model.TextSource.GetText("Settings") }
-            });
+            SetDrawerHeadings();
             drawer.ItemClick += (sender, e) => (e.Position == 0 ? model.InformationOverviewCommand : model.ConfigurationCommand).Execute(null);
 
-            _closeToken = Mvx.Resolve<IMvxMessenger>().Subscribe<MessageBase<CloseViewModelRequest>>(message => RunOnUiThread(() => Show(_dashboard)));
+            _closeToken = Mvx.Resolve<IMvxMessenger>().Subscribe<MessageBase<CloseViewModelRequest>>(message => RunOnUiThread(() =>
+            {
+                Show(_dashboard);
+                SetDrawerHeadings();
+            }));
             Show(_dashboard);
         }
 
@@ -69,6 +69,17 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
         public void Show(MvxFragment fragment)
         {
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.content_frame, fragment).Commit();
+        }
+
+        /// <summary>The drawer's headings, from the text source in its current language.</summary>
+        private void SetDrawerHeadings()
+        {
+            var model = (MainViewModel)ViewModel;
+            FindViewById<ListView>(Resource.Id.left_drawer).Adapter = new NorvevexDrawerAdapter(this, new List<MenuItem>
+            {
+                new MenuItem { Heading = model.TextSource.GetText("Information") },
+                new MenuItem { Heading = model.TextSource.GetText("Settings") }
+            });
         }
 
         private void Tab(int buttonId, MvxFragment fragment)

@@ -1,10 +1,11 @@
 // The stand-in device (stubs/AndroidHost): plays Android for one app. It creates the app's
 // Application, starts its launcher activity, runs activities' lifecycles as the app starts and
-// finishes them, keeps the alert on screen, and acts as the user through text commands: tap,
-// type, item, drawer, menu, ok, cancel, back, location, push, infowindow, show; text <id> gives
-// the text of a view, also of a hidden one. Screen() prints the
-// top activity's views that have an id, its newest map (lines and markers), the alert and the
-// notifications.
+// finishes them (an activity with NoHistory leaves the back stack once another opens over it),
+// keeps the alert and the chooser of an intent for another app on screen, and acts as the user
+// through text commands: tap, type, item, drawer, menu, ok, cancel, back, location, push,
+// infowindow, show; text <id> gives the text of a view, also of a hidden one. Screen() prints the
+// top activity's views that have an id, its newest map (lines and markers), the alert, the chooser
+// and the notifications.
 namespace AndroidHost
 {
     using System;
@@ -26,6 +27,7 @@ namespace AndroidHost
         private readonly List<Activity> _activities = new List<Activity>();
         private readonly List<string> _notifications = new List<string>();
         private Assembly _app;
+        private string _chooser;
 
         public Device()
         {
@@ -120,6 +122,11 @@ namespace AndroidHost
                     screen.AppendLine("  [map] lines: " + string.Join(", ", map.Polylines.Select(l => l.Points + " points")) + "; markers: " + string.Join(", ", map.Markers.Select(m => m.Title)));
                 }
 
+                if (_chooser != null)
+                {
+                    screen.AppendLine("  [chooser] " + _chooser);
+                }
+
                 if (Dialog != null)
                 {
                     screen.AppendLine("  [alert] " + Dialog.Title + ": " + Dialog.Message + " (" + string.Join(" / ", new[] { Dialog.PositiveButton, Dialog.NegativeButton }.Where(b => b != null).Select(b => b.Text)) + ")");
@@ -195,6 +202,10 @@ namespace AndroidHost
                     {
                         Dialog.Hide();
                     }
+                    else if (_chooser != null)
+                    {
+                        _chooser = null;
+                    }
                     else
                     {
                         Top.Finish();
@@ -236,15 +247,29 @@ namespace AndroidHost
 
         private void Start(Intent intent)
         {
+            if (intent.ComponentType == null)
+            {
+                // An intent for another app: the phone offers the apps that take it, under the chooser's title.
+                var target = intent.Extras?.Get(Intent.ExtraIntent) as Intent ?? intent;
+                _chooser = intent.Extras?.GetString(Intent.ExtraTitle) + ": " + target.Extras?.GetString(Intent.ExtraSubject) + " / " + target.Extras?.GetString(Intent.ExtraText);
+                return;
+            }
+
             var activity = (Activity)Activator.CreateInstance(intent.ComponentType);
             activity.Intent = intent;
-            Top?.PerformPause();
+            var previous = Top;
+            previous?.PerformPause();
             _activities.Add(activity);
             activity.PerformCreate(null);
             activity.PerformStart();
             if (!activity.IsFinishing)
             {
                 activity.PerformResume();
+            }
+
+            if (previous?.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true)
+            {
+                previous.Finish();
             }
         }
 

@@ -166,6 +166,7 @@ namespace Norvevex.Tests
             Run("ok");
             Until("== MainView ==");
             Assert.Equal(("Bram", "0612345672"), ((string)Walker("100002")["Nickname"], (string)Walker("100002")["MobilePhoneNumber"]));
+            Assert.Contains("== (no activity) ==", Run("back"));
         }
 
         [Fact]
@@ -254,7 +255,8 @@ namespace Norvevex.Tests
         {
             Start();
             LogIn("100104", "1980-01-01");
-            Run("tap tab_friends", "tap add_friend_button", "type walk_number 9999", "tap add_friend_button");
+            Assert.Contains("[chooser] Uitnodigen via: Volg mij tijdens de wandeltocht / Volg mij tijdens de wandeltocht! Haal de Volg-app en voeg mijn loopnummer toe: 2004", Run("tap tab_friends", "tap friend_invite_button"));
+            Run("back", "tap add_friend_button", "type walk_number 9999", "tap add_friend_button");
             Until("[alert] : Geen wandelaar gevonden");
             Run("ok", "type walk_number 1003", "tap add_friend_button");
             Until("[alert] : Geen wandelaar gevonden");
@@ -321,7 +323,11 @@ namespace Norvevex.Tests
             Until("== MainView ==");
             Assert.Contains("weather_today_degrees (TextView)", Run("tap weather_layout"));
             Run("back");
-            Assert.Contains("news_title (TextView) \"Startbewijzen verstuurd\"", Run("tap relativeLayout_btn_dashRightOben"));
+            Until("imageView_overlay");
+            var news = Run("tap imageView_overlay", "tap relativeLayout_btn_dashRightOben");
+            Assert.Contains("== NewsOverviewView ==", news);
+            Assert.Contains("news_title (TextView) \"Startbewijzen verstuurd\"", news);
+            Assert.DoesNotContain("news_loading", news);
         }
 
         [Fact]

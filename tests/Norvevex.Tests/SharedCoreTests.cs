@@ -159,7 +159,7 @@ namespace Norvevex.Tests
         [InlineData("nl-NL", ELocalizedLanguageCode.nlNL)]
         [InlineData("en_US", ELocalizedLanguageCode.enUS)]
         [InlineData("en-GB", ELocalizedLanguageCode.enUS)]
-        [InlineData("fr-FR", ELocalizedLanguageCode.nlNL)]
+        [InlineData("fr-FR", ELocalizedLanguageCode.frFR)]
         [InlineData("", ELocalizedLanguageCode.nlNL)]
         public void TheDeviceLanguageMapsToASupportedOne(string culture, ELocalizedLanguageCode expected)
         {

@@ -19,8 +19,15 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
             SetSupportActionBar(FindViewById<Toolbar>(Resource.Id.toolbar));
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
-            // Picking a status sets it on the view model.
+            // The option of the current status is checked; picking a status sets it on the view model.
             var model = (BlisterKingViewModel)ViewModel;
+            var current = model.BlisterStatus == EBlisterStatus.Collected ? Resource.Id.blister_collected : model.BlisterStatus == EBlisterStatus.Missing ? Resource.Id.blister_missing
+                : model.BlisterStatus == EBlisterStatus.NotCollected ? Resource.Id.blister_not_collected : 0;
+            if (current != 0)
+            {
+                FindViewById<RadioButton>(current).Checked = true;
+            }
+
             FindViewById<RadioGroup>(Resource.Id.blister_status_group).CheckedChange += (sender, e) =>
                 model.BlisterStatus = e.CheckedId == Resource.Id.blister_collected ? EBlisterStatus.Collected
                     : e.CheckedId == Resource.Id.blister_missing ? EBlisterStatus.Missing : EBlisterStatus.NotCollected;

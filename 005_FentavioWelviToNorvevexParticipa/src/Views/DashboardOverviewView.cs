@@ -114,7 +114,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 				case ELocalizedLanguageCode.nlNL:
 					_overlay.SetImageResource(Resource.Drawable.help_overlay_nl);
 					break;
-				case ELocalizedLanguageCode.FR:
+				case ELocalizedLanguageCode.frFR:
 					_overlay.SetImageResource(Resource.Drawable.help_overlay_fr);
 					break;
 			}

@@ -5,7 +5,7 @@ using Android.Support.V7.Widget;
 
 namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 {
-    [Activity(Label = "LoginView", Theme = "@style/Theme.Vierdaagse", ScreenOrientation = ScreenOrientation.Portrait, Icon = "@drawable/ic_launcher")]
+    [Activity(Label = "LoginView", NoHistory = true, Theme = "@style/Theme.Vierdaagse", ScreenOrientation = ScreenOrientation.Portrait, Icon = "@drawable/ic_launcher")]
     public class LoginView : MvxActionBarActivity
     {
         protected override void OnCreate(Bundle bundle)

@@ -51,6 +51,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
             {
                 SelectLatestNews();
             }
+
+            IsLoading = false;
         }
 
         public Observable.News LatestNewsObservable

@@ -11,10 +11,10 @@ namespace Android.Content
         public const string ActionSend = "android.intent.action.SEND";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
         public const string ExtraText = "android.intent.extra.TEXT";
+        public const string ExtraIntent = "android.intent.extra.INTENT";
+        public const string ExtraTitle = "android.intent.extra.TITLE";
 
         private const string ActionChooser = "android.intent.action.CHOOSER";
-        private const string ExtraIntent = "android.intent.extra.INTENT";
-        private const string ExtraTitle = "android.intent.extra.TITLE";
 
         public Intent(string action)
         {

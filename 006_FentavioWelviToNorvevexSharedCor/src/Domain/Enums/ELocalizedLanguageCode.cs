@@ -13,7 +13,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
 		/// English
 		/// </summary>
 		enUS,
-		FR
+		frFR
 	}
 
 }
