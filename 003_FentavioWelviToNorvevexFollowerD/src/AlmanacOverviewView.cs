@@ -11,8 +11,8 @@ using Fentavio.WelviTo.Norvevex.Follower.Droid.Utils;
 namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 {
     /// <summary>
-    /// Almanac screen whose content comes from its MvvmCross view model; this class only handles
-    /// leaving.
+    /// Almanac screen whose content comes from its MvvmCross view model; this class sets its layout
+    /// and toolbar and handles leaving.
     /// </summary>
     [Activity (Label = "AlmanacOverviewView",
 		Theme = "@style/Theme.Vierdaagse",

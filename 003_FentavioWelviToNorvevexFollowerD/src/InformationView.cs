@@ -11,8 +11,8 @@ using Fentavio.WelviTo.Norvevex.Follower.Droid.Utils;
 namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 {
     /// <summary>
-    /// Information screen whose content comes from its MvvmCross view model; this class only closes
-    /// it.
+    /// Information screen whose content comes from its MvvmCross view model; this class sets its
+    /// layout and toolbar and closes it.
     /// </summary>
     [Activity (Label = "InformationView",
 		Theme = "@style/Theme.Vierdaagse",

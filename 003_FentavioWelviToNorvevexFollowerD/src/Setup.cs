@@ -5,6 +5,7 @@ using Android.Content;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Droid.Fragging.Fragments;
 using Cirrious.MvvmCross.Droid.Platform;
+using Cirrious.MvvmCross.Droid.Views;
 using Cirrious.MvvmCross.ViewModels;
 
 namespace Fentavio.WelviTo.Norvevex.Follower.Droid
@@ -33,18 +34,13 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             MvxPlugins.ConnectivityManager.PluginLoader.Instance.EnsureLoaded();
         }
 
-        protected override IMvxViewPresenter CreateViewPresenter()
+        protected override IMvxAndroidViewPresenter CreateViewPresenter()
         {
-            return new Presenter(GetType().Assembly);
+            return new Presenter();
         }
 
         private class Presenter : MvxAndroidViewPresenter
         {
-            public Presenter(System.Reflection.Assembly viewAssembly)
-                : base(viewAssembly)
-            {
-            }
-
             public override void Show(MvxViewModelRequest request)
             {
                 var fragmentType = GetType().Assembly.GetType(typeof(Setup).Namespace + "." + request.ViewModelType.Name.Replace("ViewModel", "View"));
@@ -57,7 +53,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                 Application.SynchronizationContext.Post(state =>
                 {
                     var fragment = (MvxFragment)System.Activator.CreateInstance(fragmentType);
-                    fragment.ViewModel = MvxViewModelLoader.LoadViewModel(request);
+                    fragment.ViewModel = Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
                     MainView.Current.Show(fragment);
                 }, null);
             }

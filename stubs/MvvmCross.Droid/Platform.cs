@@ -1,8 +1,9 @@
 // Stand-in for MvvmCross 3's Android platform pieces (Cirrious.CrossCore.Droid.Platform,
-// Cirrious.MvvmCross.Droid.Platform): the current top activity, the main-thread dispatcher on the
-// host's UI thread, the presenter that opens the view XView for XViewModel and finishes the
-// activity of a closed view model, and the setup that registers the platform services, runs the
-// app's bootstrap actions, registers its value converters and creates and initializes the app.
+// Cirrious.MvvmCross.Droid.Platform, Cirrious.MvvmCross.Droid.Views): the current top activity, the
+// main-thread dispatcher on the host's UI thread, the setup that registers the platform services
+// (the view model loader among them), runs the app's bootstrap actions, registers its value
+// converters and creates and initializes the app, and the presenter that opens the view XView of
+// the setup's assembly for XViewModel and finishes the activity of a closed view model.
 namespace Cirrious.CrossCore.Droid.Platform
 {
     using System.Collections.Generic;
@@ -54,8 +55,6 @@ namespace Cirrious.MvvmCross.Droid.Platform
     using System;
     using System.IO;
     using System.Linq;
-    using System.Reflection;
-    using System.Runtime.CompilerServices;
     using Android.App;
     using Android.Content;
     using Cirrious.CrossCore;
@@ -70,6 +69,7 @@ namespace Cirrious.MvvmCross.Droid.Platform
     using Cirrious.MvvmCross.Plugins.File;
     using Cirrious.MvvmCross.Plugins.Messenger;
     using Cirrious.MvvmCross.ViewModels;
+    using Cirrious.MvvmCross.Views;
 
     public class MvxAndroidMainThreadDispatcher : IMvxMainThreadDispatcher
     {
@@ -85,50 +85,6 @@ namespace Cirrious.MvvmCross.Droid.Platform
             }
 
             return true;
-        }
-    }
-
-    public class MvxAndroidViewPresenter : IMvxViewPresenter
-    {
-        private static readonly ConditionalWeakTable<Intent, MvxViewModelRequest> Requests = new ConditionalWeakTable<Intent, MvxViewModelRequest>();
-
-        private readonly Assembly _viewAssembly;
-
-        public MvxAndroidViewPresenter(Assembly viewAssembly)
-        {
-            _viewAssembly = viewAssembly;
-        }
-
-        /// <summary>The request an activity was started for, or null.</summary>
-        public static MvxViewModelRequest RequestFor(Intent intent)
-        {
-            return intent != null && Requests.TryGetValue(intent, out var request) ? request : null;
-        }
-
-        public virtual void Show(MvxViewModelRequest request)
-        {
-            var name = request.ViewModelType.Name.Substring(0, request.ViewModelType.Name.Length - "Model".Length);
-            var viewType = _viewAssembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Activity).IsAssignableFrom(t));
-            if (viewType == null)
-            {
-                Mvx.Resolve<IMvxTrace>().Trace(MvxTraceLevel.Error, "MvxAndroidViewPresenter", "No activity " + name + " for " + request.ViewModelType.Name);
-                return;
-            }
-
-            var intent = new Intent(Application.Context, viewType);
-            Requests.Add(intent, request);
-            Application.SynchronizationContext.Post(state => Application.Context.StartActivity(intent), null);
-        }
-
-        public virtual void ChangePresentation(MvxPresentationHint hint)
-        {
-            var close = hint as MvxClosePresentationHint;
-            Application.SynchronizationContext.Post(state =>
-            {
-                var activity = MvxAndroidCurrentTopActivity.Activities.ToList()
-                    .LastOrDefault(a => close != null && (a as IMvxAndroidView)?.ViewModel == close.ViewModelToClose);
-                activity?.Finish();
-            }, null);
         }
     }
 
@@ -163,6 +119,8 @@ namespace Cirrious.MvvmCross.Droid.Platform
             Mvx.RegisterSingleton<IMvxFileStore>(new MvxFileStore(FilesDir));
             Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessenger());
             Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(new MvxAndroidCurrentTopActivity());
+            Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
+            MvxAndroidViewPresenter.ViewAssembly = GetType().Assembly;
             Mvx.RegisterSingleton<IMvxViewPresenter>(CreateViewPresenter());
 
             var types = GetType().Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract).ToList();
@@ -183,13 +141,71 @@ namespace Cirrious.MvvmCross.Droid.Platform
 
         protected abstract IMvxApplication CreateApp();
 
-        protected virtual IMvxViewPresenter CreateViewPresenter()
+        protected virtual IMvxAndroidViewPresenter CreateViewPresenter()
         {
-            return new MvxAndroidViewPresenter(GetType().Assembly);
+            return new MvxAndroidViewPresenter();
         }
 
         protected virtual void InitializeLastChance()
         {
+        }
+    }
+}
+
+namespace Cirrious.MvvmCross.Droid.Views
+{
+    using System.Linq;
+    using System.Reflection;
+    using System.Runtime.CompilerServices;
+    using Android.App;
+    using Android.Content;
+    using Cirrious.CrossCore;
+    using Cirrious.CrossCore.Droid.Platform;
+    using Cirrious.CrossCore.Platform;
+    using Cirrious.MvvmCross.ViewModels;
+    using Cirrious.MvvmCross.Views;
+
+    public interface IMvxAndroidViewPresenter : IMvxViewPresenter
+    {
+    }
+
+    public class MvxAndroidViewPresenter : IMvxAndroidViewPresenter
+    {
+        private static readonly ConditionalWeakTable<Intent, MvxViewModelRequest> Requests = new ConditionalWeakTable<Intent, MvxViewModelRequest>();
+
+        /// <summary>The assembly of the app's views: the setup's.</summary>
+        internal static Assembly ViewAssembly { get; set; }
+
+        /// <summary>The request an activity was started for, or null.</summary>
+        public static MvxViewModelRequest RequestFor(Intent intent)
+        {
+            return intent != null && Requests.TryGetValue(intent, out var request) ? request : null;
+        }
+
+        public virtual void Show(MvxViewModelRequest request)
+        {
+            var name = request.ViewModelType.Name.Substring(0, request.ViewModelType.Name.Length - "Model".Length);
+            var viewType = ViewAssembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Activity).IsAssignableFrom(t));
+            if (viewType == null)
+            {
+                Mvx.Resolve<IMvxTrace>().Trace(MvxTraceLevel.Error, "MvxAndroidViewPresenter", "No activity " + name + " for " + request.ViewModelType.Name);
+                return;
+            }
+
+            var intent = new Intent(Application.Context, viewType);
+            Requests.Add(intent, request);
+            Application.SynchronizationContext.Post(state => Application.Context.StartActivity(intent), null);
+        }
+
+        public virtual void ChangePresentation(MvxPresentationHint hint)
+        {
+            var close = hint as MvxClosePresentationHint;
+            Application.SynchronizationContext.Post(state =>
+            {
+                var activity = MvxAndroidCurrentTopActivity.Activities.ToList()
+                    .LastOrDefault(a => close != null && (a as IMvxAndroidView)?.ViewModel == close.ViewModelToClose);
+                activity?.Finish();
+            }, null);
         }
     }
 }

@@ -7,8 +7,8 @@
 namespace Cirrious.CrossCore.Droid.Views
 {
     using System;
+    using Android.App;
     using Android.OS;
-    using Android.Support.V7.App;
 
     public interface IMvxEventSourceActivity
     {
@@ -19,10 +19,7 @@ namespace Cirrious.CrossCore.Droid.Views
         event EventHandler DestroyCalled;
     }
 
-    /// <summary>
-    /// An action-bar activity as well, so that MvxActionBarEventSourceActivity needs nothing more.
-    /// </summary>
-    public class MvxEventSourceActivity : ActionBarActivity, IMvxEventSourceActivity
+    public class MvxEventSourceActivity : Activity, IMvxEventSourceActivity
     {
         public event EventHandler CreateWillBeCalled;
 
@@ -47,10 +44,6 @@ namespace Cirrious.CrossCore.Droid.Views
             DestroyCalled?.Invoke(this, EventArgs.Empty);
             base.OnDestroy();
         }
-    }
-
-    public class MvxActionBarEventSourceActivity : MvxEventSourceActivity
-    {
     }
 }
 
@@ -87,7 +80,7 @@ namespace Cirrious.MvvmCross.Droid.Views
                 var request = MvxAndroidViewPresenter.RequestFor(((Activity)sender).Intent);
                 if (view != null && view.ViewModel == null && request != null)
                 {
-                    view.ViewModel = MvxViewModelLoader.LoadViewModel(request);
+                    view.ViewModel = Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
                 }
             };
             activity.ResumeCalled += (sender, e) => MvxAndroidCurrentTopActivity.Resumed((Activity)sender);

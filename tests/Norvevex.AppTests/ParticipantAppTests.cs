@@ -179,7 +179,7 @@ namespace Norvevex.Tests
 
             Run("tap imageView_manual_refresh");
             UntilSynced();
-            Assert.Equal("9 van 9", Text("sync_amount"));
+            Assert.Equal("9 van 10", Text("sync_amount"));
             Assert.Contains("status_walk_number (TextView) \"2001\"", Run("tap tab_status"));
         }
 

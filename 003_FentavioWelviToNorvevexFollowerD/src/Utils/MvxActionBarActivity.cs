@@ -1,4 +1,7 @@
+using System;
 using Android.Content;
+using Android.OS;
+using Android.Support.V7.App;
 using Android.Views;
 using Cirrious.CrossCore.Droid.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
@@ -76,5 +79,39 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid.Utils
         }
 
         #endregion
+    }
+}
+
+namespace Cirrious.CrossCore.Droid.Views
+{
+    /// <summary>
+    /// An action-bar activity that raises its lifecycle as events, as MvvmCross's event-source
+    /// activity does, for MvxActionBarActivity's view model and top-activity tracking.
+    /// </summary>
+    public class MvxActionBarEventSourceActivity : ActionBarActivity, IMvxEventSourceActivity
+    {
+        public event EventHandler CreateWillBeCalled;
+
+        public event EventHandler ResumeCalled;
+
+        public event EventHandler DestroyCalled;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            CreateWillBeCalled?.Invoke(this, EventArgs.Empty);
+            base.OnCreate(savedInstanceState);
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            ResumeCalled?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void OnDestroy()
+        {
+            DestroyCalled?.Invoke(this, EventArgs.Empty);
+            base.OnDestroy();
+        }
     }
 }

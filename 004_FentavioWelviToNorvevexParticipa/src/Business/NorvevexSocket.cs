@@ -322,7 +322,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
         /// Returns the Friend object that belongs to the given walk number of a Friend
         /// </summary>
         /// <param name="friendWalkNumber">The WalkNumber of the Friend</param>
-        /// <returns>The Friend; an unknown WalkNumber throws NorvevexException("FriendNotFound")</returns>
+        /// <returns>The Friend of null if no Friend was found matching the given WalNumber</returns>
         public static async Task<Shared.Core.Domain.Friend> GetFriendByWalkNumber(string friendWalkNumber)
         {
             SetInitTask();
@@ -334,7 +334,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
         /// Returns the Friend object that belongs to the matching mobile number given
         /// </summary>
         /// <param name="friendMobileNumber">The mobile number of the friend to search for</param>
-        /// <returns>The Friend of the mobile number; an unknown number throws NorvevexException("FriendNotFound")</returns>
+        /// <returns>The Friend of the mobile number or null if a Friend for the given mobile number does not exist</returns>
         public static async Task<Shared.Core.Domain.Friend> GetFriendByMobileNumber(string friendMobileNumber)
         {
             SetInitTask();

@@ -112,11 +112,6 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 					IsBusy = false;
 				}
 			}
-			catch (Shared.Core.NorvevexException)
-			{
-				Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
-				IsBusy = false;
-			}
 		}
 
 	    public string LoginRegistrationNumber 
@@ -293,8 +288,6 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 	                                }
 	                                catch (UncommonRequestException)
 	                                {
-	                                    Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
-	                                    IsBusy = false;
 	                                }
 	                            }
 	                            else

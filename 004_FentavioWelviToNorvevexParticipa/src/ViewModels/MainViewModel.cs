@@ -101,12 +101,6 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 
         private int _loadingNumber = 1;
 
-        /// <summary>
-        /// The steps a sync counts: the start, the local loads (first run only), the server
-        /// updates and the seven CMS items.
-        /// </summary>
-        private int _loadingTotal = 10;
-
         private Fentavio.WelviTo.Norvevex.Shared.Core.Utils.Timer _syncTimer;
 
         private bool _reInit = true;
@@ -171,8 +165,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 
         private void IncreaseLoadingNumber()
         {
-            // The counter is shown as "n of total" in LoadingAmmount. It is not capped, so more
-            // increments than steps show a number above the total.
+            // The counter is shown as "n of 10" in LoadingAmmount. It is not capped, so more than
+            // nine increments show a number above 10.
             _loadingNumber++;
             this.RaisePropertyChanged(() => LoadingAmmount);
         }
@@ -729,10 +723,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                 return new MvxCommand(() =>
                 {
                     Insights.Track("ManualRefreshCommand");
-                    // The counter is reset so the progress starts again at 1 of 9 (no local loads).
-                    // Change events are raised so the texts switch to the manual wording right away.
+                    // The counter is reset so the progress starts again at 1 of 10. Change events
+                    // are raised so the texts switch to the manual wording right away.
                     this._loadingNumber = 1;
-                    this._loadingTotal = 9;
                     this.IsObjectsSyncing = true;
                     this._manualSync = true;
                     this.RaisePropertyChanged(() => this.LoadingAmmount);
@@ -771,13 +764,14 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             {
                 if (SessionState.LastSyncDate != DateTime.MinValue && this.IsObjectsSyncing && this._manualSync)
                 {
-                    return String.Format(this.TextSource.GetText("LoadingItems"), this._loadingNumber, this._loadingTotal);
+                    // The total of 10 is fixed. It is not counted from the sync steps.
+                    return String.Format(this.TextSource.GetText("LoadingItems"), this._loadingNumber, "10");
                 }
                 else if (SessionState.LastSyncDate != DateTime.MinValue)
                 {
                     return String.Empty;
                 }
-                return String.Format(this.TextSource.GetText("LoadingItems"), this._loadingNumber, this._loadingTotal);
+                return String.Format(this.TextSource.GetText("LoadingItems"), this._loadingNumber, "10");
 
             }
         }

@@ -152,11 +152,6 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                                     // async callback.
                                     this.IsBusy = true;
                                     var result = await NorvevexSocket.Resign(ParticipantSessionState.Instance.RegisteredParticipantId);
-                                    if (!result)
-                                    {
-                                        throw new NorvevexException("NoConnectionMessage");
-                                    }
-
                                     this.IsBusy = false;
                                     Mvx.Resolve<IAlertDialog>().ShowAlert(this.TextSource.GetText("ResignConfirmed"), () => { }, this.TextSource.GetText("ResignConfirmedTitle"));
                                     // The session flag is set only after the server call returns

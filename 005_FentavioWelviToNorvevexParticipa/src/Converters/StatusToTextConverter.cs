@@ -27,7 +27,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Converters
             object parameter,
             CultureInfo culture)
         {
-            // Every status other than StopEvent gives an empty string.
+            // Every status other than Resigned gives an empty string.
             string resulttext = string.Empty;
 
             if (value == EParticipantStatus.Resigned)

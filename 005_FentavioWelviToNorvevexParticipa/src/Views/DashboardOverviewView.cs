@@ -101,7 +101,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 				(ViewModel as DashboardOverviewViewModel).PropertyChanged += PrepareDashboard;
 
 				// The service hook is set up only on a running event day, not when the day is
-				// Undefined or Finish.
+				// Day0 (before the walk) or Day5.
 				if ((ViewModel as DashboardOverviewViewModel).CurrentNorvevexDay != ENorvevexDay.Day0 && (ViewModel as DashboardOverviewViewModel).CurrentNorvevexDay != ENorvevexDay.Day5)
 				{
 					StartBackgroundService();

@@ -263,7 +263,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Net
 			{
 				var friend = await _proxy.Invoke<Friend>("GetFriendByWalkNumber", new object[] {friendWalkNumber}).ConfigureAwait(false);
 
-				return friend ?? throw new NorvevexException("FriendNotFound");
+				return friend;
 			}
 			catch (HubException ex)
 			{
@@ -282,7 +282,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Net
 			{
 				var friend = await _proxy.Invoke<Friend>("GetFriendByMobileNumber", new object[] {friendMobileNumber}).ConfigureAwait(false);
 
-				return friend ?? throw new NorvevexException("FriendNotFound");
+				return friend;
 			}
 			catch (HubException ex)
 			{

@@ -105,7 +105,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
             {
                 var walkStartBlock = Core.Business.StartBlock.GetStartBlockForWalkNumber(this.WalkNumber);
                 // The start block text shows only while the walker has not started and the event
-                // is running, so it is empty on NoNorvevex and Day5 and once HasStarted is true.
+                // is running, so it is empty on Day0 and Day5 and once HasStarted is true.
                 if (walkStartBlock != null && !this.HasStarted && SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day0 && SingletonBase<Presentation.NorvevexDay>.Instance.CurrentNorvevexDayType != ENorvevexDay.Day5)
                 {
                     // Numbers starting with "40" get the alternative localized start block text;

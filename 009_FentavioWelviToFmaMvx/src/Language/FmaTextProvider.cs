@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -46,18 +47,28 @@ namespace Fentavio.WelviTo.Fma.Mvx.Language
                 _assemblies = assemblies;
             }
 
+            public bool ResourceExists(string resourcePath)
+            {
+                return _assemblies.Any(a => a.GetManifestResourceNames().Contains(resourcePath));
+            }
+
+            public void GetResourceStream(string resourcePath, Action<Stream> streamAction)
+            {
+                using (var stream = _assemblies.First(a => a.GetManifestResourceNames().Contains(resourcePath)).GetManifestResourceStream(resourcePath))
+                {
+                    streamAction(stream);
+                }
+            }
+
             public string GetTextResource(string resourcePath)
             {
-                var assembly = _assemblies.FirstOrDefault(a => a.GetManifestResourceNames().Contains(resourcePath));
-                if (assembly == null)
+                string text = null;
+                if (ResourceExists(resourcePath))
                 {
-                    return null;
+                    GetResourceStream(resourcePath, stream => text = new StreamReader(stream).ReadToEnd());
                 }
 
-                using (var reader = new StreamReader(assembly.GetManifestResourceStream(resourcePath)))
-                {
-                    return reader.ReadToEnd();
-                }
+                return text;
             }
         }
     }

@@ -3,6 +3,7 @@
 namespace Cirrious.CrossCore.Platform
 {
     using System;
+    using System.IO;
 
     public enum MvxTraceLevel
     {
@@ -38,9 +39,13 @@ namespace Cirrious.CrossCore.Platform
         }
     }
 
-    /// <summary>Reads the text of a resource that ships with the app, or null where there is none.</summary>
+    /// <summary>Reads a resource that ships with the app: whether it is there, its stream, its text (null where there is none).</summary>
     public interface IMvxResourceLoader
     {
+        bool ResourceExists(string resourcePath);
+
+        void GetResourceStream(string resourcePath, Action<Stream> streamAction);
+
         string GetTextResource(string resourcePath);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for MvvmCross 3's view models, commands and navigation (Cirrious.MvvmCross.ViewModels).
-// ShowViewModel and Close go to the IMvxViewPresenter that the host registers; MvxViewModelLoader
-// builds a requested view model, calls its Init methods with the request's values by parameter
-// name, then Start.
+// ShowViewModel and Close go to the IMvxViewPresenter that the host registers; the
+// IMvxViewModelLoader that the setup registers builds a requested view model, calls its Init
+// methods with the request's values by parameter name, then Start (no saved state is restored).
 namespace Cirrious.MvvmCross.ViewModels
 {
     using System;
@@ -10,6 +10,7 @@ namespace Cirrious.MvvmCross.ViewModels
     using System.Linq;
     using System.Windows.Input;
     using Cirrious.CrossCore;
+    using Cirrious.MvvmCross.Views;
 
     public interface IMvxViewModel
     {
@@ -43,16 +44,18 @@ namespace Cirrious.MvvmCross.ViewModels
         public IMvxViewModel ViewModelToClose { get; private set; }
     }
 
-    public interface IMvxViewPresenter
+    public interface IMvxBundle
     {
-        void Show(MvxViewModelRequest request);
-
-        void ChangePresentation(MvxPresentationHint hint);
     }
 
-    public static class MvxViewModelLoader
+    public interface IMvxViewModelLoader
     {
-        public static IMvxViewModel LoadViewModel(MvxViewModelRequest request)
+        IMvxViewModel LoadViewModel(MvxViewModelRequest request, IMvxBundle savedState);
+    }
+
+    public class MvxViewModelLoader : IMvxViewModelLoader
+    {
+        public IMvxViewModel LoadViewModel(MvxViewModelRequest request, IMvxBundle savedState)
         {
             var viewModel = (IMvxViewModel)Activator.CreateInstance(request.ViewModelType);
             foreach (var init in request.ViewModelType.GetMethods().Where(m => m.Name == "Init"))
@@ -158,5 +161,17 @@ namespace Cirrious.MvvmCross.ViewModels
         {
             Mvx.RegisterSingleton<IMvxAppStart>(new MvxAppStart<TViewModel>());
         }
+    }
+}
+
+namespace Cirrious.MvvmCross.Views
+{
+    using Cirrious.MvvmCross.ViewModels;
+
+    public interface IMvxViewPresenter
+    {
+        void Show(MvxViewModelRequest request);
+
+        void ChangePresentation(MvxPresentationHint hint);
     }
 }
