@@ -89,19 +89,9 @@ namespace Norvevex.Tests
             return UntilSynced();
         }
 
-        /// <summary>
-        /// Waits for the current day on the dashboard. On a first login the days can land while
-        /// another load of them runs, leaving the day before the walk until the next sync, so the
-        /// walker refreshes as one would.
-        /// </summary>
+        /// <summary>Waits for the current day on the dashboard.</summary>
         private void UntilDayOne()
         {
-            for (var i = 0; i < 3 && !Until("day_string (TextView) \"Dag 1\"|day_string (TextView) \"Voor", 10).Contains("\"Dag 1\""); i++)
-            {
-                Run("tap imageView_manual_refresh");
-                UntilSynced();
-            }
-
             Until("day_string (TextView) \"Dag 1\"");
         }
 
@@ -229,9 +219,12 @@ namespace Norvevex.Tests
             var water = string.Join(", ", LocalServer.Read("pois.json").AsArray().Where(p => (int)p["PoiType"] == 2).Select(p => "Water"));
             Start();
             LogIn("100112", "1980-01-01");
-            Assert.Contains("[map] lines: ; markers: \n", Run("tap tab_route"));
-            Assert.Contains("[map] lines: " + points + " points; markers: " + water + "\n", Run("tap imagebuttonT30", "tap imagebuttonWater"));
-            Assert.Contains("[map] lines: ; markers: " + water + "\n", Run("tap imagebuttonT30"));
+            Run("tap tab_route");
+            Until("[map] lines: ; markers: \n");
+            Run("tap imagebuttonT30", "tap imagebuttonWater");
+            Until("[map] lines: " + points + " points; markers: " + water + "\n");
+            Run("tap imagebuttonT30");
+            Until("[map] lines: ; markers: " + water + "\n");
         }
 
         [Fact]

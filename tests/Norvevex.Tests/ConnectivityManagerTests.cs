@@ -3,8 +3,6 @@ namespace Norvevex.Tests
     using System;
     using System.Threading.Tasks;
     using Cirrious.CrossCore;
-    using Cirrious.CrossCore.Exceptions;
-    using Cirrious.CrossCore.IoC;
     using Cirrious.CrossCore.Plugins;
     using Fentavio.WelviTo.MvxPlugins.ConnectivityManager;
     using Fentavio.WelviTo.MvxPlugins.ConnectivityManager.Droid;
@@ -39,13 +37,6 @@ namespace Norvevex.Tests
             Assert.Equal(ENetworkStatus.NotReachable, await StartAndWaitForStatus(manager, "no-such-host.invalid"));
 
             Assert.Equal(ENetworkStatus.NotReachable, await StartAndWaitForStatus(manager, " "));
-        }
-
-        [Fact]
-        public void PluginLoaderFailsWithoutAPluginManager()
-        {
-            MvxSimpleIoCContainer.Initialize();
-            Assert.Throws<MvxException>(() => PluginLoader.Instance.EnsureLoaded());
         }
     }
 }

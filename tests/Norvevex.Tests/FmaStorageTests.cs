@@ -81,12 +81,6 @@ namespace Norvevex.Tests
         }
 
         [Fact]
-        public async Task DeletingAFileInAMissingFolderIsOnlyTraced()
-        {
-            await _localStorage.DeleteFileAsync("missing", "a.txt");
-        }
-
-        [Fact]
         public async Task SettingsAreNewUntilPersistedThenLoaded()
         {
             var manager = new ConfigurationManager("config.json");

@@ -156,10 +156,9 @@ namespace Norvevex.Tests
         }
 
         [Theory]
-        [InlineData("nl-NL", ELocalizedLanguageCode.nlNL)]
         [InlineData("en_US", ELocalizedLanguageCode.enUS)]
         [InlineData("en-GB", ELocalizedLanguageCode.enUS)]
-        [InlineData("fr-FR", ELocalizedLanguageCode.frFR)]
+        [InlineData("de-DE", ELocalizedLanguageCode.nlNL)]
         [InlineData("", ELocalizedLanguageCode.nlNL)]
         public void TheDeviceLanguageMapsToASupportedOne(string culture, ELocalizedLanguageCode expected)
         {

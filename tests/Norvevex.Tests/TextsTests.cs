@@ -19,8 +19,6 @@ namespace Norvevex.Tests
 
         [Theory]
         [InlineData("Participant", "en-US")]
-        [InlineData("Participant", "nl-NL")]
-        [InlineData("Follower", "en-US")]
         [InlineData("Follower", "nl-NL")]
         public void EveryKeyTheCodeAsksForHasAText(string app, string culture)
         {

@@ -18,6 +18,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
         protected override void SuccessAsyncHandler(IList<Business.News> businesses)
         {
             VerifyAndResetCountdown(businesses.Count);
+            // The list before this message: its queued removals and inserts run on the main thread
+            // while the loops below still read.
+            var observables = Observables.ToList();
 
             foreach (var newsObservable in Observables.Reverse())
             {
@@ -30,9 +33,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
 
             foreach (var business in businesses)
             {
-                if (ObservablesContainsId(business.DomainEntity.Id))
+                if (observables.Any(x => x.Id == business.DomainEntity.Id))
                 {
-                    var tmp = Observables.First(x => x.Id == business.DomainEntity.Id);
+                    var tmp = observables.First(x => x.Id == business.DomainEntity.Id);
                     Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() => Observables.Remove(tmp));
                 }
                 var observable = Mvx.Resolve<Fentavio.WelviTo.Fma.Mvx.ObjectMapper.IObjectMapper<Domain.News, Observable.News>>().Map(business.DomainEntity);

@@ -63,6 +63,9 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
         {
             //Verifies and resets the countdown with the count of received objects.
             this.VerifyAndResetCountdown(businesses.Count);
+            // The list before this message: its queued removals and adds run on the main thread
+            // while the loops below still read.
+            var observables = Observables.ToList();
 
             //All Observables in the list that aren't in the businesses is removed
             foreach (var tmpObservable in Observables.Reverse().Where(tmpObservable => !businesses.Select(x => x.DomainEntity.Id).Contains(tmpObservable.Id)))
@@ -79,10 +82,10 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
             {
                 // Duplicate ids in one message can each pass this check before the queued add
                 // runs, so both may be added.
-                if (this.ObservablesContainsId(business.DomainEntity.Id))
+                if (observables.Any(x => x.Id == business.DomainEntity.Id))
                 {
                     // Updates run on the calling thread, not the main thread.
-                    Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().UpdateDestination(business.DomainEntity, Observables.First(x => x.Id == business.DomainEntity.Id));
+                    Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().UpdateDestination(business.DomainEntity, observables.First(x => x.Id == business.DomainEntity.Id));
                     this.SignalCde();
                 }
                 else

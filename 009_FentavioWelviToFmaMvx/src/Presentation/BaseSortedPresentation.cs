@@ -62,6 +62,9 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
         protected virtual void SuccessAsyncHandler(IList<TBusiness> businesses)
         {
             VerifyAndResetCountdown(businesses.Count);
+            // The list before this message: its queued removals and inserts run on the main thread
+            // while the loops below still read.
+            var observables = Observables.ToList();
 
             // Walks in reverse; removals are only queued to the main thread, so the collection is
             // not changed during this loop.
@@ -79,13 +82,12 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
 
             foreach (var business in businesses)
             {
-                // Queued removals and inserts have not run yet, so this check sees the list as it
-                // was before this message.
-                if (ObservablesContainsId(business.DomainEntity.Id))
+                // The check reads the list as it was before this message.
+                if (observables.Any(x => x.Id == business.DomainEntity.Id))
                 {
                     var objectMapper = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>();
                     objectMapper.UpdateDestination(business.DomainEntity,
-                        Observables.First(x => x.Id == business.DomainEntity.Id));
+                        observables.First(x => x.Id == business.DomainEntity.Id));
                     SignalCde();
                 }
                 else
@@ -96,8 +98,8 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
                     // the sorted collection places the item by the comparer.
                     Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                     {
-                        SignalCde();
                         Observables.InsertItem(observable);
+                        SignalCde();
                     });
                 }
             }
