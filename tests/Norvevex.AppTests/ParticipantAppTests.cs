@@ -316,8 +316,13 @@ namespace Norvevex.Tests
             Until("== MainView ==");
             Assert.Contains("weather_today_degrees (TextView)", Run("tap weather_layout"));
             Run("back");
-            Until("imageView_overlay");
-            var news = Run("tap imageView_overlay", "tap relativeLayout_btn_dashRightOben");
+            // The first start's help overlay, where it covers the dashboard, is closed first.
+            if (Until("== MainView ==").Contains("imageView_overlay"))
+            {
+                Run("tap imageView_overlay");
+            }
+
+            var news = Run("tap relativeLayout_btn_dashRightOben");
             Assert.Contains("== NewsOverviewView ==", news);
             Assert.Contains("news_title (TextView) \"Startbewijzen verstuurd\"", news);
             Assert.DoesNotContain("news_loading", news);
