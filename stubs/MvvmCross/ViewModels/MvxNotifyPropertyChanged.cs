@@ -1,4 +1,5 @@
-// Stand-in for MvvmCross 3's property change base (Cirrious.MvvmCross.ViewModels).
+// Stand-in for MvvmCross 3's property change base (Cirrious.MvvmCross.ViewModels). As there, a change
+// is raised on the main thread, through the registered main-thread dispatcher (at once where none is).
 namespace Cirrious.MvvmCross.ViewModels
 {
     using System;
@@ -6,6 +7,8 @@ namespace Cirrious.MvvmCross.ViewModels
     using System.ComponentModel;
     using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
+    using Cirrious.CrossCore;
+    using Cirrious.CrossCore.Core;
 
     public abstract class MvxNotifyPropertyChanged : INotifyPropertyChanged
     {
@@ -19,10 +22,25 @@ namespace Cirrious.MvvmCross.ViewModels
 
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
-            var handler = PropertyChanged;
-            if (handler != null)
+            if (PropertyChanged == null)
             {
-                handler(this, new PropertyChangedEventArgs(propertyName));
+                return;
+            }
+
+            Action raise = () => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            Func<object> dispatcher;
+            lock (Mvx.Factories)
+            {
+                Mvx.Factories.TryGetValue(typeof(IMvxMainThreadDispatcher), out dispatcher);
+            }
+
+            if (dispatcher == null)
+            {
+                raise();
+            }
+            else
+            {
+                ((IMvxMainThreadDispatcher)dispatcher()).RequestMainThreadAction(raise);
             }
         }
 
