@@ -13,16 +13,25 @@ namespace Cirrious.CrossCore
 
         public static T Resolve<T>() where T : class
         {
+            T resolved;
+            if (!TryResolve(out resolved))
+            {
+                throw new MvxException("Failed to resolve type {0}", typeof(T).FullName);
+            }
+
+            return resolved;
+        }
+
+        public static bool TryResolve<T>(out T resolved) where T : class
+        {
             Func<object> factory;
             lock (Factories)
             {
-                if (!Factories.TryGetValue(typeof(T), out factory))
-                {
-                    throw new MvxException("Failed to resolve type {0}", typeof(T).FullName);
-                }
+                Factories.TryGetValue(typeof(T), out factory);
             }
 
-            return (T)factory();
+            resolved = factory == null ? null : (T)factory();
+            return factory != null;
         }
 
         public static void RegisterSingleton<T>(T instance) where T : class

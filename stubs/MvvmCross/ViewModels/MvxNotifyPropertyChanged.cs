@@ -28,19 +28,14 @@ namespace Cirrious.MvvmCross.ViewModels
             }
 
             Action raise = () => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-            Func<object> dispatcher;
-            lock (Mvx.Factories)
+            IMvxMainThreadDispatcher dispatcher;
+            if (Mvx.TryResolve(out dispatcher))
             {
-                Mvx.Factories.TryGetValue(typeof(IMvxMainThreadDispatcher), out dispatcher);
-            }
-
-            if (dispatcher == null)
-            {
-                raise();
+                dispatcher.RequestMainThreadAction(raise);
             }
             else
             {
-                ((IMvxMainThreadDispatcher)dispatcher()).RequestMainThreadAction(raise);
+                raise();
             }
         }
 
