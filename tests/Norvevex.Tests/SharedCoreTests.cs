@@ -204,6 +204,59 @@ namespace Norvevex.Tests
 
             Assert.Equal(ENorvevexDay.Day2, presentation.CurrentNorvevexDayType);
             Assert.True(presentation.NorvevexStarted);
+
+            // Today's weather is the current day's forecast.
+            Mvx.RegisterSingleton<IWeatherService>(new FakeWeatherService());
+            Weather.Initialize();
+            Weather.Save(new Domain.Weather { Id = 1, NorvevexDay = ENorvevexDay.Day1 });
+            Weather.Save(new Domain.Weather { Id = 2, NorvevexDay = ENorvevexDay.Day2 });
+            Assert.Equal(2, Weather.GetTodaysWeather().DomainEntity.Id);
+        }
+
+        [Fact]
+        public void AStartedWalkersDistanceSpeedAndStartBlockTextsAreRaisedWithTheStatus()
+        {
+            var raised = new List<string>();
+            var participant = new Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Participant { DistanceWalked = 5.2, AverageSpeed = 4.1 };
+            participant.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
+
+            participant.Status = EParticipantStatus.Started;
+
+            Assert.Equal("5.2", participant.DistanceWalkedAsString);
+            Assert.Contains("DistanceWalkedAsString", raised);
+            Assert.Contains("AverageSpeedAsString", raised);
+            Assert.Contains("WalkNumberStartBlockString", raised);
+        }
+
+        private class NoPresenter : Cirrious.MvvmCross.Views.IMvxViewPresenter
+        {
+            public void Show(Cirrious.MvvmCross.ViewModels.MvxViewModelRequest request)
+            {
+            }
+
+            public void ChangePresentation(Cirrious.MvvmCross.ViewModels.MvxPresentationHint hint)
+            {
+            }
+        }
+
+        [Fact]
+        public void ADetailViewKeepsItsSelectionUntilItsBackCommandRuns()
+        {
+            Mvx.RegisterSingleton<Cirrious.MvvmCross.Views.IMvxViewPresenter>(new NoPresenter());
+            var almanac = new Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Almanac { Id = 7 };
+            var routeInformation = new Fentavio.WelviTo.Norvevex.Shared.Core.Observable.RouteInformation { Id = 8 };
+            var almanacDetail = new Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels.AlmanacDetailViewModel { AlmanacObservable = almanac };
+            var routeInformationDetail = new Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels.RouteInformationDetailViewModel { RouteInformationObservable = routeInformation };
+
+            var almanacBack = almanacDetail.GoBackCommand;
+            var routeInformationBack = routeInformationDetail.GoBackCommand;
+            Assert.Same(almanac, almanacDetail.AlmanacObservable);
+            Assert.Same(routeInformation, routeInformationDetail.RouteInformationObservable);
+
+            almanacBack.Execute(null);
+            routeInformationBack.Execute(null);
+            Assert.NotSame(almanac, almanacDetail.AlmanacObservable);
+            Assert.NotSame(routeInformation, routeInformationDetail.RouteInformationObservable);
         }
     }
 }

@@ -319,11 +319,13 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
 			get { return _status; }
 			set { 
 				SetProperty(ref _status, value);	
-                // ParticipantResigned, HasStarted and StatusAsString all derive from Status and
-                // must be raised when it changes.
+                // ParticipantResigned, HasStarted and StatusAsString all derive from Status, and the
+                // average speed and start block strings read HasStarted: all are raised when it changes.
                 RaisePropertyChanged(() => ParticipantResigned);
 			    RaisePropertyChanged(() => HasStarted);
 				RaisePropertyChanged(() => StatusAsString);			
+				RaisePropertyChanged(() => AverageSpeedAsString);
+				RaiseStartBlockString();
 				}
 		}
 

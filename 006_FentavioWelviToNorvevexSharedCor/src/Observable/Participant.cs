@@ -449,9 +449,16 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
             {
                 SetProperty(ref _status, value,"Status");
                 RaisePropertyChanged(() => StatusAsString);
-                // HasStarted is derived from Status, so raising it here refreshes every "AsString"
-                // property that checks it.
+                // HasStarted is derived from Status, and the distance, speed and start block strings
+                // read it, so they are raised with it.
                 RaisePropertyChanged(() => HasStarted);
+                RaisePropertyChanged(() => DistanceWalkedAsString);
+                RaisePropertyChanged(() => DistanceToFinishedAsString);
+                RaisePropertyChanged(() => DistanceToNextMedicalAsString);
+                RaisePropertyChanged(() => DistanceToNextWaterPointAsString);
+                RaisePropertyChanged(() => DistanceToNextToiletAsString);
+                RaisePropertyChanged(() => AverageSpeedAsString);
+                RaiseStartBlockString();
             }
         }
         /// <summary>

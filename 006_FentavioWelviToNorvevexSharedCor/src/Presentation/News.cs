@@ -18,26 +18,29 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
         protected override void SuccessAsyncHandler(IList<Business.News> businesses)
         {
             VerifyAndResetCountdown(businesses.Count);
-            // The list before this message: its queued removals and inserts run on the main thread
-            // while the loops below still read.
-            var observables = Observables.ToList();
-
-            foreach (var newsObservable in Observables.Reverse())
+            // The list is read where it is changed, on the main thread, after the removals and
+            // inserts that earlier messages queued.
+            Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
             {
-                if (!businesses.Select(x => x.DomainEntity.Id).Contains(newsObservable.Id))
+                foreach (var newsObservable in Observables.Reverse())
                 {
-                    var tmp = newsObservable;
-                    Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() => Observables.Remove(tmp));
+                    if (!businesses.Select(x => x.DomainEntity.Id).Contains(newsObservable.Id))
+                    {
+                        Observables.Remove(newsObservable);
+                    }
                 }
-            }
+            });
 
             foreach (var business in businesses)
             {
-                if (observables.Any(x => x.Id == business.DomainEntity.Id))
+                var id = business.DomainEntity.Id;
+                Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                 {
-                    var tmp = observables.First(x => x.Id == business.DomainEntity.Id);
-                    Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() => Observables.Remove(tmp));
-                }
+                    if (ObservablesContainsId(id))
+                    {
+                        Observables.Remove(Observables.First(x => x.Id == id));
+                    }
+                });
                 var observable = Mvx.Resolve<Fentavio.WelviTo.Fma.Mvx.ObjectMapper.IObjectMapper<Domain.News, Observable.News>>().Map(business.DomainEntity);
                 observable.Business = business;
 

@@ -38,16 +38,19 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
         }
 		
 		/// <summary>
-		/// Clears the shared selection when the back command is fetched, so the next detail view
-		/// does not show a stale item. This runs on every read of the property, not only when the
-		/// command executes.
+		/// Resets the shared selection when the back command runs, before the base command closes
+		/// the view, so a later detail view starts clean.
 		/// </summary>
 		public override ICommand GoBackCommand
         {
           get
             {
-				SingletonBase<Almanac>.Instance.ResetSelectedObservable();
-                return base.GoBackCommand;
+                var goBack = base.GoBackCommand;
+                return new MvxCommand(() =>
+                {
+				    SingletonBase<Almanac>.Instance.ResetSelectedObservable();
+                    goBack.Execute(null);
+                });
             }
         }
 	}

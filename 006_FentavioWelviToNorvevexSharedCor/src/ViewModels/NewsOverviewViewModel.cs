@@ -53,9 +53,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
 			messenger.Unsubscribe<MessageBase<IList<Business.News>>>(this._token);
 			
 			int newsCount = SingletonBase<News>.Instance.Observables.Count;
-			// The previous button is enabled when there are two or more items. From the first
-			// item, "previous" moves toward the last item, so the sequence wraps around. Example:
-			// with 3 items the counter shows 1/3 and previous leads to 3/3.
+			// The news are sorted latest first, and "previous" steps to older news, toward the last
+			// item; it is enabled when there are two or more items. Example: with 3 items the
+			// counter shows 1/3 and previous leads to 2/3. Next stays off at the latest news.
 			this.PreviousButtonEnabled = newsCount > 1;
 			this.NewsCountAsString = String.Format("{0}/{1}", 1, newsCount);
 			
@@ -94,9 +94,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
 		}
 		
 		/// <summary>
-		/// Moving back from index 0 lands on the last index. When that happens, previous is
-		/// disabled, because index 0 is the only place where "previous" is offered in that
-		/// direction.
+		/// Steps to the next older news, one index up. At the last index, the oldest news, previous
+		/// is disabled; the news do not wrap around.
 		/// </summary>
 		public ICommand PreviousNewsCommand
         {
@@ -109,7 +108,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
 												  int numberOfNews = SingletonBase<News>.Instance.Observables.Count;
 												  int newPositionIndex = SingletonBase<News>.Instance.SelectPreviousNews();
 
-                                                  // Example: with 4 items, going previous from 1/4
+                                                  // Example: with 4 items, going previous from 3/4
                                                   // selects index 3. The counter shows 4/4 and the
                                                   // previous button turns off.
                                                   if (newPositionIndex == numberOfNews - 1
@@ -131,8 +130,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
         }
 		
 		/// <summary>
-		/// NextButtonEnabled starts false and is only set true by PreviousNewsCommand. This means
-		/// next only works after the user has gone back at least once.
+		/// Steps back to newer news, one index down. NextButtonEnabled starts false at the latest
+		/// news and is set true by PreviousNewsCommand, once there is newer news to return to.
 		/// </summary>
 		public ICommand NextNewsCommand
         {
@@ -145,8 +144,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
 												  int numberOfNews = SingletonBase<News>.Instance.Observables.Count;
 												  int newPositionIndex = SingletonBase<News>.Instance.SelectNextNews();
                                                   
-                                                  // Wrapping forward to index 0 means the user is back
-                                                  // at the start, so next is disabled there.
+                                                  // Index 0 is the latest news, so next is disabled
+                                                  // there.
                                                   if (newPositionIndex == 0
                                                   )
                                                   {

@@ -44,15 +44,19 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
         }
 		
 		/// <summary>
-		/// Resets the shared selection whenever this property is read, before the base back command
-		/// is returned, so a later detail view starts clean.
+		/// Resets the shared selection when the back command runs, before the base command closes
+		/// the view, so a later detail view starts clean.
 		/// </summary>
 		public override ICommand GoBackCommand
         {
           get
             {
-				SingletonBase<RouteInformation>.Instance.ResetSelectedObservable();
-                return base.GoBackCommand;
+                var goBack = base.GoBackCommand;
+                return new MvxCommand(() =>
+                {
+				    SingletonBase<RouteInformation>.Instance.ResetSelectedObservable();
+                    goBack.Execute(null);
+                });
             }
         }
 	}
