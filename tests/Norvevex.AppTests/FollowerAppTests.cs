@@ -244,6 +244,21 @@ namespace Norvevex.Tests
                 var held = JsonNode.Parse(await client.GetStringAsync(LocalServer.Url + "/api/norvevex/lbms/2")).AsArray();
                 Assert.Contains(held, l => (string)l["Message"] == message && (string)l["From"] == "Piet");
             }
+
+            // With the event API out of reach, the send ends in the no-connection alert and the busy state clears.
+            Environment.SetEnvironmentVariable("NORVEVEX_API_URL", "http://127.0.0.1:1/api");
+            try
+            {
+                Start();
+                WaitFor("friend_nickname (TextView) \"" + Walker(2)["Nickname"] + "\"");
+                Run("tap send_lbm_button", "type from Piet", "type message Hallo", "menu Save");
+                WaitFor("[alert] : " + Text("SendLbmViewModel", "NoConnectionMessage"));
+                Assert.DoesNotContain("[alert]", Run("ok"));
+            }
+            finally
+            {
+                LocalServer.PointAppsAt(LocalServer.Url);
+            }
         }
 
         [Fact]

@@ -150,20 +150,27 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
 
                     ShowErrorMessage = false;
 
-                    // A walk number wins when both fields are filled; the mobile number is used
-                    // only when the walk number is empty or whitespace.
-                    if (!string.IsNullOrWhiteSpace(WalkNumber))
+                    try
                     {
-                        await AddFriendByWalkNumber();
+                        // A walk number wins when both fields are filled; the mobile number is used
+                        // only when the walk number is empty or whitespace.
+                        if (!string.IsNullOrWhiteSpace(WalkNumber))
+                        {
+                            await AddFriendByWalkNumber();
+                        }
+                        else
+                        {
+                            await AddFriendByMobileNumber();
+                        }
                     }
-                    else
+                    catch (Exception)
                     {
-                        await AddFriendByMobileNumber();
+                        // A NorvevexException is caught inside each add method; any other one is
+                        // shown as a general error here.
+                        Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("GeneralError"), () => { /*nothing to do*/ }, string.Empty);
                     }
 
-                    // Reached only after the awaited add returns, but a NorvevexException is
-                    // caught inside each add method, so IsBusy is reset after both success and a
-                    // lookup failure. Any other exception type skips this line.
+                    // Reached after success, a lookup failure and any other exception.
                     IsBusy = false;
                 });
             }

@@ -458,6 +458,12 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
         /// </summary>
         private void TimerFired(object state)
         {
+            // The countdown ends with the start, and its timer with it.
+            if (NorvevexStarted)
+            {
+                _timer.Dispose();
+            }
+
             RaisePropertyChanged(() => UntilStartTextDays);
             RaisePropertyChanged(() => UntilStartTextHoursMinutesSeconds);
         }

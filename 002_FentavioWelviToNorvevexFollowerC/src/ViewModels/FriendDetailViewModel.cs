@@ -151,7 +151,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                     if (FriendObservable.Id == FollowerSessionState.Instance.FollowedParticipantId)
                     {
                         FollowerSessionState.Instance.FollowedParticipantId = 0;
-                        SessionState.Persist();
+                        await SessionState.Persist();
 
                         BusinessFriend.SelectedFriendId = 0;
                         BusinessFriend.UpdateSelectedFriend();

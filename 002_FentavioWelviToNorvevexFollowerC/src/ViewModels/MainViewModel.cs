@@ -117,9 +117,13 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
             // LoadingAmmount.
             NorvevexSyncService.StartedSyncingNextItemAsyncCallback += IncreaseLoadingNumber;
 
-            // Fire-and-forget: the constructor returns before storage and server loading finish,
-            // and exceptions from this task are not observed here.
-            InitializeStorage().ConfigureAwait(false);
+            // Fire-and-forget: the constructor returns before storage and server loading finish;
+            // a load that throws clears the sync flags set above, so later syncs can run.
+            InitializeStorage().ContinueWith(task =>
+            {
+                IsSyncing = false;
+                IsObjectsSyncing = false;
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
             this._connectivityManager = Mvx.Resolve<IConnectivityManager>();
             this._connectivityManager.NetworkStatusChangedEvent += ConnectivityManagerOnNetworkStatusChangedEvent;

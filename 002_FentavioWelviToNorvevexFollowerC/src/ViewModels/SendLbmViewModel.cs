@@ -216,6 +216,14 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                             .ShowAlert(TextSource.GetText(exception.LocalizedErrorString), () => { }, string.Empty);
                         IsBusy = false;
                     }
+                    catch (Melrivan.Uncommon.Net.UncommonRequestException)
+                    {
+                        // A request that fails on the network arrives as the request helper's
+                        // exception, not as a NorvevexException.
+                        Mvx.Resolve<MvvmCross.Plugins.AlertDialog.IAlertDialog>()
+                            .ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, string.Empty);
+                        IsBusy = false;
+                    }
                 });
             }
         }
