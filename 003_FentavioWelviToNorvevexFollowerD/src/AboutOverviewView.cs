@@ -48,7 +48,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 					text = aboutObservable.Text;
 
 					_webView = FindViewById<WebView>(Resource.Id.webView1);
-               _webView.Settings.DefaultTextEncodingName = "utf-8)";
+               _webView.Settings.DefaultTextEncodingName = "utf-8";
 					// The text is loaded as inline HTML with no base URL, so relative links and
 					// images in it cannot resolve against a site.
 					_webView.LoadDataWithBaseURL(null, text, "text/html", "utf-8",null);

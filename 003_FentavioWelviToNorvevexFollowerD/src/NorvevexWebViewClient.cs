@@ -12,7 +12,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
         /// </summary>
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
         {
-            if (url != null && url.StartsWith("tel://"))
+            if (url != null && url.StartsWith("tel:"))
             {
                 view.Context.StartActivity(new Intent(Intent.ActionView, Uri.Parse(url)));
                 return true;

@@ -116,8 +116,8 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
         public override void OnResume()
         {
             base.OnResume();
-            // Not awaited, so OnResume returns before the map exists. Each resume adds a new
-            // MapFragment.
+            // Not awaited, so OnResume returns before the map exists. Only a resume without a
+            // MapFragment adds one.
             SetupMapIfNeeded();
         }
 
@@ -132,6 +132,11 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             // After this pause the fragment may be detached, hence the Activity check before
             // adding the map.
             await Task.Delay(200);
+
+            if (_mapFragment != null)
+            {
+                return;
+            }
 
             _mapFragment = MapFragment.NewInstance();
             if (this.Activity != null && ((Activity) this.Activity).FragmentManager != null)
@@ -158,10 +163,15 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
 
         private void DestroyMap()
         {
-            // Expects the fragment to still have an Activity and a map fragment to remove.
-            var fragmentTransaction = ((Activity) base.Activity).FragmentManager.BeginTransaction();
-            fragmentTransaction.Remove(_mapFragment);
-            fragmentTransaction.Commit();
+            // The fragment may go before its map fragment was added, or after the activity saved
+            // its state (a rotation or a finish), when only a commit that allows the state loss
+            // is taken.
+            if (_mapFragment != null)
+            {
+                var fragmentTransaction = ((Activity) base.Activity).FragmentManager.BeginTransaction();
+                fragmentTransaction.Remove(_mapFragment);
+                fragmentTransaction.CommitAllowingStateLoss();
+            }
             _mapFragment = null;
             _map = null;
         }

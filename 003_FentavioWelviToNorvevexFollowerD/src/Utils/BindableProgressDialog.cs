@@ -89,7 +89,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid.Utils
                 }
                 else
                 {
-                    _dialog.Hide();
+                    _dialog.Dismiss();
                     _dialog = null;
                 }
             }

@@ -37,14 +37,14 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid.Utils
         {
             MenuItem item = menu_items [position];
             View view = convertView; // re-use an existing view, if one is available
-            // Text and image are filled in only for a newly inflated row. A recycled convertView
-            // is returned unchanged.
+            // A row is inflated only when none is recycled; text and image are filled in for
+            // both, as a recycled row holds another position's item.
             if (view == null)
             {
                 view = context.LayoutInflater.Inflate(Resource.Layout.route_drawer_layout, null);
-                view.FindViewById<TextView>(Resource.Id.route_drawer_text).Text = item.Heading;
-                view.FindViewById<ImageView>(Resource.Id.route_drawer_image).SetImageResource(item.ImageResourceId);
             }
+            view.FindViewById<TextView>(Resource.Id.route_drawer_text).Text = item.Heading;
+            view.FindViewById<ImageView>(Resource.Id.route_drawer_image).SetImageResource(item.ImageResourceId);
             return view;
         }
 

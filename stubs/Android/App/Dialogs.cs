@@ -36,6 +36,12 @@ namespace Android.App
             IsShowing = false;
             Application.OnDialogHidden(this);
         }
+
+        /// <summary>Hides the dialog for good; the host shows a dismissed dialog no more than a hidden one.</summary>
+        public void Dismiss()
+        {
+            Hide();
+        }
     }
 
     public class AlertDialog : Dialog

@@ -50,5 +50,11 @@ namespace Android.App
             steps.ForEach(step => step());
             return 0;
         }
+
+        /// <summary>The same as Commit: the stand-in saves no activity state that the commit could come after.</summary>
+        public int CommitAllowingStateLoss()
+        {
+            return Commit();
+        }
     }
 }
