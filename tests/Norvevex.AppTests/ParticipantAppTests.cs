@@ -145,6 +145,21 @@ namespace Norvevex.Tests
         [Fact]
         public void LogIn_AnEmptyOrNonNumericNumberIsRefusedAndA401AsksToOverrideWhichLogsIn()
         {
+            // With the event API out of reach, the sign-in ends in the no-connection alert and the form can be used again.
+            Environment.SetEnvironmentVariable("NORVEVEX_API_URL", "http://127.0.0.1:1/api");
+            try
+            {
+                Start();
+                Until("login_button");
+                Run("type registration_number 100002", "type date_of_birth 1985-11-23", "tap login_button");
+                Until("[alert] Error: Geen verbinding");
+                Assert.DoesNotContain("loading_text", Run("ok"));
+            }
+            finally
+            {
+                LocalServer.PointAppsAt(LocalServer.Url);
+            }
+
             Start();
             Until("login_button");
             Run("tap login_button");

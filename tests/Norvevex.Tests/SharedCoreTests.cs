@@ -248,15 +248,28 @@ namespace Norvevex.Tests
             var almanacDetail = new Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels.AlmanacDetailViewModel { AlmanacObservable = almanac };
             var routeInformationDetail = new Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels.RouteInformationDetailViewModel { RouteInformationObservable = routeInformation };
 
+            var friend = new Fentavio.WelviTo.Norvevex.Shared.Core.Observable.Friend { Id = 9 };
+            var participantFriendDetail = new Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels.FriendDetailViewModel { FriendObservable = friend };
+
             var almanacBack = almanacDetail.GoBackCommand;
             var routeInformationBack = routeInformationDetail.GoBackCommand;
+            var participantFriendBack = participantFriendDetail.GoBackCommand;
             Assert.Same(almanac, almanacDetail.AlmanacObservable);
             Assert.Same(routeInformation, routeInformationDetail.RouteInformationObservable);
+            Assert.Same(friend, participantFriendDetail.FriendObservable);
 
             almanacBack.Execute(null);
             routeInformationBack.Execute(null);
+            participantFriendBack.Execute(null);
             Assert.NotSame(almanac, almanacDetail.AlmanacObservable);
             Assert.NotSame(routeInformation, routeInformationDetail.RouteInformationObservable);
+            Assert.NotSame(friend, participantFriendDetail.FriendObservable);
+
+            var followerFriendDetail = new Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels.FriendDetailViewModel { FriendObservable = friend };
+            var followerFriendBack = followerFriendDetail.GoBackCommand;
+            Assert.Same(friend, followerFriendDetail.FriendObservable);
+            followerFriendBack.Execute(null);
+            Assert.NotSame(friend, followerFriendDetail.FriendObservable);
         }
     }
 }

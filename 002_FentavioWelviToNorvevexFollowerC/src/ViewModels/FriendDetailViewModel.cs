@@ -124,10 +124,13 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
         {
             get
             {
-                // Reading the property clears the shared selection as a side effect, even if the
-                // command is never executed.
-                FriendSingleton.Instance.ResetSelectedObservable();
-                return base.GoBackCommand;
+                // The shared selection is cleared when the command runs, not when it is read.
+                var goBack = base.GoBackCommand;
+                return new MvxCommand(() =>
+                {
+                    FriendSingleton.Instance.ResetSelectedObservable();
+                    goBack.Execute(null);
+                });
             }
         }
 

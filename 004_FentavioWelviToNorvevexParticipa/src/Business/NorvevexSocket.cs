@@ -71,7 +71,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
             {
                 if (_allFriendsToken != null)
                 {
-                    Mvx.Resolve<IMvxMessenger>().Unsubscribe<MessageBase<IList<Shared.Core.Domain.Friend>>>(_allFriendsToken);
+                    Mvx.Resolve<IMvxMessenger>().Unsubscribe<MessageBase<IList<Shared.Core.Business.Friend>>>(_allFriendsToken);
                 }
             }
             catch (Exception)
@@ -124,7 +124,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
                 // handler.
                 if (_allFriendsToken != null)
                 {
-                    Mvx.Resolve<IMvxMessenger>().Unsubscribe<MessageBase<IList<Shared.Core.Domain.Friend>>>(_allFriendsToken);
+                    Mvx.Resolve<IMvxMessenger>().Unsubscribe<MessageBase<IList<Shared.Core.Business.Friend>>>(_allFriendsToken);
                 }
             }
             catch (Exception)
@@ -186,7 +186,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
             {
                 if (_allFriendsToken != null)
                 {
-                    Mvx.Resolve<IMvxMessenger>().Unsubscribe<MessageBase<IList<Shared.Core.Domain.Friend>>>(_allFriendsToken);
+                    Mvx.Resolve<IMvxMessenger>().Unsubscribe<MessageBase<IList<Shared.Core.Business.Friend>>>(_allFriendsToken);
                 }
             }
             catch (Exception)

@@ -70,10 +70,14 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             _lbmpOverlayToken = messenger.Subscribe<MessageBase<IList<Lbm>>>(LbmChanged);
 
             // The countdown timer is created only when the constructor runs before the start. It
-            // raises both countdown properties every second and is never stopped here. If
-            // NorvevexStarted becomes true later, the timer keeps firing.
+            // raises both countdown properties every second, and stops once NorvevexStarted
+            // becomes true.
             if (!NorvevexStarted)
                 _timer = new Timer(state => {
+                    if (NorvevexStarted)
+                    {
+                        _timer.Dispose();
+                    }
                     RaisePropertyChanged(() => UntilStartTextDays);
                     RaisePropertyChanged(() => UntilStartTextHoursMinutesSeconds);
                 }, null, 1000, 1000, false);

@@ -96,10 +96,13 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 		{
 			get
 			{
-				// Clears the shared selection every time the command is read, so a binding that
-				// reads it early also clears it before the user presses back.
-				FriendPresentation.Instance.ResetSelectedObservable();
-				return base.GoBackCommand;
+				// Clears the shared selection when the command runs, not when a binding reads it.
+				var goBack = base.GoBackCommand;
+				return new MvxCommand(() =>
+				{
+					FriendPresentation.Instance.ResetSelectedObservable();
+					goBack.Execute(null);
+				});
 			}
 		}
 

@@ -288,6 +288,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 	                                }
 	                                catch (UncommonRequestException)
 	                                {
+	                                    Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
+	                                    IsBusy = false;
 	                                }
 	                            }
 	                            else

@@ -149,8 +149,13 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             // service lives. Each started sync item moves the loading counter on by one.
             NorvevexSyncService.StartedSyncingNextItemAsyncCallback += IncreaseLoadingNumber;
             // Storage loading and the network sync run in the background, so the constructor
-            // returns before any data is loaded.
-            this.InitializeStorage().ConfigureAwait(false);
+            // returns before any data is loaded; a load that throws clears the sync flags set
+            // above, so later syncs can run.
+            this.InitializeStorage().ContinueWith(task =>
+            {
+                this.IsSyncing = false;
+                this.IsObjectsSyncing = false;
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
 
             _connectivityManager = Mvx.Resolve<IConnectivityManager>();
@@ -468,6 +473,13 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                     await Business.Participant.ImproveParticipantLocally().ConfigureAwait(false);
                     await Friend.ImproveMattiesLocally().ConfigureAwait(false);
                 }
+            }
+            else
+            {
+                // Set up by an earlier main screen of this process: a partial sync loads this one
+                // and clears the flags set in the constructor.
+                this.IsSyncing = false;
+                await this.PartialSync().ConfigureAwait(false);
             }
         }
 
