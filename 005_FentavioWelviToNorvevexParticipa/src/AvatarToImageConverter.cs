@@ -237,11 +237,11 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
                         break;
 
                     case EAvatar.Walk_Orange_Normal_R:
-                        image = Resource.Drawable.aniwalk_normal_rand;
+                        image = Resource.Drawable.medal_orange_rand;
                         break;
 
                     case EAvatar.Aniwalk_Normal:
-                        image = Resource.Drawable.medal_orange_rand;
+                        image = Resource.Drawable.aniwalk_normal_rand;
                         break;
                 }
             }

@@ -228,10 +228,12 @@ namespace Norvevex.Tests
         }
 
         [Fact]
-        public void RouteMap_TheTogglesHandRoutesAndPointsOfInterestToTheMap()
+        public void RouteMap_TheTogglesHandRoutesPointsOfInterestAndFriendsToTheMap()
         {
             var points = LocalServer.Read("routes.json").AsArray().First(r => (int)r["RouteType"] == 1)["Coordinates"].AsArray().Count;
             var water = string.Join(", ", LocalServer.Read("pois.json").AsArray().Where(p => (int)p["PoiType"] == 2).Select(p => "Water"));
+            Directory.CreateDirectory(Path.Combine(FilesDir, "data"));
+            File.WriteAllText(Path.Combine(FilesDir, "data", "Friend.json"), "[{\"Id\":115,\"WalkNumber\":\"2015\",\"Nickname\":\"Walker115\"}]");
             Start();
             LogIn("100112", "1980-01-01");
             Run("tap tab_route");
@@ -240,6 +242,12 @@ namespace Norvevex.Tests
             Until("[map] lines: " + points + " points; markers: " + water + "\n");
             Run("tap imagebuttonT30");
             Until("[map] lines: ; markers: " + water + "\n");
+
+            // A friend's info window opens the friend once, also on a map shown again.
+            Run("tap tab_dashboard", "tap tab_route", "tap imagebuttonFriends");
+            Until("Walker115");
+            Assert.Contains("== FriendDetailView ==", Run("infowindow Walker115"));
+            Assert.Contains("== MainView ==", Run("back"));
         }
 
         [Fact]
@@ -305,16 +313,17 @@ namespace Norvevex.Tests
         {
             Start();
             LogIn("100107", "1980-01-01");
-            Run("drawer 1", "type nickname Zeven", "tap allow_being_followed", "item avatar_list 3", "tap languageEn", "tap saveButton");
+            Run("drawer 1", "type nickname Zeven", "tap allow_being_followed", "item avatar_list 69", "tap languageEn", "tap saveButton");
             Until("[alert] Note:");
             Run("ok");
             var walker = Walker("100107");
-            Assert.Equal(("Zeven", false, 3), ((string)walker["Nickname"], (bool)walker["AllowBeingFollowed"], (int)walker["Avatar"]));
+            Assert.Equal(("Zeven", false, 69), ((string)walker["Nickname"], (bool)walker["AllowBeingFollowed"], (int)walker["Avatar"]));
             Until("== MainView ==");
             Run("tap imageView_manual_refresh");
             Assert.Contains("news_title (TextView) \"Start cards sent\"", UntilSynced());
             Until("day_string (TextView) \"Day 1\"");
             Assert.Contains("alert_title (TextView) \"Heat warning\"", Run("tap tab_alert"));
+            Assert.Contains("status_avatar (MvxImageView) image aniwalk_normal_rand", Run("tap tab_status"));
         }
 
         [Fact]

@@ -100,6 +100,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Services
         public override void OnDestroy()
         {
             base.OnDestroy();
+            LocMgr.RemoveUpdates(this);
             Log.Debug(logTag, "Service has been terminated");
         }
 

@@ -141,8 +141,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Utils
                 }
                 else
                 {
-                    // The reference is dropped after hiding, so each show creates a new dialog.
-                    _dialog.Hide();
+                    // The reference is dropped after dismissing, so each show creates a new dialog.
+                    _dialog.Dismiss();
                     _dialog = null;
                 }
 			}

@@ -48,7 +48,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
                     // If there is no about text, the web view is never loaded and stays blank.
                     var Text = (ViewModel as AboutOverviewViewModel).AboutObservable.Text;
 
-                    _webView.Settings.DefaultTextEncodingName = "utf-8)";
+                    _webView.Settings.DefaultTextEncodingName = "utf-8";
                     _webView.Settings.JavaScriptEnabled = true;
                     _webView.SetBackgroundColor(Android.Graphics.Color.Transparent);
 

@@ -51,7 +51,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
                 _webview = viewInflater.FindViewById<WebView> (Resource.Id.HtmlText);
                 
                 //Default settings
-                _webview.Settings.DefaultTextEncodingName = "utf-8)";
+                _webview.Settings.DefaultTextEncodingName = "utf-8";
                 
                 //Load default text
                 _webview.LoadDataWithBaseURL (null, content, "text/html", "utf-8", null);

@@ -45,7 +45,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
                     // _webView is assigned only here, so it stays null when there is no almanac
                     // text. The null checks in the close handlers rely on that.
                     _webView = FindViewById<WebView>(Resource.Id.almanac_overview_webview);
-                    _webView.Settings.DefaultTextEncodingName = "utf-8)";
+                    _webView.Settings.DefaultTextEncodingName = "utf-8";
                     _webView.SetWebViewClient(new NorvevexWebViewClient());
                     // JavaScript is enabled so that scripts in the almanac HTML run.
                     _webView.Settings.JavaScriptEnabled = true;

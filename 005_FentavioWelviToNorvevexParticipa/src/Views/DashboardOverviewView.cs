@@ -98,6 +98,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 			// Start Background Service
 			if (ViewModel != null)
 			{
+				// A view made again for the same view model replaces its handler, not adds one.
+				(ViewModel as DashboardOverviewViewModel).PropertyChanged -= PrepareDashboard;
 				(ViewModel as DashboardOverviewViewModel).PropertyChanged += PrepareDashboard;
 
 				// The service hook is set up only on a running event day, not when the day is

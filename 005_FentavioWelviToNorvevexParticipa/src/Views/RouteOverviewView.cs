@@ -484,9 +484,15 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
         {
             // Removes the child map fragment on destroy so that a new MapFragment is created when
             // the view is shown again.
-            FragmentTransaction ft = Activity.FragmentManager.BeginTransaction();
-            ft.Remove(_mapFragment);
-            ft.Commit();
+            // The fragment may go before its map fragment was added, or after the activity saved
+            // its state (a rotation or a finish), when only a commit that allows the state loss
+            // is taken.
+            if (_mapFragment != null)
+            {
+                FragmentTransaction ft = Activity.FragmentManager.BeginTransaction();
+                ft.Remove(_mapFragment);
+                ft.CommitAllowingStateLoss();
+            }
             _mapFragment = null;
             _map = null;
         }
@@ -530,12 +536,15 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
         /// <param name="map">The google map that is placed</param>
         public void OnMapReady(GoogleMap map)
         {
+            // A later resume hands the same map again; it keeps the click handler it got first.
+            var isNewMap = _map != map;
             _map = map;
 
             // Zoom level 11 on the default centre each time the map becomes ready.
             _map.MoveCamera(CameraUpdateFactory.NewLatLngZoom (Nijmegen, 11));
             _map.MyLocationEnabled = true;
             
+            if (isNewMap)
             _map.InfoWindowClick += (object sender, GoogleMap.InfoWindowClickEventArgs e) => {
             Marker marker = e.Marker;
 
@@ -556,7 +565,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
                 else
                 {   
                     //Show a detail view of the friend
-                    Friend friend = this._friendMarkerList.Find (x => x.MarkerOfFriend.Title == marker.Title).DataOfFriend;           
+                    Friend friend = this._friendMarkerList.Find (x => x.MarkerOfFriend.Equals(marker)).DataOfFriend;           
                     _model.FriendDetailCommand.Execute (friend);
                 }
         };

@@ -56,6 +56,11 @@ namespace Android.Locations
             listeners.Add(listener);
         }
 
+        public void RemoveUpdates(ILocationListener listener)
+        {
+            listeners.Remove(listener);
+        }
+
         public void SetTestProviderLocation(string provider, Location location)
         {
             foreach (var listener in listeners.ToArray())
