@@ -228,6 +228,54 @@ namespace Norvevex.Tests
             Assert.Contains("WalkNumberStartBlockString", raised);
         }
 
+        /// <summary>A main thread that runs what is asked of it once it gets to it, and at once what it asks of itself.</summary>
+        private class QueuedMainThread : Cirrious.CrossCore.Core.IMvxMainThreadDispatcher
+        {
+            private readonly Queue<Action> _queued = new Queue<Action>();
+            private bool _running;
+
+            public bool RequestMainThreadAction(Action action)
+            {
+                if (_running)
+                {
+                    action();
+                }
+                else
+                {
+                    _queued.Enqueue(action);
+                }
+
+                return true;
+            }
+
+            public void Run()
+            {
+                _running = true;
+                while (_queued.Count > 0)
+                {
+                    _queued.Dequeue()();
+                }
+
+                _running = false;
+            }
+        }
+
+        [Fact]
+        public void TwoListMessagesBeforeTheMainThreadRunsLeaveOneObservablePerItem()
+        {
+            var mainThread = new QueuedMainThread();
+            Mvx.RegisterSingleton<Cirrious.CrossCore.Core.IMvxMainThreadDispatcher>(mainThread);
+            var almanacs = new Fentavio.WelviTo.Norvevex.Shared.Core.Presentation.Almanac();
+            almanacs.Initialize();
+            IList<Almanac> list = new List<Almanac> { new Almanac { DomainEntity = new Domain.Almanac { Id = 1 } } };
+
+            TestContainer.Messenger.Publish(new Fentavio.WelviTo.Fma.Mvx.Message.MessageBase<IList<Almanac>>(this, list));
+            TestContainer.Messenger.Publish(new Fentavio.WelviTo.Fma.Mvx.Message.MessageBase<IList<Almanac>>(this, list));
+            mainThread.Run();
+
+            Assert.Single(almanacs.Observables);
+        }
+
         private class NoPresenter : Cirrious.MvvmCross.Views.IMvxViewPresenter
         {
             public void Show(Cirrious.MvvmCross.ViewModels.MvxViewModelRequest request)

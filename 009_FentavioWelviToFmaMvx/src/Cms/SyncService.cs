@@ -121,16 +121,21 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
         public async Task ProcessSyncAsync(IEnumerable<Func<Task>> actions, bool waitForFileDownloads = true)
         {
             // Only one sync can run at a time. A second call reports that a sync is in progress
-            // and returns without running its actions. The check and the set below are separate
-            // lock acquisitions, so two calls at the same moment can both pass.
-            if (IsSyncing)
+            // and returns without running its actions. The check and the set are one lock
+            // acquisition, so of two calls at the same moment only one passes.
+            bool isSyncing;
+            lock (_lockObject)
+            {
+                isSyncing = _isSyncing;
+                //Set the Progress Indicator;
+                _isSyncing = true;
+            }
+
+            if (isSyncing)
             {
                 InvokeSyncInProgressAsyncCallback();
                 return;
             }
-
-            //Set the Progress Indicator;
-            IsSyncing = true;
             WaitForFileDownloads = waitForFileDownloads;
             // The error state is static and shared, so it is cleared at the start. Otherwise a
             // failure from an earlier run would fail this one.
@@ -175,10 +180,10 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
 
             await DownloadAndProcessFilesAsync().ConfigureAwait(false);
 
-            // After downloads, a NotFound response or an error without a ServiceExceptionResult is
-            // treated as success. Only other HTTP failures reach the error callback.
+            // After downloads, a NotFound response is treated as success. Other failures, also one
+            // without a ServiceExceptionResult, reach the error callback.
             if (RequestExceptionStatus != default(EUncommonRequestExceptionStatus) &&
-                ServiceExceptionResult != null && ServiceExceptionResult.HttpStatusCode != HttpStatusCode.NotFound)
+                (ServiceExceptionResult == null || ServiceExceptionResult.HttpStatusCode != HttpStatusCode.NotFound))
             {
                 //Let the Callback find out what went wrong.
                 InvokeSyncErrorAsyncCallback();
@@ -280,9 +285,8 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
                             }).ConfigureAwait(false);
 
                         var localLocator = await Cirrious.CrossCore.Mvx.Resolve<ILocalStorageService>().StoreFileAsync(FilesFolder, cmsFile.LocalThumbnailFileName, thumbnailResponse.Result).ConfigureAwait(false);
-                        // FilesSynced is set by either download, so a file whose thumbnail
-                        // succeeds is marked synced even if the main file failed just before.
-                        cmsFile.FilesSynced = true;
+                        // FilesSynced is left as the main file's download set it, so a file whose
+                        // main download failed is fetched again on the next sync.
                         cmsFile.LocalThumbnailLocator = localLocator;
                     }
                     catch (UncommonRequestException ucx)
@@ -329,12 +333,13 @@ namespace Fentavio.WelviTo.Fma.Mvx.Cms
                 // string's resolution count as unchanged.
                 if (currentCmsFile.ModifiedDate.ToUniversalTime().ToString() != downloadedCmsFile.ModifiedDate.ToUniversalTime().ToString())
                 {
-                    //Something changed, so keep the local information and update the CmsFile
+                    //Something changed, so keep the local information and update the CmsFile; its
+                    //files are downloaded again.
                     downloadedCmsFile.LocalFileName = currentCmsFile.LocalFileName;
                     downloadedCmsFile.LocalLocator = currentCmsFile.LocalLocator;
                     downloadedCmsFile.LocalThumbnailFileName = currentCmsFile.LocalThumbnailFileName;
                     downloadedCmsFile.LocalThumbnailLocator = currentCmsFile.LocalThumbnailLocator;
-                    downloadedCmsFile.FilesSynced = currentCmsFile.FilesSynced;
+                    downloadedCmsFile.FilesSynced = false;
                     Business.CmsFile.Save(downloadedCmsFile);
                 }
                 else

@@ -63,43 +63,45 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
         {
             //Verifies and resets the countdown with the count of received objects.
             this.VerifyAndResetCountdown(businesses.Count);
-            // The list before this message: its queued removals and adds run on the main thread
-            // while the loops below still read.
-            var observables = Observables.ToList();
 
-            //All Observables in the list that aren't in the businesses is removed
-            foreach (var tmpObservable in Observables.Reverse().Where(tmpObservable => !businesses.Select(x => x.DomainEntity.Id).Contains(tmpObservable.Id)))
+            // The list is read where it is changed, on the main thread (where the removals and
+            // adds below run at once), after the removals and adds that earlier messages queued.
+            Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
             {
-                // Copies the loop variable so each queued removal targets its own item.
-                var observable = tmpObservable;
-                Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
-                    {
-                        Observables.Remove(observable);
-                    });
-            }
+                //All Observables in the list that aren't in the businesses is removed
+                foreach (var tmpObservable in Observables.Reverse().Where(tmpObservable => !businesses.Select(x => x.DomainEntity.Id).Contains(tmpObservable.Id)))
+                {
+                    // Copies the loop variable so each removal targets its own item.
+                    var observable = tmpObservable;
+                    Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                        {
+                            Observables.Remove(observable);
+                        });
+                }
+            });
             //Business objects are mapped to observables and added to the observable collection.
             foreach (var business in businesses)
             {
-                // Duplicate ids in one message can each pass this check before the queued add
-                // runs, so both may be added.
-                if (observables.Any(x => x.Id == business.DomainEntity.Id))
+                Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                 {
-                    // Updates run on the calling thread, not the main thread.
-                    Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().UpdateDestination(business.DomainEntity, observables.First(x => x.Id == business.DomainEntity.Id));
-                    this.SignalCde();
-                }
-                else
-                {
-                    var observable = Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
-                    observable.Business = business;
-                    Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                    if (this.ObservablesContainsId(business.DomainEntity.Id))
                     {
-                        // Added before the signal, so a list message waiting on the countdown
-                        // finds it and updates it rather than adding it again.
-                        Observables.Add(observable);
+                        Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().UpdateDestination(business.DomainEntity, Observables.First(x => x.Id == business.DomainEntity.Id));
                         this.SignalCde();
-                    });
-                }
+                    }
+                    else
+                    {
+                        var observable = Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
+                        observable.Business = business;
+                        Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                        {
+                            // Added before the signal, so a list message waiting on the countdown
+                            // finds it and updates it rather than adding it again.
+                            Observables.Add(observable);
+                            this.SignalCde();
+                        });
+                    }
+                });
             }
             this.IsLoading = false;
         }

@@ -62,46 +62,49 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
         protected virtual void SuccessAsyncHandler(IList<TBusiness> businesses)
         {
             VerifyAndResetCountdown(businesses.Count);
-            // The list before this message: its queued removals and inserts run on the main thread
-            // while the loops below still read.
-            var observables = Observables.ToList();
 
-            // Walks in reverse; removals are only queued to the main thread, so the collection is
-            // not changed during this loop.
-            foreach (var observable in Observables.Reverse())
+            // The list is read where it is changed, on the main thread (where the removals and
+            // inserts below run at once), after the removals and inserts that earlier messages
+            // queued. Walks in reverse over a copy, so a removal does not disturb the loop.
+            Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
             {
-                if (!businesses.Select(x => x.DomainEntity.Id).Contains(observable.Id))
+                foreach (var observable in Observables.Reverse())
                 {
-                    var tmpObservable = observable;
-                    Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                    if (!businesses.Select(x => x.DomainEntity.Id).Contains(observable.Id))
                     {
-                        Observables.Remove(tmpObservable);
-                    });
+                        var tmpObservable = observable;
+                        Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                        {
+                            Observables.Remove(tmpObservable);
+                        });
+                    }
                 }
-            }
+            });
 
             foreach (var business in businesses)
             {
-                // The check reads the list as it was before this message.
-                if (observables.Any(x => x.Id == business.DomainEntity.Id))
+                Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                 {
-                    var objectMapper = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>();
-                    objectMapper.UpdateDestination(business.DomainEntity,
-                        observables.First(x => x.Id == business.DomainEntity.Id));
-                    SignalCde();
-                }
-                else
-                {
-                    var observable = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
-                    observable.Business = business;
-                    // Inserts run on the main thread because the collection is bound to the UI;
-                    // the sorted collection places the item by the comparer.
-                    Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                    if (ObservablesContainsId(business.DomainEntity.Id))
                     {
-                        Observables.InsertItem(observable);
+                        var objectMapper = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>();
+                        objectMapper.UpdateDestination(business.DomainEntity,
+                            Observables.First(x => x.Id == business.DomainEntity.Id));
                         SignalCde();
-                    });
-                }
+                    }
+                    else
+                    {
+                        var observable = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
+                        observable.Business = business;
+                        // Inserts run on the main thread because the collection is bound to the UI;
+                        // the sorted collection places the item by the comparer.
+                        Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                        {
+                            Observables.InsertItem(observable);
+                            SignalCde();
+                        });
+                    }
+                });
             }
 
             IsLoading = false;
