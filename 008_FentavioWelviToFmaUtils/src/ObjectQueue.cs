@@ -130,6 +130,9 @@ namespace Fentavio.WelviTo.Fma.Utils
 						}
 					} while (obj != null);
 				} // lock(this)
+
+				// The queue's own wait handle goes with it.
+				_objectQueueEvent.Dispose();
 			} // if ( disposing )
 		} //private void Dispose(bool disposing)
 
