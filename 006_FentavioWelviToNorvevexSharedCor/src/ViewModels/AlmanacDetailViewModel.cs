@@ -48,7 +48,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
                 var goBack = base.GoBackCommand;
                 return new MvxCommand(() =>
                 {
-				    SingletonBase<Almanac>.Instance.ResetSelectedObservable();
+                    SingletonBase<Almanac>.Instance.ResetSelectedObservable();
                     goBack.Execute(null);
                 });
             }

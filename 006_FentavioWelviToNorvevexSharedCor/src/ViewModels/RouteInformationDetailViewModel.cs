@@ -54,7 +54,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
                 var goBack = base.GoBackCommand;
                 return new MvxCommand(() =>
                 {
-				    SingletonBase<RouteInformation>.Instance.ResetSelectedObservable();
+                    SingletonBase<RouteInformation>.Instance.ResetSelectedObservable();
                     goBack.Execute(null);
                 });
             }
