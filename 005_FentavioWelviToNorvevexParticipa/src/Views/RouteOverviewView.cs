@@ -545,30 +545,32 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
             _map.MyLocationEnabled = true;
             
             if (isNewMap)
-            _map.InfoWindowClick += (object sender, GoogleMap.InfoWindowClickEventArgs e) => {
-            Marker marker = e.Marker;
+            {
+                _map.InfoWindowClick += (object sender, GoogleMap.InfoWindowClickEventArgs e) => {
+                    Marker marker = e.Marker;
 
-                // Titles equal to a POI type name are POI markers; any other title is taken to be
-                // a friend's nickname.
-                if (marker.Title == EPoiType.Medical.ToString()) 
-                {   
-                    //No action possible for medical poi's        
-                }
-                else if (marker.Title == EPoiType.Water.ToString())
-                {   
-                    //No action possible for water poi's        
-                }
-                else if (marker.Title == EPoiType.Toilet.ToString())
-                {   
-                    //No action possible for toilet poi's        
-                }
-                else
-                {   
-                    //Show a detail view of the friend
-                    Friend friend = this._friendMarkerList.Find (x => x.MarkerOfFriend.Equals(marker)).DataOfFriend;           
-                    _model.FriendDetailCommand.Execute (friend);
-                }
-        };
+                    // Titles equal to a POI type name are POI markers; any other title is taken to be
+                    // a friend's nickname.
+                    if (marker.Title == EPoiType.Medical.ToString()) 
+                    {   
+                        //No action possible for medical poi's        
+                    }
+                    else if (marker.Title == EPoiType.Water.ToString())
+                    {   
+                        //No action possible for water poi's        
+                    }
+                    else if (marker.Title == EPoiType.Toilet.ToString())
+                    {   
+                        //No action possible for toilet poi's        
+                    }
+                    else
+                    {   
+                        //Show a detail view of the friend
+                        Friend friend = this._friendMarkerList.Find (x => x.MarkerOfFriend.Equals(marker)).DataOfFriend;           
+                        _model.FriendDetailCommand.Execute (friend);
+                    }
+                };
+            }
             
 
             // Sets the POI buttons to full alpha for types that were already visible before the
