@@ -204,9 +204,11 @@ namespace Norvevex.Tests
             WaitFor("friend_nickname (TextView) \"" + Walker(2)["Nickname"] + "\"");
 
             Run("tap tab_friends", "item friend_list 0", "tap remove_friend_button", "ok");
+            WaitFor("== MainView ==");
             Run("tap tab_friends");
             WaitFor("\"" + Walker(1)["Nickname"] + "\"", false);
             Run("item friend_list 0", "tap remove_friend_button", "ok");
+            WaitFor("== MainView ==");
             Run("tap tab_dashboard");
             Assert.Contains("add_friend_button", WaitFor("friend_layout", false));
         }
