@@ -56,27 +56,22 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
         }
 
         /// <summary>
-        /// Removals run first, then known ids are updated in place and new ones are queued for
-        /// adding; IsLoading is cleared before the queued main-thread actions necessarily run.
+        /// Removals run first, then known ids are updated in place and new ones are added, each on
+        /// the main thread; IsLoading is cleared before the queued main-thread actions necessarily run.
         /// </summary>
         protected virtual void SuccessAsyncHandler(IList<TBusiness> businesses)
         {
             //Verifies and resets the countdown with the count of received objects.
             this.VerifyAndResetCountdown(businesses.Count);
 
-            // The list is read where it is changed, on the main thread (where the removals and
-            // adds below run at once), after the removals and adds that earlier messages queued.
+            // The list is read where it is changed, on the main thread, after the removals and
+            // adds that earlier messages queued.
             Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
             {
                 //All Observables in the list that aren't in the businesses is removed
                 foreach (var tmpObservable in Observables.Reverse().Where(tmpObservable => !businesses.Select(x => x.DomainEntity.Id).Contains(tmpObservable.Id)))
                 {
-                    // Copies the loop variable so each removal targets its own item.
-                    var observable = tmpObservable;
-                    Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
-                        {
-                            Observables.Remove(observable);
-                        });
+                    Observables.Remove(tmpObservable);
                 }
             });
             //Business objects are mapped to observables and added to the observable collection.
@@ -93,13 +88,10 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
                     {
                         var observable = Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
                         observable.Business = business;
-                        Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
-                        {
-                            // Added before the signal, so a list message waiting on the countdown
-                            // finds it and updates it rather than adding it again.
-                            Observables.Add(observable);
-                            this.SignalCde();
-                        });
+                        // Added before the signal, so a list message waiting on the countdown
+                        // finds it and updates it rather than adding it again.
+                        Observables.Add(observable);
+                        this.SignalCde();
                     }
                 });
             }

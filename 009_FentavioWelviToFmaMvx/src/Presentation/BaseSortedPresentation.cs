@@ -63,20 +63,16 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
         {
             VerifyAndResetCountdown(businesses.Count);
 
-            // The list is read where it is changed, on the main thread (where the removals and
-            // inserts below run at once), after the removals and inserts that earlier messages
-            // queued. Walks in reverse over a copy, so a removal does not disturb the loop.
+            // The list is read where it is changed, on the main thread, after the removals and
+            // inserts that earlier messages queued. Walks in reverse over a copy, so a removal
+            // does not disturb the loop.
             Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
             {
                 foreach (var observable in Observables.Reverse())
                 {
                     if (!businesses.Select(x => x.DomainEntity.Id).Contains(observable.Id))
                     {
-                        var tmpObservable = observable;
-                        Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
-                        {
-                            Observables.Remove(tmpObservable);
-                        });
+                        Observables.Remove(observable);
                     }
                 }
             });
@@ -96,13 +92,9 @@ namespace Fentavio.WelviTo.Fma.Mvx.Presentation
                     {
                         var observable = Cirrious.CrossCore.Mvx.Resolve<IObjectMapper<TDomain, TObservable>>().Map(business.DomainEntity);
                         observable.Business = business;
-                        // Inserts run on the main thread because the collection is bound to the UI;
-                        // the sorted collection places the item by the comparer.
-                        Cirrious.CrossCore.Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
-                        {
-                            Observables.InsertItem(observable);
-                            SignalCde();
-                        });
+                        // The sorted collection places the item by the comparer.
+                        Observables.InsertItem(observable);
+                        SignalCde();
                     }
                 });
             }
