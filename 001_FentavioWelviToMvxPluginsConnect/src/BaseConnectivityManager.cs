@@ -38,8 +38,7 @@ namespace Fentavio.WelviTo.MvxPlugins.ConnectivityManager
             // With no subscribers nothing is raised and no event args are built.
             if (this.NetworkStatusChangedEvent != null)
             {
-                var evt = new NetworkStatusEventArgs(this.RemoteHostStatus);
-                this.NetworkStatusChangedEvent(this, evt);
+                this.NetworkStatusChangedEvent(this, new NetworkStatusEventArgs(this.RemoteHostStatus));
             }
         }
     }

@@ -25,8 +25,5 @@ namespace Fentavio.WelviTo.MvxPlugins.ConnectivityManager
         /// </summary>
         ReachableViaCarrierDataNetwork = 3,
         ReachableViaWiFiNetwork = 4,
-        HighSpeed = Reachable, internet = Reachable,
-        LowSpeed = ReachableViaCarrierDataNetwork, connected = ReachableViaCarrierDataNetwork,
-        Offline = NotReachable, connection = NotReachable, Unreachable = NotReachable, NoInternetConnection = NotReachable,
     }
 }

@@ -128,7 +128,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                         return;
                     }
 
-                    if (FollowerSessionState.NetworkStatus == ENetworkStatus.Unreachable)
+                    if (FollowerSessionState.NetworkStatus == ENetworkStatus.NotReachable)
                     {
                         Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { /*nothing to do*/ }, string.Empty);
                         ShowErrorMessage = false;

@@ -273,8 +273,8 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
         {
             get
             {
-                // Every status other than NoInternetConnection counts as connected.
-                return FollowerSessionState.NetworkStatus != ENetworkStatus.NoInternetConnection;
+                // Every status other than NotReachable counts as connected.
+                return FollowerSessionState.NetworkStatus != ENetworkStatus.NotReachable;
             }
         }
 

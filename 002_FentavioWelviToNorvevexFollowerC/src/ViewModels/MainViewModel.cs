@@ -144,8 +144,8 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
             // Only a transition from a non-internet status to internet, and only when no sync is
             // running, may trigger a sync.
             if (!IsSyncing 
-                && FollowerSessionState.NetworkStatus != ENetworkStatus.internet 
-                && e.Status == ENetworkStatus.internet)
+                && FollowerSessionState.NetworkStatus != ENetworkStatus.Reachable 
+                && e.Status == ENetworkStatus.Reachable)
             {
                 // Skips the sync if the last full sync was under five minutes ago, so a flapping
                 // connection does not cause repeated syncs.
@@ -297,7 +297,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
 
             // Only in the plain connection state, not in internet or connected, is the local
             // improvement step run after syncing.
-            if (FollowerSessionState.NetworkStatus == ENetworkStatus.connection)
+            if (FollowerSessionState.NetworkStatus == ENetworkStatus.NotReachable)
             {
                 await FriendBusiness.ImproveMattiesLocally().ConfigureAwait(false);
             }
@@ -427,7 +427,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                 IsObjectsSyncing = false;
             }
 
-            if (FollowerSessionState.NetworkStatus == ENetworkStatus.connection)
+            if (FollowerSessionState.NetworkStatus == ENetworkStatus.NotReachable)
             {
                 await FriendBusiness.ImproveMattiesLocally().ConfigureAwait(false);
             }
@@ -448,11 +448,11 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
             SessionState.LastSyncDate = DateTime.UtcNow.Subtract(new TimeSpan(0, 0, 0));
             // Waits synchronously, so the callback does not return until session state is saved.
             SessionState.Persist().Wait();
-            // A successful sync proves the connection works, so connection is promoted to
-            // connected and the dashboard is refreshed.
-            if (FollowerSessionState.NetworkStatus == ENetworkStatus.connection)
+            // A successful sync proves the connection works, so NotReachable is raised to
+            // ReachableViaCarrierDataNetwork and the dashboard is refreshed.
+            if (FollowerSessionState.NetworkStatus == ENetworkStatus.NotReachable)
             {
-                FollowerSessionState.NetworkStatus = ENetworkStatus.connected;
+                FollowerSessionState.NetworkStatus = ENetworkStatus.ReachableViaCarrierDataNetwork;
                 DashboardOverview.RaiseHasInternet();
             }
 

@@ -184,9 +184,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         private void ConnectivityManagerOnNetworkStatusChangedEvent(object sender, NetworkStatusEventArgs e)
         {
             //Check if we are not syncing and we need to update the data
-            if (!IsSyncing && ParticipantSessionState.NetworkStatus != ENetworkStatus.HighSpeed && e.Status == ENetworkStatus.HighSpeed)
+            if (!IsSyncing && ParticipantSessionState.NetworkStatus != ENetworkStatus.Reachable && e.Status == ENetworkStatus.Reachable)
             {
-                // A high-speed reconnect triggers a sync only when the last full sync is over five
+                // A reconnect triggers a sync only when the last full sync is over five
                 // minutes old. For example, a sync at 12:00 with a reconnect at 12:04 is skipped,
                 // while a reconnect at 12:06 syncs.
                 if (SessionState.LastSyncDate < DateTime.UtcNow.Subtract(new TimeSpan(0, 5, 0)))
@@ -197,7 +197,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             }
 
             // The status is stored after the check above, because the check compares against the
-            // previous status to detect a change to HighSpeed.
+            // previous status to detect a change to Reachable.
             ParticipantSessionState.NetworkStatus = e.Status;
             DashboardOverview.RaiseHasInternet();
 
@@ -337,7 +337,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 
             // Once offline, the participant and friend data are derived locally in place of the
             // socket updates. This runs even when the sync threw.
-            if (ParticipantSessionState.NetworkStatus == ENetworkStatus.Offline)
+            if (ParticipantSessionState.NetworkStatus == ENetworkStatus.NotReachable)
             {
                 await Business.Participant.ImproveParticipantLocally().ConfigureAwait(false);
                 await Friend.ImproveMattiesLocally().ConfigureAwait(false);
@@ -468,7 +468,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                     this.IsObjectsSyncing = false;
                 }
 
-                if (ParticipantSessionState.NetworkStatus == ENetworkStatus.Offline)
+                if (ParticipantSessionState.NetworkStatus == ENetworkStatus.NotReachable)
                 {
                     await Business.Participant.ImproveParticipantLocally().ConfigureAwait(false);
                     await Friend.ImproveMattiesLocally().ConfigureAwait(false);
@@ -509,12 +509,12 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             // blocks the thread that raised the callback.
             SessionState.Persist().Wait();
 
-            if (ParticipantSessionState.NetworkStatus == ENetworkStatus.Offline)
+            if (ParticipantSessionState.NetworkStatus == ENetworkStatus.NotReachable)
             {
-                // A successful sync proves the device has a connection, so an Offline status is
-                // raised to LowSpeed. HighSpeed is not assumed, because the high-speed reconnect
-                // check in the network handler depends on a real transition to HighSpeed.
-                ParticipantSessionState.NetworkStatus = ENetworkStatus.LowSpeed;
+                // A successful sync proves the device has a connection, so a NotReachable status is
+                // raised to ReachableViaCarrierDataNetwork. Reachable is not assumed, because the
+                // reconnect check in the network handler depends on a real transition to Reachable.
+                ParticipantSessionState.NetworkStatus = ENetworkStatus.ReachableViaCarrierDataNetwork;
 
                 DashboardOverview.RaiseHasInternet();
             }
