@@ -295,8 +295,8 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                 //Something went wrong while trying to sync.
             }
 
-            // Only in the plain connection state, not in internet or connected, is the local
-            // improvement step run after syncing.
+            // Only in the NotReachable state, not in Reachable or ReachableViaCarrierDataNetwork,
+            // is the local improvement step run after syncing.
             if (FollowerSessionState.NetworkStatus == ENetworkStatus.NotReachable)
             {
                 await FriendBusiness.ImproveMattiesLocally().ConfigureAwait(false);
