@@ -46,10 +46,10 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
         {
             get
             {
-                var allLocalLangageCodes = Enum.GetValues(typeof(ELocalizedLanguageCode)).Cast<ELocalizedLanguageCode>();
+                var allLocalLanguageCodes = Enum.GetValues(typeof(ELocalizedLanguageCode)).Cast<ELocalizedLanguageCode>();
                 // Lists every enum value in declaration order, so a picker index maps to the enum
                 // value at the same position.
-                return allLocalLangageCodes.Select(resignString => TextSource.GetText(resignString.ToString("G"))).ToList();
+                return allLocalLanguageCodes.Select(languageCode => TextSource.GetText(languageCode.ToString("G"))).ToList();
             }
         }
 
