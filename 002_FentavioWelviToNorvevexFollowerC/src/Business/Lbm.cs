@@ -28,9 +28,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.Business
 
             // ConfigureAwait(false) means callers must marshal back to the UI thread themselves
             // before touching bound state.
-            var result = await Mvx.Resolve<ILbmService>().SendLbm(lbm).ConfigureAwait(false);
-
-            return result;
+            return await Mvx.Resolve<ILbmService>().SendLbm(lbm).ConfigureAwait(false);
         }
     }
 }
