@@ -14,7 +14,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.Services
             // ConfigureAwait(false) lets the rest run on any thread, so callers must marshal back
             // themselves before touching UI state.
             var response = await UncommonRequestHelper.ProcessPostRequestAsync<LbmRequest, bool>(string.Format("{0}/{1}", Shared.Core.Utils.NorvevexConstants.ApiUrl, "norvevex/SendLbm"), lbmRequest).ConfigureAwait(false);
-            // A 404 is read as no connection and becomes an NorvevexException; other status codes fall
+            // A 404 is read as no connection and becomes a NorvevexException; other status codes fall
             // through to the deserialized result.
             if (response.StatusCode == HttpStatusCode.NotFound)
             {
