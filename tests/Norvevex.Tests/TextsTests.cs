@@ -36,9 +36,9 @@ namespace Norvevex.Tests
             }
 
             // Literal keys in the core, shared and Android parts of this app.
-            foreach (var part in participant ? new[] { "004", "005", "006" } : new[] { "002", "003", "006" })
+            foreach (var part in participant ? new[] { "004_*", "005_*", "006_*" } : new[] { "Fentavio.WelviTo.Norvevex.Follower.Core", "003_*", "006_*" })
             {
-                foreach (var file in root.GetDirectories(part + "_*").Single().GetFiles("*.cs", SearchOption.AllDirectories))
+                foreach (var file in root.GetDirectories(part).Single().GetFiles("*.cs", SearchOption.AllDirectories))
                 {
                     var code = File.ReadAllText(file.FullName);
                     // TextSource belongs to the file's view model: the one it declares, else the first it names.
