@@ -367,7 +367,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                     {
                         // Friends with no known location are placed at the same point as the
                         // initial camera centre.
-                        markerOptions.SetPosition(new LatLng(51.84, 5.86));    
+                        markerOptions.SetPosition(Nijmegen);    
                     }
                     
                     markerOptions.SetTitle(friend.Nickname);
