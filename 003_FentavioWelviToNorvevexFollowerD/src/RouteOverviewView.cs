@@ -139,9 +139,9 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             }
 
             _mapFragment = MapFragment.NewInstance();
-            if (this.Activity != null && ((Activity) this.Activity).FragmentManager != null)
+            if (this.Activity != null && this.Activity.FragmentManager != null)
             {
-                var fragmentTransaction = ((Activity) this.Activity).FragmentManager.BeginTransaction();
+                var fragmentTransaction = this.Activity.FragmentManager.BeginTransaction();
                 fragmentTransaction.Add(Resource.Id.map_container, _mapFragment);
                 fragmentTransaction.Commit();
             }
@@ -168,7 +168,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             // is taken.
             if (_mapFragment != null)
             {
-                var fragmentTransaction = ((Activity) base.Activity).FragmentManager.BeginTransaction();
+                var fragmentTransaction = base.Activity.FragmentManager.BeginTransaction();
                 fragmentTransaction.Remove(_mapFragment);
                 fragmentTransaction.CommitAllowingStateLoss();
             }
@@ -226,7 +226,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                 DrawPois();
 
                 // Route and friend updates arrive off the UI thread; the map redraws on it.
-                var activity = (Activity) this.Activity;
+                var activity = this.Activity;
                 _model.RoutesUpdatedAsyncCallback = routes => activity.RunOnUiThread(() => { DrawRoutes(); DrawPois(); });
                 _model.FriendUpdateAsyncCallback = () => activity.RunOnUiThread(DrawFriends);
             }
