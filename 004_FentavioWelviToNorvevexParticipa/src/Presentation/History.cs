@@ -43,7 +43,6 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Presentation
         {
             if (Observables.Any())
             {
-                var count = Observables.Count;
                 // First throws if no entry has the selected Id, so SelectedObservable must hold an
                 // Id from the current list.
                 var index = Observables.IndexOf(Observables.First(x => x.Id == SelectedObservable.Id));

@@ -100,7 +100,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             // The count comes from the shared presentation collection, not from the delivered
             // list. The handler relies on that collection already holding the new items when the
             // message arrives.
-            var count = ((ICollection<Observable.History>)Presentation.History.Instance.Observables).Count;
+            var count = Presentation.History.Instance.Observables.Count;
             // With zero or one history there is nothing to step to, so Next stays disabled. With 4
             // items Next is enabled and the label reads "1/4".
             NextButtonEnabled = count > 1;
@@ -268,11 +268,11 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                     // The command does nothing while the button is disabled. This guards against
                     // stepping past the end if the command is fired without the button.
                     if (NextButtonEnabled) {
-                        var count = ((ICollection<Observable.History>)Presentation.History.Instance.Observables).Count;
+                        var count = Presentation.History.Instance.Observables.Count;
                         // The new selection index is taken from SelectNextHistory. Reaching count
                         // - 1 disables Next, and Previous is always re-enabled because a step
                         // forward leaves at least one item behind.
-                        var currentIndex = (int) Presentation.History.Instance.SelectNextHistory();
+                        var currentIndex = Presentation.History.Instance.SelectNextHistory();
                         if (currentIndex == count -1) {
                             NextButtonEnabled = false;
                         } else {
@@ -300,8 +300,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                     // This mirrors the Next command. Reaching index 0 disables Previous, and Next
                     // is re-enabled because a step back leaves at least one item ahead.
                     if (PreviousButtonEnabled) {
-                        var count = ((ICollection<Observable.History>)Presentation.History.Instance.Observables).Count;
-                        var currentIndex = (int)Presentation.History.Instance.SelectPreviousHistory();
+                        var count = Presentation.History.Instance.Observables.Count;
+                        var currentIndex = Presentation.History.Instance.SelectPreviousHistory();
                         if (currentIndex == 0) {
                             PreviousButtonEnabled = false;
                         } else {
