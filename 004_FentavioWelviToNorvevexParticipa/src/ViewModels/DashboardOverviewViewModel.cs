@@ -43,7 +43,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         private readonly MvxSubscriptionToken _routeToken;
         private readonly MvxSubscriptionToken _norvevexDayToken;
         private readonly MvxSubscriptionToken _helpOverlayToken;
-        private readonly MvxSubscriptionToken _lbmpOverlayToken;
+        private readonly MvxSubscriptionToken _lbmToken;
         /// <summary>
         /// The overlay state is read from the session once, at construction. Later session changes
         /// reach this instance only through the messenger handler or the close command.
@@ -67,7 +67,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                 ShowHelpOverlay = true;
                 SessionState.ShouldShowHelpOverlay = true;
             });
-            _lbmpOverlayToken = messenger.Subscribe<MessageBase<IList<Lbm>>>(LbmChanged);
+            _lbmToken = messenger.Subscribe<MessageBase<IList<Lbm>>>(LbmChanged);
 
             // The countdown timer is created only when the constructor runs before the start. It
             // raises both countdown properties every second, and stops once NorvevexStarted
@@ -160,20 +160,20 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                 var participant = Business.Participant.Get();
                 if (participant.DomainEntity != null)
                 {
-                    var allLbmps = Lbm.GetAll();
+                    var allLbms = Lbm.GetAll();
                     // Only points of the current day at or past the walked distance count, ordered
                     // by KmFromStart, so the first one is the nearest ahead. A point at exactly
                     // the walked kilometre gives 0.
-                    var filteredLbmps =
-                        allLbmps
+                    var filteredLbms =
+                        allLbms
                         .Where(x => x.DomainEntity.KmFromStart >= (participant.DomainEntity.DistanceWalked / 1000) && x.DomainEntity.NorvevexDay == CurrentNorvevexDay)
                         .OrderBy(y => y.DomainEntity.KmFromStart).ToList();
 
-                    if (filteredLbmps.Any())
+                    if (filteredLbms.Any())
                     {
                         // Both operands are ints, so DistanceWalked / 1000 drops the remainder:
                         // 2999 m walked counts as 2 km, and a point at km 5 gives a distance of 3.
-                        var distance = filteredLbmps.FirstOrDefault().DomainEntity.KmFromStart -
+                        var distance = filteredLbms.FirstOrDefault().DomainEntity.KmFromStart -
                                        (participant.DomainEntity.DistanceWalked / 1000);
                         return distance;
                     }
