@@ -64,7 +64,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 
                 // Each language code's "G" name is used as a text-resource key, giving display
                 // names in enum order.
-                return languageCodes.Select(resignString => TextSource.GetText(resignString.ToString("G"))).ToList();
+                return languageCodes.Select(languageCode => TextSource.GetText(languageCode.ToString("G"))).ToList();
             }
         }
 
