@@ -26,14 +26,14 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
         {
             // This stays false when no session is activated. A failing Validate throws to the
             // caller instead of returning false.
-            var exception = false;
+            var isValid = false;
 
             if (ParticipantSessionState.Instance.IsActivated)
             {
-                exception = await Validate();
+                isValid = await Validate();
             }
 
-            return exception;
+            return isValid;
         }
 
         /// <summary>
