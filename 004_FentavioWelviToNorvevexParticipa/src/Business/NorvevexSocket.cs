@@ -35,7 +35,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
             {
                 // For example, 10 seconds gives 10000 milliseconds for both the due time and the
                 // period.
-                var intEverySeconds = (int)TimeSpan.FromSeconds(10).TotalMilliseconds;
+                var intervalMilliseconds = (int)TimeSpan.FromSeconds(10).TotalMilliseconds;
                 // Every 10 seconds, after a first delay of 10 seconds, this restarts a hub that
                 // reports it needs initializing. It is skipped while no hub exists yet or an Init
                 // is already running.
@@ -48,7 +48,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
                         _socketHub.Stop();
                         InitTask = Init();
                     }
-                }, null, intEverySeconds, intEverySeconds, false);
+                }, null, intervalMilliseconds, intervalMilliseconds, false);
             }
         }
 
