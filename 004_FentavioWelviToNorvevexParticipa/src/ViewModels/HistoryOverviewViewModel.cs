@@ -18,7 +18,7 @@ using MvvmCross.Plugins.AlertDialog;
 namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 {
     /// <summary>
-    /// View Model to handle the screen where the humanObservable can see the details for a specific history.
+    /// View Model to handle the screen where the participant can see the details for a specific history.
     /// </summary>
     public class HistoryOverviewViewModel : BaseViewModel
     {
@@ -44,7 +44,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 
         #region properties
         /// <summary>
-        /// Collection of humanHistories which is show in the overview
+        /// Collection of histories which is show in the overview
         /// </summary>
         public ISortedObservableCollection<Observable.History> HistoryObservables
         {
@@ -87,9 +87,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         }
 
         /// <summary>
-        /// Handler to be walked when the humanBusiness get invoked succeeds.
+        /// Handler to be invoked when getting the histories succeeds.
         /// </summary>
-        /// <param name="historys">collection of humanHistories</param>
+        /// <param name="historys">collection of histories</param>
         private void SuccessAsyncHandler(IList<Business.History> historys)
         {
             var messenger = Mvx.Resolve<IMvxMessenger>();

@@ -16,12 +16,12 @@ using Fentavio.WelviTo.Fma.Mvx.ViewModels;
 namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 {
     /// <summary>
-    /// View Model to handle the screen where the humanObservable see the overview of his belongings.
+    /// View Model to handle the screen where the participant sees the overview of his belongings.
     /// </summary>
     public class StatusOverviewViewModel : BaseViewModel
     {
         /// <summary>
-        /// Bindable prperty to indicate whether the humanObservable has started.
+        /// Bindable prperty to indicate whether the participant has started.
         /// </summary>
         public bool ParticipantStarted
         {
@@ -47,16 +47,16 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         }
 
         /// <summary>
-        /// Handler to be invoked when the humanBusiness returns a succesfull call
+        /// Handler to be invoked when the participant business returns a successful call
         /// </summary>
-        /// <param name="participant">Human information</param>
+        /// <param name="participant">Participant information</param>
         private void GetSuccessAsyncHandler(Business.Participant participant)
         {
             RaisePropertyChanged(() => ParticipantStarted);
         }
 
         /// <summary>
-        /// Get or set the humanObservable object which all information that the humanObservable wants to show.
+        /// Get or set the participant observable with all the information that the participant wants to show.
         /// </summary>
         public Shared.Core.Observable.Participant ParticipantObservable
         {
@@ -173,7 +173,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         }
 
         /// <summary>
-        /// Get or set the command that is fired when the humanObservable wants to see the information overview. 
+        /// Get or set the command that is fired when the participant wants to see the information overview. 
         /// </summary>
         public ICommand InformationOverviewCommand
         {
@@ -184,7 +184,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         }
 
         /// <summary>
-        /// Get or set the command that is fired when the humanObservable wants to see the Configuration overview. 
+        /// Get or set the command that is fired when the participant wants to see the Configuration overview. 
         /// </summary>
         public ICommand ConfigurationViewCommand
         {
