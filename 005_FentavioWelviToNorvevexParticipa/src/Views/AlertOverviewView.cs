@@ -46,7 +46,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 
             //Fill the webview with html text from the server, this will capture the url click as a new pop up!
             if (ViewModel is AlertOverviewViewModel && (ViewModel as AlertOverviewViewModel).AlertObservable != null) {
-                var content = ((ViewModel as AlertOverviewViewModel).AlertObservable.Text as string);
+                var content = (ViewModel as AlertOverviewViewModel).AlertObservable.Text;
                 
                 _webview = viewInflater.FindViewById<WebView> (Resource.Id.HtmlText);
                 

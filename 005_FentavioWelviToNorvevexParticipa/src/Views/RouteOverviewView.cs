@@ -596,7 +596,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
             DrawPois ();
 
             // Route and friend updates arrive off the UI thread; the map redraws on it.
-            var activity = (Activity) this.Activity;
+            var activity = this.Activity;
             _model.RoutesUpdatedAsyncCallback = routes => activity.RunOnUiThread(() => { DrawRoutes(); DrawPois(); });
             _model.FriendUpdateAsyncCallback = () => activity.RunOnUiThread(DrawFriends);
         }
