@@ -226,7 +226,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 						_progressBar.Visibility = ViewStates.Visible;
 
 						// A resigned or seriously injured participant sees the finish panel in
-						// place of the extended dashboard, which line 216 had just made visible.
+						// place of the extended dashboard, which the lines above had just made visible.
 						if ((ViewModel as DashboardOverviewViewModel).ParticipantObservable.Status == EParticipantStatus.Resigned
 						   || (ViewModel as DashboardOverviewViewModel).ParticipantObservable.Status == EParticipantStatus.SeriouslyInjured)
 						{
@@ -352,13 +352,13 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Views
 					//Stel dat view 0 - 1000 is
 					//en scherm ongeveer 15 + 970 + 15 = 1000
 
-					double calc = ((this.Resources.DisplayMetrics.WidthPixels / this.Resources.DisplayMetrics.Density - 30) * this.Resources.DisplayMetrics.Density + 2);
-					double calc2 = _progressBar.Progress / 1000.0;
+					double trackWidth = ((this.Resources.DisplayMetrics.WidthPixels / this.Resources.DisplayMetrics.Density - 30) * this.Resources.DisplayMetrics.Density + 2);
+					double progressFraction = _progressBar.Progress / 1000.0;
 					// Pin x is the track width times the progress fraction, and the fraction runs
 					// 0..1 only while Progress stays within 0..1000. Example: 1080 px at density 3
 					// gives (360 - 30) * 3 + 2 = 992 px of travel; Progress 500 puts the pin at
 					// 496 px.
-					_progressPin.SetX((float)(calc * calc2));
+					_progressPin.SetX((float)(trackWidth * progressFraction));
 				}
 			}
 		}
