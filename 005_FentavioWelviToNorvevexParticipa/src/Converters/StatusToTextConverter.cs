@@ -34,11 +34,11 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid.Converters
             {
                 // The text is looked up under the "NORVEVEX" namespace and the FriendOverviewViewModel
                 // type key.
-                var model = new MvxLanguageBinder(
+                var textSource = new MvxLanguageBinder(
                     "NORVEVEX",
                     "FriendOverviewViewModel");
 
-                resulttext = model.GetText("Resigned");
+                resulttext = textSource.GetText("Resigned");
             }
 
             return resulttext;
