@@ -6,7 +6,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
 {
     /// <summary>
     /// Icon set for weather types. WeatherToImageForWeatherViewConverter maps the same types to a
-    /// second set with different numbering. For example, Clear gives weather03 here but
+    /// second set with different numbering. For example, Sunny gives weather03 here but
     /// icon_weather_08 there.
     /// </summary>
     public class WeatherToImageConverter : MvxValueConverter<EWeatherType, int>
@@ -20,13 +20,13 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
             {
                 // Resource numbers do not follow the enum order, so check each pair when adding a
                 // type.
-                case EWeatherType.Clear:
+                case EWeatherType.Sunny:
                     image = Resource.Drawable.weather03;
                     break;
                 case EWeatherType.Clouds:
                     image = Resource.Drawable.weather01;
                     break;
-                case EWeatherType.Drizzle:
+                case EWeatherType.Showers:
                     image = Resource.Drawable.weather04;
                     break;
                 case EWeatherType.Fog:
@@ -38,7 +38,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
                 case EWeatherType.Mist:
                     image = Resource.Drawable.weather07;
                     break;
-                case EWeatherType.PartlyClouds:
+                case EWeatherType.Cloudy:
                     image = Resource.Drawable.weather02;
                     break;
                 case EWeatherType.Rain:
@@ -47,7 +47,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
                 case EWeatherType.Snow:
                     image = Resource.Drawable.weather06;
                     break;
-                case EWeatherType.Thunderstorm:
+                case EWeatherType.Thunder:
                     image = Resource.Drawable.weather10;
                     break;
             }

@@ -17,15 +17,15 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
 
             switch (value)
             {
-                // Numbers do not follow the enum order. For example, Clear is 08, Snow is 07 and
+                // Numbers do not follow the enum order. For example, Sunny is 08, Snow is 07 and
                 // Rain is 09, so check each pair when editing.
-                case EWeatherType.Clear:
+                case EWeatherType.Sunny:
                     image = Resource.Drawable.icon_weather_08;
                     break;
                 case EWeatherType.Clouds:
                     image = Resource.Drawable.icon_weather_01;
                     break;
-                case EWeatherType.Drizzle:
+                case EWeatherType.Showers:
                     image = Resource.Drawable.icon_weather_02;
                     break;
                 case EWeatherType.Fog:
@@ -37,7 +37,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
                 case EWeatherType.Mist:
                     image = Resource.Drawable.icon_weather_05;
                     break;
-                case EWeatherType.PartlyClouds:
+                case EWeatherType.Cloudy:
                     image = Resource.Drawable.icon_weather_06;
                     break;
                 case EWeatherType.Rain:
@@ -46,7 +46,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Droid
                 case EWeatherType.Snow:
                     image = Resource.Drawable.icon_weather_07;
                     break;
-                case EWeatherType.Thunderstorm:
+                case EWeatherType.Thunder:
                     image = Resource.Drawable.icon_weather_10;
                     break;
             }

@@ -18,7 +18,6 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
         Sunny,
         Thunder,
         Windy,
-        Clear = Sunny, Drizzle = Showers, PartlyClouds = Cloudy, Thunderstorm = Thunder,
         Fog = 10, Haze, Mist, Snow
     }
 }
