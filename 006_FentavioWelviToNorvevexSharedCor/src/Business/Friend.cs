@@ -101,7 +101,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
         {
             // Every saved friend gets a fresh UTC LastUpdated stamp, whether or not it is stored
             // below.
-            friend.LastUpdated = (DateTime?) DateTime.UtcNow;
+            friend.LastUpdated = DateTime.UtcNow;
             if (friend.AllowBeingFollowed)
             {
                 // The server data is stored first, so if the local improvement fails, the

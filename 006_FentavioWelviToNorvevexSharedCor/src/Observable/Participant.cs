@@ -630,7 +630,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
                 {
                     if (FinishTime != null)
                     {
-                        var difference = (TimeSpan?)(FinishTime - StartTime);
+                        var difference = FinishTime - StartTime;
                         if (difference != null)
                         {
                             // A negative span, with the finish before the start, makes this format
@@ -640,7 +640,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
                     }
                     else
                     {
-                        var difference = (TimeSpan?)(DateTime.UtcNow - StartTime);
+                        var difference = DateTime.UtcNow - StartTime;
 
                         if (difference != null)
                         {

@@ -278,7 +278,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
                     // item is saved after its image; a request that throws UncommonRequestException
                     // ends the loop and skips persisting and publishing for the whole batch.
                     var request = CmsRequestFactory.RouteInformationImageRequest(routeInformation, "Content", langId.ToString());
-                    var theImg = await request.ProcessFileRequest().ConfigureAwait(false);
+                    await request.ProcessFileRequest().ConfigureAwait(false);
                     Business.RouteInformation.Save(routeInformation);
                 }
 
