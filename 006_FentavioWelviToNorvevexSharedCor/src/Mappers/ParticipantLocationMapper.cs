@@ -13,9 +13,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Mappers
         {
             // The base mapping runs first, so the nested Segment set afterwards replaces whatever
             // the base copy put there.
-            var s = base.Map(source);
-            Update(source, s);
-            return s;
+            var result = base.Map(source);
+            Update(source, result);
+            return result;
         }
 
         public override void UpdateDestination(Domain.ParticipantLocation source, Observable.ParticipantLocation destination)

@@ -127,11 +127,11 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Net
             _proxy = null;
         }
 
-        public async Task<bool> SendLocation(LocationRequest text)
+        public async Task<bool> SendLocation(LocationRequest locationRequest)
         {
             try
             {
-                await _proxy.Invoke("SendLocation", new object[] { text }).ConfigureAwait(false);
+                await _proxy.Invoke("SendLocation", new object[] { locationRequest }).ConfigureAwait(false);
                 return true;
             }
             catch (Exception ex)

@@ -131,7 +131,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Observable
 
         /// <summary>
         /// Start block text is shown only before the walker has started, only when a block matches
-        /// the walk number, and never on the Pretraining or Day5 day types. Otherwise it is empty.
+        /// the walk number, and never on the Day0 or Day5 day types. Otherwise it is empty.
         /// </summary>
         public string WalkNumberStartBlockString
         {

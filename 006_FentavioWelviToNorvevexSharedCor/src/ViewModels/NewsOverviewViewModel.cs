@@ -47,7 +47,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
 		/// Handles only the first result. It unsubscribes straight away, so later list messages do
 		/// not reset the position. The count comes from the singleton, not from the list passed in.
 		/// </summary>
-		private void SuccessAsyncHandler(IList<Business.News> newss)
+		private void SuccessAsyncHandler(IList<Business.News> news)
 		{
 			IMvxMessenger messenger = Mvx.Resolve<IMvxMessenger>();
 			messenger.Unsubscribe<MessageBase<IList<Business.News>>>(this._token);
