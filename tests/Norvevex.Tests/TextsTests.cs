@@ -36,7 +36,7 @@ namespace Norvevex.Tests
             }
 
             // Literal keys in the core, shared and Android parts of this app.
-            foreach (var part in participant ? new[] { "Fentavio.WelviTo.Norvevex.Participant.Core", "Fentavio.WelviTo.Norvevex.Participant.Droid", "006_*" } : new[] { "Fentavio.WelviTo.Norvevex.Follower.Core", "Fentavio.WelviTo.Norvevex.Follower.Droid", "006_*" })
+            foreach (var part in participant ? new[] { "Fentavio.WelviTo.Norvevex.Participant.Core", "Fentavio.WelviTo.Norvevex.Participant.Droid", "Fentavio.WelviTo.Norvevex.Shared.Core" } : new[] { "Fentavio.WelviTo.Norvevex.Follower.Core", "Fentavio.WelviTo.Norvevex.Follower.Droid", "Fentavio.WelviTo.Norvevex.Shared.Core" })
             {
                 foreach (var file in root.GetDirectories(part).Single().GetFiles("*.cs", SearchOption.AllDirectories))
                 {
