@@ -9,7 +9,6 @@ namespace Fentavio.WelviTo.FfeDomain.Domain.Enums
 		Deleted = 01,
 
 		NotPublished = 10,
-		Published = 11,
-		PendingsDeleted = Published
+		Published = 11
 	}
 }

@@ -102,10 +102,10 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 
                 foreach (var news in org)
                 {
-                    // Items marked PendingsDeleted are saved locally and skipped; items marked
+                    // Items marked Published are saved locally and skipped; items marked
                     // Deleted are removed if held locally; items with any other status pass
                     // through this loop without changes.
-                    if (news.Status == EStatus.PendingsDeleted)
+                    if (news.Status == EStatus.Published)
                     {
                         Business.News.Save(news);
                         continue;
@@ -158,13 +158,13 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
             try
             {
                 InvokeStartedSyncingNextItemAsyncCallback();
-                // Weather follows the same status rules as news: PendingsDeleted is saved, Deleted
+                // Weather follows the same status rules as news: Published is saved, Deleted
                 // is removed when present, and persisting happens only on a non-empty response.
                 var org = await Mvx.Resolve<IWeatherService>().GetWeatherAsync().ConfigureAwait(false);
 
                 foreach (var weather in org)
                 {
-                    if (weather.Status == EStatus.PendingsDeleted)
+                    if (weather.Status == EStatus.Published)
                     {
                         Business.Weather.Save(weather);
                         continue;
@@ -307,13 +307,13 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
             try
             {
                 InvokeStartedSyncingNextItemAsyncCallback();
-                // Almanac entries use the same status rules as news: PendingsDeleted is saved,
+                // Almanac entries use the same status rules as news: Published is saved,
                 // Deleted is removed only when found locally.
                 var org = await Mvx.Resolve<IAlmanacService>().GetAlmanacsAsync().ConfigureAwait(false);
 
                 foreach (var almanac in org)
                 {
-                    if (almanac.Status == EStatus.PendingsDeleted)
+                    if (almanac.Status == EStatus.Published)
                     {
                         Business.Almanac.Save(almanac);
                         continue;
@@ -363,7 +363,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Services
 
                 foreach (var startBlock in org)
                 {
-                    if (startBlock.Status == EStatus.PendingsDeleted)
+                    if (startBlock.Status == EStatus.Published)
                     {
                         Business.StartBlock.Save(startBlock);
                         continue;
