@@ -33,8 +33,8 @@ namespace Fentavio.WelviTo.Fma.Mvx.Security
                 // A colon inside the key would make the key:secret pair ambiguous when split.
                 var credentials = System.Text.Encoding.UTF8.GetBytes(string.Format("{0}:{1}", _twitterConsumerKey,
                     _twitterConsumerSecret));
-                var credentialsBase65 = Convert.ToBase64String(credentials);
-                return string.Format("Basic {0}", credentialsBase65);
+                var credentialsBase64 = Convert.ToBase64String(credentials);
+                return string.Format("Basic {0}", credentialsBase64);
             }
 
             return string.Format("bearer {0}", TwitterAccessToken);
