@@ -29,8 +29,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Services
             var filestore = Cirrious.CrossCore.Mvx.Resolve<IMvxFileStore>();
             string fileCreated = await FileChecksAsync(folder, fileFullName, filestore).ConfigureAwait(false);
 
-            // The cast picks the IEnumerable<byte> overload of WriteFileAsync for the byte array.
-            await filestore.WriteFileAsync(fileCreated, (IEnumerable<byte>)fileAsBytes).ConfigureAwait(false);
+            await filestore.WriteFileAsync(fileCreated, fileAsBytes).ConfigureAwait(false);
             return await filestore.NativePathAsync(fileCreated).ConfigureAwait(false);
         }
 
