@@ -84,9 +84,7 @@ namespace Fentavio.WelviTo.Fma.Mvx.Net
         [SuppressMessage("ReSharper", "InconsistentNaming")]
         protected async Task<ServiceInfo> ProcessVersionInfo(string argument)
         {
-            var versionInformation = await VersionInfoService.RetrieveVersionInfo(argument).ConfigureAwait(false);
-
-            VersionInformation = versionInformation;
+            VersionInformation = await VersionInfoService.RetrieveVersionInfo(argument).ConfigureAwait(false);
             // Positive when the server clock is ahead, e.g. server 12:00:05 against device
             // 12:00:00 gives +5 seconds.
             ServerTimeDifference = VersionInformation.ServerTime - DateTime.UtcNow;

@@ -87,12 +87,11 @@ namespace Fentavio.WelviTo.Fma.Mvx.Services
             {
                 resolver.Ignore(typeof(Cms.CmsFile));
             }
-            JsonSerializerSettings jsonSerializerSettings = new JsonSerializerSettings()
+            return new JsonSerializerSettings()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = resolver
             };
-            return jsonSerializerSettings;
         }
     }
 }
