@@ -52,7 +52,7 @@ namespace Norvevex.Tests
                 }
             }
 
-            asked.AddRange(Regex.Matches(File.ReadAllText(Path.Combine(root.GetDirectories("009_*").Single().FullName, "src/Cms/SyncService.cs")), @"""(Cms\w+)""").Select(m => ("SyncProgress", m.Groups[1].Value)));
+            asked.AddRange(Regex.Matches(File.ReadAllText(Path.Combine(root.GetDirectories("Fentavio.WelviTo.Fma.Mvx").Single().FullName, "src/Cms/SyncService.cs")), @"""(Cms\w+)""").Select(m => ("SyncProgress", m.Groups[1].Value)));
 
             // Keys built at run time: {0} is the enum name ("G"), {1} its number ("D").
             void Built<T>(string type, string format) where T : Enum =>
