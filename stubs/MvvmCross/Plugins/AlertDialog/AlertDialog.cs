@@ -1,5 +1,5 @@
 // Stand-in for the portable half of the AlertDialog MvvmCross plugin (MvvmCross.Plugins.AlertDialog):
-// the dialog contract and the loader of its platform half (part 010).
+// the dialog contract and the loader of its platform half (MvvmCross.Plugins.AlertDialog.Droid).
 namespace MvvmCross.Plugins.AlertDialog
 {
     using System;
