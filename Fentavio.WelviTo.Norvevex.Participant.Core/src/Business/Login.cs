@@ -57,8 +57,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
                     OverrideRegistration = overrideRegistration
                 });
 
-            // Every login resets the filters to all four route types and all four
-            // point-of-interest types. Earlier selections are not kept.
+            // Every login resets the filters to the T30, T40, T50 and M40 route types and the
+            // Toilet, Resting, Viewpoint and Shop point types. Earlier selections are not kept.
             NorvevexSharedBusiness.SessionState.SelectedRouteTypes = new List<NorvevexSharedEnum.ERouteType>
                 {
                     NorvevexSharedEnum.ERouteType.T30,

@@ -92,8 +92,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.Business
 
         /// <summary>
         /// Config is loaded after the instance is created, and the filter defaults are checked
-        /// again afterwards, so a loaded config without selections still gets all four route types
-        /// and the four point types.
+        /// again afterwards, so a loaded config without selections still gets the four default route
+        /// types and the four default point types.
         /// </summary>
         public static async Task InitializeDefaultInstance()
         {

@@ -182,7 +182,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             try
             {
 
-                var friend = await Norvevex.Shared.Core.Business.Friend.GetFriendByWalkNumberFromSocket(WalkNumber);
+                await Norvevex.Shared.Core.Business.Friend.GetFriendByWalkNumberFromSocket(WalkNumber);
 
                 Mvx.Resolve<MvvmCross.Plugins.AlertDialog.IAlertDialog>().ShowAlert(TextSource.GetText("FriendAdded"), () =>
                 {
@@ -208,7 +208,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             try
             {
 
-                var friend = await Norvevex.Shared.Core.Business.Friend.GetFriendByMobileNumberFromSocket(MobileNumber.Replace(" ", string.Empty));
+                await Norvevex.Shared.Core.Business.Friend.GetFriendByMobileNumberFromSocket(MobileNumber.Replace(" ", string.Empty));
 
                 Mvx.Resolve<MvvmCross.Plugins.AlertDialog.IAlertDialog>().ShowAlert(TextSource.GetText("FriendAdded"), () =>
                 {

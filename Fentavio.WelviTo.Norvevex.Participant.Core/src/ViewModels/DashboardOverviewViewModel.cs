@@ -142,7 +142,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         {
             get
             {
-                // The getter returns -1 when there is no participant entity, or when no rest point
+                // The getter returns -1 when there is no participant entity, or when no message
                 // of the current day lies at or beyond the walked kilometre. The string shows
                 // "0.0" for that case and an unpadded integer otherwise.
                 if (DistanceToNextLbm == -1)
@@ -161,8 +161,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                 if (participant.DomainEntity != null)
                 {
                     var allLbms = Lbm.GetAll();
-                    // Only points of the current day at or past the walked distance count, ordered
-                    // by KmFromStart, so the first one is the nearest ahead. A point at exactly
+                    // Only messages of the current day at or past the walked distance count, ordered
+                    // by KmFromStart, so the first one is the nearest ahead. A message at exactly
                     // the walked kilometre gives 0.
                     var filteredLbms =
                         allLbms

@@ -101,7 +101,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 		/// </summary>
 		public string InviteMessage {
 			get{ 
-				// Fills the localized "Message" template with the participant's registration
+				// Fills the localized "Message" template with the participant's walk
 				// number, e.g. "{0}" with 1234 gives "1234". The value is read on every get and
 				// never raises a change notification.
 				return String.Format(TextSource.GetText("Message"), SessionState.RegisteredParticipantWalkNumber);

@@ -39,7 +39,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
             // The token is kept so the handler can unsubscribe itself after the first list
             // arrives. The fetch is started only after subscribing, so the reply cannot be missed.
             this._historiesToken = messenger.Subscribe<MessageBase<IList<Business.History>>>(message => this.SuccessAsyncHandler(message.Object));
-            BaseListBusiness<Business.History, Shared.Core.Domain.History, Services.Interfaces.IHistoryService>.GetAllAsync();
+            Business.History.GetAllAsync();
         }
 
         #region properties
@@ -136,7 +136,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                     // earliest start across all walked days, compared by the time of day.
                     return HistoryObservables.OrderBy(x => x.StarTime.TimeOfDay).First().StarTime.ToString("HH:mm");
                 }
-                // An empty collection shows a placeholder instead of throwing, because Min on an
+                // An empty collection shows a placeholder instead of throwing, because First on an
                 // empty sequence throws.
                 return "--:--";
             }
@@ -219,8 +219,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
            get
             {
                 // NorvevexDay is formatted with "D", so an enum day gives its underlying number, for
-                // example "Day2String", which is used as the text key. This throws if nothing is
-                // selected yet.
+                // example "Day2String", which is used as the text key. With nothing selected yet the
+                // empty selected history gives "Day0String".
                 return this.TextSource.GetText($"Day{SelectedObservable.NorvevexDay:D}String");
             }
         }

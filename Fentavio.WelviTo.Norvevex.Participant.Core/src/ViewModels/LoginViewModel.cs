@@ -71,7 +71,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 			catch (UncommonRequestException rex)
 			{
 				// A 401 on restore means the saved registration is no longer valid: the stored
-				// name and id are cleared and persisted, so the next start does not try the same
+				// registration number and id are cleared and persisted, so the next start does not try the same
 				// login again.
 				if (rex.StatusCode == HttpStatusCode.Unauthorized)
 				{
@@ -103,7 +103,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 					// This fetch is what publishes the participant message handled above; it is
 					// not awaited, so the no-connection alert appears at once while the cached
 					// data loads.
-					BaseSingleBusiness<ParticipantBusiness, DomainParticipant, IParticipantService>.GetAsync().ConfigureAwait(false);
+					ParticipantBusiness.GetAsync().ConfigureAwait(false);
 					Mvx.Resolve<IAlertDialog>().ShowAlert(TextSource.GetText("NoConnectionMessage"), () => { }, "Error");
 				}
 				else

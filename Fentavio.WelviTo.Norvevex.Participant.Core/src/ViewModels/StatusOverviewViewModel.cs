@@ -16,7 +16,7 @@ using Fentavio.WelviTo.Fma.Mvx.ViewModels;
 namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 {
     /// <summary>
-    /// View Model to handle the screen where the participant sees the overview of his belongings.
+    /// View Model to handle the screen where the participant sees the overview of his status.
     /// </summary>
     public class StatusOverviewViewModel : BaseViewModel
     {
@@ -25,8 +25,8 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         /// </summary>
         public bool ParticipantStarted
         {
-            // Reads through the shared participant instance, so it throws if ParticipantObservable
-            // has not been set yet.
+            // Reads through the shared participant instance, whose ParticipantObservable starts
+            // as an empty participant.
             get { return Presentation.Participant.Instance.ParticipantObservable.HasStarted; }
         }
 
@@ -99,7 +99,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                         // GetAll is a synchronous read of what is already loaded. An empty result
                         // shows a message instead of opening a history screen that would have
                         // nothing to page through.
-                        if (BaseListBusiness<Business.History, Shared.Core.Domain.History, Services.Interfaces.IHistoryService>.GetAll().Any())
+                        if (Business.History.GetAll().Any())
                         {
                             this.ShowViewModel<HistoryOverviewViewModel>();
                         }
@@ -113,7 +113,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
         }
 
         /// <summary>
-        /// Get or set the command that is fired when the user wants to see an overview of all his Balances
+        /// Get or set the command that is fired when the user wants to see and change his blister status
         /// </summary>
         public ICommand BlisterKingOverviewCommand
         {
@@ -151,7 +151,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
                                     // path. Any other exception type leaves it set and escapes the
                                     // async callback.
                                     this.IsBusy = true;
-                                    var result = await NorvevexSocket.Resign(ParticipantSessionState.Instance.RegisteredParticipantId);
+                                    await NorvevexSocket.Resign(ParticipantSessionState.Instance.RegisteredParticipantId);
                                     this.IsBusy = false;
                                     Mvx.Resolve<IAlertDialog>().ShowAlert(this.TextSource.GetText("ResignConfirmed"), () => { }, this.TextSource.GetText("ResignConfirmedTitle"));
                                     // The session flag is set only after the server call returns
