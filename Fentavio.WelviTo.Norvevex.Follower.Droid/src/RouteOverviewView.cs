@@ -151,7 +151,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
             {
                 var mapReadyCallback = new NorvevexOnMapReady();
                 // All drawing waits for this callback, which sets _map before SetupMap reads it.
-                mapReadyCallback.MapReady += (e, s) =>
+                mapReadyCallback.MapReady += (sender, args) =>
                 {
                     _map = mapReadyCallback.Map;
                     SetupMap();

@@ -102,7 +102,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                 bindingSet.Apply();
                 // Runs once at start so KmFromStart matches the bar's initial position even if the
                 // user never drags it.
-                SendLocationUpdate();
+                UpdateKmFromStart();
                 BuildVisuals();
             }
         }
@@ -161,7 +161,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                 // duplicates.
                 if (!(ViewModel as SendLbmViewModel).IsBusy)
                 {
-                    (ViewModel as SendLbmViewModel).SaveLbmCommand.Execute(null);
+                    (ViewModel as SendLbmViewModel).SendLbmCommand.Execute(null);
                 }          
             }
             else
@@ -194,12 +194,12 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
                 {
                     BuildVisuals();
 
-                    SendLocationUpdate();
+                    UpdateKmFromStart();
                 }
                 else
                 {
                     BuildVisuals();
-                    SendLocationUpdate();
+                    UpdateKmFromStart();
                 }
             }
         }
@@ -208,7 +208,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Droid
         /// The seek bar is read as 0..1000 per mille of the route; e.g. progress 250 on a 40 km
         /// route gives (int)(0.25 * 40) = 10 km, with the fraction truncated.
         /// </summary>
-        private void SendLocationUpdate()
+        private void UpdateKmFromStart()
         {
             if (_model != null)
             {

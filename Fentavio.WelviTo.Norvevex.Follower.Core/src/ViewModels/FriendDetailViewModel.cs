@@ -72,7 +72,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
                 {
                     // Removal runs only from the confirm callback, which receives true when the
                     // user picks the first ("Yes") button.
-                    Mvx.Resolve<IAlertDialog>().ShowConfirm(TextSource.GetText("RemoveFriendAlert"), RemoveFriendAsyncCommand, TextSource.GetText("RemoveFriendTitle"), SharedTextSource.GetText("Yes"), SharedTextSource.GetText("No"));
+                    Mvx.Resolve<IAlertDialog>().ShowConfirm(TextSource.GetText("RemoveFriendAlert"), RemoveFriendResponse, TextSource.GetText("RemoveFriendTitle"), SharedTextSource.GetText("Yes"), SharedTextSource.GetText("No"));
                 });
             }
         }
@@ -138,7 +138,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
         /// Async void, since the dialog callback expects a void delegate. Only NorvevexException is
         /// caught here; any other exception escapes the method.
         /// </summary>
-        private async void RemoveFriendAsyncCommand(bool response)
+        private async void RemoveFriendResponse(bool response)
         {
             if (response)
             {

@@ -167,7 +167,7 @@ namespace Fentavio.WelviTo.Norvevex.Follower.Core.ViewModels
             get { return NorvevexDay.Instance.CurrentNorvevexDayType; }
         }
 
-        public ICommand SaveLbmCommand
+        public ICommand SendLbmCommand
         {
             get
             {

@@ -81,7 +81,7 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 					{
 						Mvx.Resolve<IAlertDialog>().ShowConfirm(
 							TextSource.GetText("RemoveFriendAlert"),
-							this.ResponseRemoveFriendField,
+							this.RemoveFriendResponse,
 							TextSource.GetText("RemoveFriendTitle"),
 							SharedTextSource.GetText("Yes"),
 							SharedTextSource.GetText("No"));
@@ -107,9 +107,9 @@ namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
 		}
 
 		/// <summary>
-		/// Response the confirm dialog
+		/// Response to the confirm dialog
 		/// </summary>
-		private async void ResponseRemoveFriendField(bool response)
+		private async void RemoveFriendResponse(bool response)
 		{
 			// Check if yes
 			if (!response)
