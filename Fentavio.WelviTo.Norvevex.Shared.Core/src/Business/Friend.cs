@@ -58,7 +58,7 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
 
         public static async Task RemoveFriend(int friendId)
         {
-            var result = await Mvx.Resolve<IParticipantService>().RemoveFriendAsync(friendId).ConfigureAwait(false);
+            await Mvx.Resolve<IParticipantService>().RemoveFriendAsync(friendId).ConfigureAwait(false);
             // The local entry is removed regardless of the service result.
             Remove(Storage[friendId.ToString()].DomainEntity);
             await PersistLocalAsync().ConfigureAwait(false);
@@ -167,8 +167,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
         {
             await GetAllAsync();
 
-            // Unlike Save, this improves every followable friend regardless of fix age, and sends
-            // the result to the socket instead of storing it.
+            // Unlike Save, this improves every followable friend regardless of fix age, and hands
+            // the result to the socket client, which stores it as a friend update.
             foreach (var matty in GetAll().Where(x => x.DomainEntity.AllowBeingFollowed))
             {
                 // A failure on one friend is swallowed so the rest are still processed.

@@ -147,9 +147,9 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Business
                 if (friend.LastParticipantLocation != null)
                 {
                     // A lambda cannot capture a ref parameter, hence the local copy.
-                    var locParticipant = friend;
+                    var locFriend = friend;
                     var closestLocation = route.DomainEntity.Coordinates.FirstOrDefault(
-                        x => x.DistanceFromStart >= locParticipant.DistanceWalked);
+                        x => x.DistanceFromStart >= locFriend.DistanceWalked);
 
                     if (closestLocation != null)
                     {

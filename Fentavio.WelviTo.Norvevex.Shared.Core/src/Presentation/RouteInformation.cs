@@ -28,8 +28,6 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Presentation
         {
             if (Observables.Any())
             {
-                var count = Observables.Count;
-
                 var index = Observables.IndexOf(Observables.First(x => x.Id == SelectedObservable.Id)) - 1;
                 if (index >= 0)
                 {

@@ -55,8 +55,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.ViewModels
                 return new MvxCommand(() =>
                     {
                         var messenger = Mvx.Resolve<IMvxMessenger>();
-                        // The same new request object is passed twice to the MessageBase
-                        // constructor. Subscribers listening for ShowHelpOverlayRequest are told
+                        // A new request object is passed as the message's sender and another as
+                        // its payload. Subscribers listening for ShowHelpOverlayRequest are told
                         // to show the overlay before the help alert appears.
                         messenger.Publish(new MessageBase<ShowHelpOverlayRequest>(new ShowHelpOverlayRequest(), new ShowHelpOverlayRequest()));
 
