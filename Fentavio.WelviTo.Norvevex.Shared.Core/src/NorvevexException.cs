@@ -3,7 +3,8 @@ using System;
 namespace Fentavio.WelviTo.Norvevex.Shared.Core
 {
     /// <summary>
-    /// Carries an already-localized message for display; the base Message stays the default one.
+    /// Carries the text key of the error to show, which callers look up in their text source; the
+    /// base Message stays the default one.
     /// </summary>
     public class NorvevexException : Exception
     {

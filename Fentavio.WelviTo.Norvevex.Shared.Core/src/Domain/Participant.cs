@@ -16,7 +16,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain
         }
 
         /// <summary>
-        /// Compared against Config.DateOfBirth, so keep both in the same DateTime kind.
+        /// Taken from the session's Config.DateOfBirth when the login result is saved and when the
+        /// participant is mapped for display.
         /// </summary>
         public DateTime DateOfBirth { get; set; }
 

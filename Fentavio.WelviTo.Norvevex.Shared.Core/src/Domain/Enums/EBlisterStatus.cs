@@ -3,7 +3,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
     public enum EBlisterStatus
     {
         /// <summary>
-        /// The explicit values keep the numbers stable if the members are reordered.
+        /// Nothing to High have explicit values; the members after them take the following numbers
+        /// in order.
         /// </summary>
         Nothing = 0,
         Low = 1,

@@ -21,7 +21,8 @@ namespace Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Enums
 		Finished = 11,
 
         /// <summary>
-        /// Resigned has the highest value but is not a finishing state.
+        /// Resigned and the states after it are numbered above the finishing states but are not
+        /// finishing states.
         /// </summary>
         Resigned = 20,
 
