@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Business;
-using Fentavio.WelviTo.Norvevex.Shared.Core.Services.Interfaces;
 using Fentavio.WelviTo.Fma.Mvx.Business;
 using Fentavio.WelviTo.Fma.Mvx.ViewModels;
 using Cirrious.MvvmCross.Plugins.Messenger;
@@ -14,7 +13,6 @@ using MvvmCross.Plugins.AlertDialog;
 using Melrivan.Uncommon.Net;
 using Xamarin;
 using ParticipantBusiness = Fentavio.WelviTo.Norvevex.Participant.Core.Business.Participant;
-using DomainParticipant = Fentavio.WelviTo.Norvevex.Shared.Core.Domain.Participant;
 using SessionState = Fentavio.WelviTo.Norvevex.Shared.Core.Business.SessionState;
 
 namespace Fentavio.WelviTo.Norvevex.Participant.Core.ViewModels
