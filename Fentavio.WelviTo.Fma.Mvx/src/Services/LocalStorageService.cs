@@ -7,7 +7,6 @@ using Cirrious.CrossCore.Platform;
 using Cirrious.MvvmCross.Plugins.File;
 using Melrivan.MvvmCross;
 using Melrivan.MvvmCross.AsyncExtensions;
-using System.Collections.Generic;
 
 namespace Fentavio.WelviTo.Fma.Mvx.Services
 {

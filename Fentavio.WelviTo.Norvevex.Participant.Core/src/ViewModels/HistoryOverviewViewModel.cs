@@ -7,7 +7,6 @@ using Cirrious.MvvmCross.ViewModels;
 using System.Windows.Input;
 using System.Collections.Generic;
 using Fentavio.WelviTo.Fma.Mvx.Message;
-using Fentavio.WelviTo.Fma.Mvx.Business;
 using Cirrious.CrossCore;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Presentation;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Observable;

@@ -8,7 +8,6 @@ using MvvmCross.Plugins.AlertDialog;
 using Cirrious.CrossCore;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Presentation;
 using Fentavio.WelviTo.Fma.Mvx.Message;
-using Fentavio.WelviTo.Fma.Mvx.Business;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Fentavio.WelviTo.Norvevex.Participant.Core.Business;
 using Fentavio.WelviTo.Fma.Mvx.ViewModels;
